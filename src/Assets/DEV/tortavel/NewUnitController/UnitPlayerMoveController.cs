@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UnitPlayerMoveController : UnitMoveController
+{
+	protected override void Awake ()
+	{
+		base.Awake ();
+
+		DefaultForward = Vector3.right;
+	}
+}

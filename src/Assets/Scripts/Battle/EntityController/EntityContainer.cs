@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class EntityContainer : MonoBehaviour {
+
+	public EntityController Entity;
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ModelAttackData : MonoBehaviour {
+
+    public ComboData ComboHolder;
+    public SkillFXData SkillFXData;
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class WeaponInfos : MonoBehaviour {
+
+    public int WeaponID;
+    public Transform WeaponOrigin;
+
+}

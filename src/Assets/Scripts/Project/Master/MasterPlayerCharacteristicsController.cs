@@ -1,0 +1,5 @@
+using UnityEngine;
+using Models;
+
+public class MasterPlayerCharacteristicsController : MasterCharacteristicsController
+{}

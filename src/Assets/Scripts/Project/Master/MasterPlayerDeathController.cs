@@ -1,0 +1,5 @@
+using UnityEngine;
+
+[RequireComponent(typeof(MasterPlayerController))]
+public class MasterPlayerDeathController : MasterDeathController
+{}

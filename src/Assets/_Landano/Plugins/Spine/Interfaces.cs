@@ -1,0 +1,14 @@
+namespace Spine {
+	public interface Timeline {
+		void Apply (Skeleton skeleton, float lastTime, float time, ExposedList<Event> events, float alpha);
+	}
+
+	public enum TextureWrap {
+		MirroredRepeat, ClampToEdge, Repeat
+	}
+
+	public interface TextureLoader {
+		void Load (AtlasPage page, string path);
+		void Unload (object texture);
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// UnitEnemyContainer Class.
+/// </summary>
+public class UnitEnemyContainer : UnitContainer
+{
+}

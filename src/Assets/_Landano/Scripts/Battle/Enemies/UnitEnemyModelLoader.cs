@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// UnitEnemyModelLoader Class.
+/// </summary>
+public class UnitEnemyModelLoader : UnitModelLoader
+{
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UnitEnemyMoveController : UnitMoveController
+{
+	protected override void Awake ()
+	{
+		base.Awake ();
+		
+		DefaultForward = Vector3.left;
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// UnitContainer Class.
+/// </summary>
+public class UnitContainer : ActorContainer
+{
+	/// <summary>
+	/// The unit controller.
+	/// </summary>
+	public UnitController UnitController;
+}

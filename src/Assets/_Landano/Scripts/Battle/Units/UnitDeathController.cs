@@ -1,0 +1,6 @@
+/// <summary>
+/// UnitDeathController Class.
+/// </summary>
+public class UnitDeathController : ActorDeathController
+{
+}

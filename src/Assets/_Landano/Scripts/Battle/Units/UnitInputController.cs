@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// UnitInputController Class.
+/// </summary>
+public class UnitInputController : EntityInputController
+{
+}

@@ -1,0 +1,14 @@
+public enum UniWebViewTransitionEdge
+{
+    None = 0,
+    Top = 1,
+    Left = 2,
+    Bottom = 3,
+    Right = 4,
+}
+
+public enum UniWebViewOrientation
+{
+    Portrait = 0,
+    LandScape = 1,
+}

@@ -1,0 +1,15 @@
+namespace Models{
+public class QuestWeeklyBannerModel : WebModelBase
+{
+    public QuestWeeklyBannerModel()
+    {
+
+    }
+
+    public int weekly_banner_id {
+        get; 
+        set; 
+    }
+}
+
+}

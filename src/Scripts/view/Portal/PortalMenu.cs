@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Models;
+using Master;
+using ExceptionHandler;
+
+public class PortalMenu : MenuEntry
+{
+	protected override void Start()
+	{
+		base.Start();
+
+		this.Init();
+	}
+
+	void OnEnable()
+	{
+		this.Init();
+	}
+
+	private void Init()
+	{
+	}
+}

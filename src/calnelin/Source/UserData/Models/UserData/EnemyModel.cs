@@ -1,0 +1,12 @@
+using Models;
+
+namespace Models
+{
+	public class EnemyModel : PlayerCharacterModel
+	{
+		public EnemyModel() {}
+
+		public int reward {get; set;}
+
+	}
+}
