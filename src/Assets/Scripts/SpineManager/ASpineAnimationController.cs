@@ -1,6 +1,5 @@
 using System.Collections;
 using Models;
-using SpriteIdentifiers;
 using UnityEngine;
 
 public abstract class ASpineAnimationController : MonoBehaviour

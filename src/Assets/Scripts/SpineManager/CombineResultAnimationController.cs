@@ -1,6 +1,5 @@
 using System.Collections;
 using Models;
-using SpriteIdentifiers;
 using UnityEngine;
 
 public class CombineResultAnimationController : ASpineAnimationController

@@ -1,6 +1,5 @@
 using System.Collections;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Extensions;
 namespace Models{
 public class UserAccount {
 	public string session;

@@ -1,5 +1,4 @@
 using System;
-using GameLogic;
 namespace Models{
 public class UserInfoModel : WebModelBase
 {

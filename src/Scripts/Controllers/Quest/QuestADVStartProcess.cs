@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Models;
 using UnityEngine;
-using SM;
 
 
 public class QuestADVStartProcess : MonoBehaviour

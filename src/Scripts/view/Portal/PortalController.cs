@@ -2,12 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using ExceptionHandler;
 using Models;
-using Master;
-using Extensions;
 using Helper;
-using Audio;
 using UnityEngine.Events;
 using System.Text;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Models;
-using Master;
-using ExceptionHandler;
 
 public class PortalMenu : MenuEntry
 {

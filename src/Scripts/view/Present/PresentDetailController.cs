@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ExceptionHandler;
 using Models;
 
 public class PresentDetailController : MenuEntry

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 
 public class EntityModelInfos : MonoBehaviour {
+    public enum ModelLayers { Ground = 8, SecuredModel = Constants.Layer_Player, EnemySecuredModel = Constants.Layer_Enemy, UnsecuredModel = Constants.Layer_PlayerUnit, EnemyUnSecuredModel = Constants.Layer_EnemyUnit }
 
     public Animator Animator;
 

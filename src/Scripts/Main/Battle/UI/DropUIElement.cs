@@ -3,8 +3,6 @@ using System.Collections;
 using Models;
 using System.Collections.Generic;
 using System;
-using Assets._Landano.Scripts.Utils;
-using Nightmare;
 
 
 public class DropUIElement : MonoBehaviour 

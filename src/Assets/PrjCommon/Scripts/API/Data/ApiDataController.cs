@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Models;
-using UI.Common;
-using UI.Home.Confirm;
 using UnityEngine;
 
 public class ApiDataController : MonoBehaviour

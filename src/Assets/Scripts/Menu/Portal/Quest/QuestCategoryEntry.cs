@@ -17,7 +17,7 @@ public class QuestCategoryEntry : MonoBehaviour
 	{
 		Entry = entry;
 		
-		Bannercontroller.Area = entry == null ? Models.MasterBannerModel.DISP_AREA.NORMALSTORY : Models.MasterBannerModel.DISP_AREA.CUSTOMSTORY;
+		Bannercontroller.Area = entry == null ? Models.MasterBannerModel.DISP_AREA.DISP_AREA_QUEST_NORMAL : Models.MasterBannerModel.DISP_AREA.DISP_AREA_CUSTOM_AREA;
 		Bannercontroller.CustomAreaBannerID = bannerID;
 
 		if(entry == null || entry.campaign == null)

@@ -40,7 +40,7 @@ public class UnitBonusDisplayController : MonoBehaviour
 	/// </summary>
 	public void DisplayBonus ()
 	{
-		if (SimpleSingleton<BattlePhaseManager>.GetInstance.CurrentState >= BattlePhaseManager.BattlePhases.WaitingForBattle
+		if (SimpleSingleton<BattlePhaseManager>.GetInstance.CurrentState >= BattlePhaseManager.States.WaveStart
 			&& unitController.CurrentPlacementData != null
 			&& characteristicsController.CanApplyFormationBonus())
 		{

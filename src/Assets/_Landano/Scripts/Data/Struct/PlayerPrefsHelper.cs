@@ -190,7 +190,7 @@ public static class PlayerPrefsHelper
 
 	public static SortComparer.SortStyles GetSortType(SortTypes sortType)
     {
-        int value = GetIntValue(GetListSortKey(sortType), (int)SortComparer.SortStyles.PlayerModel_HighestAttack);
+        int value = GetIntValue(GetListSortKey(sortType), (int)SortComparer.SortStyles.Attack);
         SortComparer.SortStyles retValue = (SortComparer.SortStyles)value;
         return retValue;
     }

@@ -94,21 +94,21 @@ public class Skill_Generic : ASkill
     {
         int damageValue = Mathf.RoundToInt((float)(data.value / (this.GetAttackNum * unitController.MasterController.Units.Count)));
 
-        SimpleSingleton<DamageManager>.GetInstance.DoDamage(this.Owner, unitController, damageValue, isSkillDamage: true, generateTextFeedback: true);
+        SimpleSingleton<DamageManager>.GetInstance.DoDamage(this.Owner, unitController, damageValue, true, true);
     }
 
     protected virtual void ExecuteDamage_Percent(SkillModel data, UnitController unitController)
     {
         int damageValue = Mathf.RoundToInt(this.Owner.CharacteristicsController.ATK * ((float)data.value / 100f) / (this.GetAttackNum * unitController.MasterController.Units.Count));
 
-        SimpleSingleton<DamageManager>.GetInstance.DoDamage(this.Owner, unitController, damageValue, isSkillDamage: false, generateTextFeedback: true);
+        SimpleSingleton<DamageManager>.GetInstance.DoDamage(this.Owner, unitController, damageValue);
     }
 
     protected virtual void ExecuteDamage_EnemyHPPercent(SkillModel data, UnitController unitController)
     {
         int damageValue = Mathf.RoundToInt(unitController.CharacteristicsController.MaxHP * ((float)data.value / 100f) / this.GetAttackNum);
 
-        SimpleSingleton<DamageManager>.GetInstance.DoDamage(this.Owner, unitController, damageValue, isSkillDamage: true, generateTextFeedback: true);
+        SimpleSingleton<DamageManager>.GetInstance.DoDamage(this.Owner, unitController, damageValue, true, true);
     }
 
     private void SpawnFXAtTarget(EntityController target, PoolSystem fxPool)

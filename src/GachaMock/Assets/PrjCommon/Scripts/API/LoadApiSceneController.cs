@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Models;
-using UI.Common;
-using UI.Home.Confirm;
 using UnityEngine;
 using UnityEngine.UI;
 

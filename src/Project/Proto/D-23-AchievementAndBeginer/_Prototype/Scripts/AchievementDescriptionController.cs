@@ -47,7 +47,7 @@ public class AchievementDescriptionController : MonoBehaviour {
 			this.Description.text = missionModel.description.Replace ("\\n", "\n");
 
 
-			bool clearChallenge = (missionModel.State == MissionModel.States.Open) && (missionModel.LinkType != Models.MissionModel.LinkTypes.None);
+			bool clearChallenge = (missionModel.State == MissionModel.States.NotAchieved) && (missionModel.LinkType != Models.MissionModel.LinkTypes.None);
 			this.ChallengeButton.gameObject.SetActive (clearChallenge);
 
 			bool allowClaimReward = (missionModel.State == MissionModel.States.Clear);

@@ -40,6 +40,7 @@ public class QuestContainer {
 
 	public enum QuestTypes
 	{
+		NONE = 0,
 		Normal = 1,
 		Custom = 2,
 	}

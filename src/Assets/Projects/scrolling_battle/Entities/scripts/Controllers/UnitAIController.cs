@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using RAIN.BehaviorTrees;
 using RAIN.Core;
-using RAIN.Memory;
 using RAIN.Representation;
 using UnityEngine;
 using Models;

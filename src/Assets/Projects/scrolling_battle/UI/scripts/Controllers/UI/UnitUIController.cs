@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Battle.CommonEnums;
 using UnityEngine;
 using UnityEngine.UI;
 

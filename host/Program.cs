@@ -1,0 +1,37 @@
+// The start: starts the server stand-in (unless GAME_SERVER_URL is set), loads scene 0 and runs frames,
+// with the taps typed on standard input between frames. Usage: host [frames to run at the end, default 300]
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        int endFrames = args.Length > 0 ? int.Parse(args[0]) : 300;
+        GameServer.GameServer server = null;
+        string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+        if (string.IsNullOrEmpty(url))
+        {
+            server = new GameServer.GameServer();
+            server.Start();
+            url = server.Url;
+        }
+        Console.WriteLine("[host] server " + url);
+        GameHost.Setup(url);
+        SceneManager.LoadScene(0);
+        EngineLoop.Frame();
+
+        string line;
+        while (!Application.IsQuitRequested && (line = Console.ReadLine()) != null)
+        {
+            Console.WriteLine("[host] > " + line);
+            try { GameHost.Execute(line); }
+            catch (Exception e) { Console.WriteLine("[host] " + (e.InnerException ?? e).Message); }
+        }
+        for (int i = 0; i < endFrames && !Application.IsQuitRequested; i++) EngineLoop.Frame();
+        Console.WriteLine("[host] stopped in " + SceneManager.GetActiveScene().name);
+        if (server != null) server.Stop();
+        return 0;
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for Unity's UnityEngine.EventSystems.UIBehaviour: the base of the UI components (a MonoBehaviour with UI hooks).
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+        public virtual bool IsActive() { return isActiveAndEnabled; }
+        public bool IsDestroyed() { return this == null; }
+        protected virtual void OnRectTransformDimensionsChange() { }
+    }
+}

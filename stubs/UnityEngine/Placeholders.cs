@@ -1,0 +1,86 @@
+// Stand-in for missing scene/prefab content (DESIGN.md rules 1-2): fills a new component's null Object fields as the scene or prefab would have.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Placeholders
+    {
+        const int MaxDepth = 6;
+        static int depth;
+        static readonly HashSet<Type> building = new HashSet<Type>();
+
+        static readonly HashSet<Type> coreTypes = new HashSet<Type>
+        {
+            typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(RectTransform), typeof(GameObject)
+        };
+
+        internal static bool IsEngineType(Type t) { return t.Assembly == typeof(Object).Assembly; }
+
+        /// <summary>Instance fields declared below the core engine classes, base classes included.</summary>
+        internal static IEnumerable<FieldInfo> Fields(Type type)
+        {
+            for (var t = type; t != null && !coreTypes.Contains(t) && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    yield return f;
+        }
+
+        internal static bool IsSerialized(FieldInfo f)
+        {
+#pragma warning disable SYSLIB0050 // Unity serialization flags
+            if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0) return false;
+#pragma warning restore SYSLIB0050
+            return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+        }
+
+        /// <summary>Rule 1: each null public or [SerializeField] field of a UnityEngine.Object type gets what the scene/prefab would hold.</summary>
+        internal static void Fill(Component comp)
+        {
+            if (depth >= MaxDepth) return;
+            depth++;
+            building.Add(comp.GetType());
+            try
+            {
+                foreach (var f in Fields(comp.GetType()).ToList())
+                {
+                    if (!IsSerialized(f) || !typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+                    if (!ReferenceEquals(f.GetValue(comp), null)) continue;
+                    if (comp.destroyed || comp.gameObjectInternal == null) return;
+                    var value = Make(f.FieldType, f.Name, comp.transform);
+                    if (value != null) f.SetValue(comp, value);
+                }
+            }
+            finally
+            {
+                building.Remove(comp.GetType());
+                depth--;
+            }
+        }
+
+        static Object Make(Type ft, string fieldName, Transform owner)
+        {
+            if (ft == typeof(GameObject)) return Child(fieldName, owner);
+            if (!typeof(Component).IsAssignableFrom(ft) || ft.ContainsGenericParameters) return null;
+            if (!IsEngineType(ft))
+            {
+                // the scene's object of that type (a derived one for an abstract field), if there is one
+                var existing = World.FindObjects(ft, false).FirstOrDefault();
+                if (existing != null) return existing;
+                if (building.Contains(ft)) return null;
+            }
+            if (ft.IsAbstract || ft.IsInterface) return null;
+            if (typeof(Transform).IsAssignableFrom(ft)) return Child(fieldName, owner).transform;
+            if (depth >= MaxDepth) return null;
+            return World.AddComponent(Child(fieldName, owner), ft, true);
+        }
+
+        static GameObject Child(string name, Transform owner)
+        {
+            var go = GameObject.CreatePlaceholder(name);
+            go.transform.SetParent(owner, false);
+            return go;
+        }
+    }
+}

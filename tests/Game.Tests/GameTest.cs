@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>Each test: a fresh server stand-in, a fresh data folder and world, the host's scene table.</summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly GameServer.GameServer Server;
+    readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Directory.CreateDirectory(dataPath);
+        Application.SetDataPath(dataPath);
+        EngineLoop.Reset();
+        Server = new GameServer.GameServer();
+        Server.Start();
+        GameHost.Setup(Server.Url);
+    }
+
+    protected static string ActiveScene { get { return SceneManager.GetActiveScene().name; } }
+
+    protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+    /// <summary>Runs frames until the condition holds; fails the test when it never does.</summary>
+    protected static void RunUntil(Func<bool> condition, int maxFrames = 900)
+    {
+        if (!EngineLoop.RunUntil(condition, maxFrames)) throw new TimeoutException("condition not met in " + maxFrames + " frames, scene " + ActiveScene);
+    }
+
+    /// <summary>Loads a scene the way the host does and runs until it is active.</summary>
+    protected static void Load(string scene)
+    {
+        SceneManager.LoadScene(scene);
+        RunUntil(() => ActiveScene == scene);
+        EngineLoop.Run(5);
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        Server.Stop();
+        try { Directory.Delete(dataPath, true); } catch (IOException) { }
+    }
+}
