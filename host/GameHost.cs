@@ -16,7 +16,7 @@ public static class GameHost
     {
         new[] { "OpeningScene", "OpeningSceneController" },
         new[] { "TopScene", "TopSceneController", "TopSupportMenu" },
-        new[] { "LoadApiScene", "LoadApiSceneController", "ApiDataController", "UserDialogManager" },
+        new[] { "LoadApiScene", "LoadApiSceneController", "ApiDataController", "UserDialogManager", "UserTopDialog", "UserNewDialog", "UserMigrateDialog", "UserAgreementDialog" },
         new[] { "AssetBundleDownloadScene", "AssetBundleDownloadSceneController" },
         new[] { "TutorialScene", "TutorialSceneController" },
         new[] { "MainScene", "MainSceneController", "PortalController" },
@@ -27,6 +27,9 @@ public static class GameHost
         new[] { "MaintenanceScene", "MaintenanceSceneController" },
         new[] { "CharacterMotionTestScene", "CharacterMotionTestSceneController" },
     };
+
+    // What the game's base container prefab (Base/BaseContainer) holds beside the scene and no code creates.
+    static readonly string[] BaseContainer = { "GenericApiErrorHelper", "ExceptionHandler" };
 
     // The events the game's animation clips would carry: animator state -> (method, time in s).
     public static readonly Dictionary<string, List<AnimationEventEntry>> AnimationEvents = new Dictionary<string, List<AnimationEventEntry>>
@@ -42,7 +45,7 @@ public static class GameHost
         PlayerPrefs.SetString(AssetBundleSettings.AssetBundleURLCustomPrefKey, serverUrl + "asset_bundle/");
         PlayerPrefs.Save();
         foreach (var scene in Scenes)
-            SceneManager.Register(scene[0], scene.Skip(1).Select(FindType).Where(t => t != null).ToArray());
+            SceneManager.Register(scene[0], scene.Skip(1).Concat(BaseContainer).Select(FindType).Where(t => t != null).ToArray());
         Animator.AnimationEvents.Clear();
         foreach (var e in AnimationEvents) Animator.AnimationEvents[e.Key] = e.Value;
     }

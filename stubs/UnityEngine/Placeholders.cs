@@ -48,7 +48,7 @@ namespace UnityEngine
                     if (!IsSerialized(f) || !typeof(Object).IsAssignableFrom(f.FieldType)) continue;
                     if (!ReferenceEquals(f.GetValue(comp), null)) continue;
                     if (comp.destroyed || comp.gameObjectInternal == null) return;
-                    var value = Make(f.FieldType, f.Name, comp.transform);
+                    var value = Make(f.FieldType, f.Name, comp.transform, comp);
                     if (value != null) f.SetValue(comp, value);
                 }
             }
@@ -59,14 +59,20 @@ namespace UnityEngine
             }
         }
 
-        static Object Make(Type ft, string fieldName, Transform owner)
+        static Object Make(Type ft, string fieldName, Transform owner, Component comp)
         {
             if (ft == typeof(GameObject)) return Child(fieldName, owner);
             if (!typeof(Component).IsAssignableFrom(ft) || ft.ContainsGenericParameters) return null;
             if (!IsEngineType(ft))
             {
-                // the scene's object of that type (a derived one for an abstract field), if there is one
-                var existing = World.FindObjects(ft, false).FirstOrDefault();
+                // the scene's object of that type (a derived one for an abstract field), if there is one;
+                // among several, the one named for the field (type "UserTopDialog" for "TopDialog"), else one named for no other field,
+                // for an abstract field the scene's own before those kept from earlier scenes
+                var found = World.FindObjects(ft, false).OrderBy(o => ft.IsAbstract && ((Component)o).transform.root.gameObject.dontDestroyOnLoad).ToList();
+                var others = Fields(comp.GetType()).Where(o => o.Name != fieldName && o.FieldType == ft).Select(o => o.Name).ToList();
+                var existing = found.FirstOrDefault(o => o.GetType().Name.EndsWith(fieldName))
+                    ?? found.FirstOrDefault(o => !others.Any(n => o.GetType().Name.EndsWith(n)))
+                    ?? found.FirstOrDefault();
                 if (existing != null) return existing;
                 if (building.Contains(ft)) return null;
             }

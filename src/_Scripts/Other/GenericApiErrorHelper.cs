@@ -79,7 +79,7 @@ public class GenericApiErrorHelper : SimpleSingleton<GenericApiErrorHelper> {
 			DialogManager.OpenDialog_OK(Localization.Get("ERROR_MSG_101005"), ResetGame);
 			break;
 		case 101006:
-			DialogManager.OpenDialog_OK(Localization.Get("ERROR_MSG_100006"), ResetGame);
+			DialogManager.OpenDialog_OK(Localization.Get("ERROR_MSG_101006"), ResetGame);
 			break;
 		case 103001:
 			DialogManager.OpenDialog_OK(Localization.Get("ERROR_MSG_103001"), ResetGame);

@@ -113,6 +113,7 @@ public class SoundManager : MonoSingleton<SoundManager>
         BGMMute = PlayerPrefsHelper.GetBGMMute();
         SEVolume = PlayerPrefsHelper.GetSEVolume();
         SEMute = PlayerPrefsHelper.GetSEMute();
+        VoiceVolume = PlayerPrefsHelper.GetVoiceVolume();
         VoiceMute = PlayerPrefsHelper.GetVoiceMute();
 
         GenerateSESourcePool();

@@ -20,50 +20,11 @@ public static class NetApiJson
         }
         try
         {
-            using (JsonDocument document = JsonDocument.Parse(json))
-            {
-                return ToValue(document.RootElement);
-            }
+            return HTTP.JsonSerializer.Decode<object>(json);
         }
         catch (JsonException)
         {
             return null;
-        }
-    }
-
-    private static object ToValue(JsonElement element)
-    {
-        switch (element.ValueKind)
-        {
-            case JsonValueKind.Object:
-                Hashtable table = new Hashtable();
-                foreach (JsonProperty property in element.EnumerateObject())
-                {
-                    table[property.Name] = ToValue(property.Value);
-                }
-                return table;
-            case JsonValueKind.Array:
-                ArrayList list = new ArrayList();
-                foreach (JsonElement item in element.EnumerateArray())
-                {
-                    list.Add(ToValue(item));
-                }
-                return list;
-            case JsonValueKind.Number:
-                long integer;
-                if (element.TryGetInt64(out integer))
-                {
-                    return integer;
-                }
-                return element.GetDouble();
-            case JsonValueKind.String:
-                return element.GetString();
-            case JsonValueKind.True:
-                return true;
-            case JsonValueKind.False:
-                return false;
-            default:
-                return null;
         }
     }
 

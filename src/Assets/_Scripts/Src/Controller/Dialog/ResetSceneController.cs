@@ -26,7 +26,7 @@ public class ResetSceneController : MonoBehaviour
 		var objects=	GameObject.FindObjectsOfType<GameObject>();
 		for ( var i = 0; i < objects.Length; i++)
 		{
-			if ( NotResetList.Contains(objects[i]) )
+			if ( objects[i] == gameObject || (NotResetList != null && NotResetList.Contains(objects[i])) )
 			{
 				continue;
 			}

@@ -187,6 +187,7 @@ public class LoadApiSceneController : ASceneController
 	private void MigrationFailToTop()
 	{
 		DialogManager.CloseDialog_OK();
+		StopAllCoroutines(); // the failed migration's CreateUser_IE would log in again beside the next try
 
 		userDialogManager.OpenTopDialog();
 	}
