@@ -73,7 +73,7 @@ public static class GameHost
         switch (parts[0])
         {
             case "frames":
-                EngineLoop.Run(int.Parse(parts[1]));
+                RunFrames(int.Parse(parts[1]));
                 break;
             case "tap":
             {
@@ -97,6 +97,19 @@ public static class GameHost
             }
             default:
                 throw new ArgumentException("unknown command: " + line);
+        }
+    }
+
+    static string scene;
+
+    /// <summary>Runs frames until the game quits, telling each scene change.</summary>
+    public static void RunFrames(int frames)
+    {
+        for (int i = 0; i < frames && !Application.IsQuitRequested; i++)
+        {
+            EngineLoop.Frame();
+            var now = SceneManager.GetActiveScene().name;
+            if (now != scene) Console.WriteLine("[host] scene " + (scene = now));
         }
     }
 

@@ -16,11 +16,13 @@ public static class Program
             server = new GameServer.GameServer();
             server.Start();
             url = server.Url;
+            // a fresh server knows no saved account: start with a fresh data folder too
+            Application.SetDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N")));
         }
         Console.WriteLine("[host] server " + url);
         GameHost.Setup(url);
         SceneManager.LoadScene(0);
-        EngineLoop.Frame();
+        GameHost.RunFrames(1);
 
         string line;
         while (!Application.IsQuitRequested && (line = Console.ReadLine()) != null)
@@ -29,7 +31,7 @@ public static class Program
             try { GameHost.Execute(line); }
             catch (Exception e) { Console.WriteLine("[host] " + (e.InnerException ?? e).Message); }
         }
-        for (int i = 0; i < endFrames && !Application.IsQuitRequested; i++) EngineLoop.Frame();
+        GameHost.RunFrames(endFrames);
         Console.WriteLine("[host] stopped in " + SceneManager.GetActiveScene().name);
         if (server != null) server.Stop();
         return 0;
