@@ -19,9 +19,9 @@ public static class GameHost
         new[] { "LoadApiScene", "LoadApiSceneController", "ApiDataController", "UserDialogManager", "UserTopDialog", "UserNewDialog", "UserMigrateDialog", "UserAgreementDialog" },
         new[] { "AssetBundleDownloadScene", "AssetBundleDownloadSceneController" },
         new[] { "TutorialScene", "TutorialSceneController" },
-        new[] { "MainScene", "MainSceneController", "PortalController" },
+        new[] { "MainScene", "MainSceneController", "PortalController", "PortalMenu", "UserInfosUIController", "UserExpUIController", "StaminaUIController", "LoginBonusController", "NoticeController" },
         new[] { "BattleScene", "BattleSceneController" },
-        new[] { "AdvScene", "AdvSceneController" },
+        new[] { "AdvScene", "AdvSceneController", "Canvas" },
         new[] { "LoadingScene", "LoadingSceneController" },
         new[] { "ResetScene", "ResetSceneController" },
         new[] { "MaintenanceScene", "MaintenanceSceneController" },
@@ -52,7 +52,7 @@ public static class GameHost
 
     static Type FindType(string name)
     {
-        return Game.GetTypes().FirstOrDefault(t => t.Name == name);
+        return Game.GetTypes().FirstOrDefault(t => t.Name == name) ?? typeof(Canvas).Assembly.GetType("UnityEngine." + name);
     }
 
     static Component Find(string componentName)

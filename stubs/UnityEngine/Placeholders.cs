@@ -70,6 +70,8 @@ namespace UnityEngine
                 // for an abstract field the scene's own before those kept from earlier scenes
                 var found = World.FindObjects(ft, false).OrderBy(o => ft.IsAbstract && ((Component)o).transform.root.gameObject.dontDestroyOnLoad).ToList();
                 var others = Fields(comp.GetType()).Where(o => o.Name != fieldName && o.FieldType == ft).Select(o => o.Name).ToList();
+                // a child made for another field of this component is that field's own object, not a shared one
+                found.RemoveAll(o => ((Component)o).transform.parent == owner && others.Contains(((Component)o).gameObject.name));
                 var existing = found.FirstOrDefault(o => o.GetType().Name.EndsWith(fieldName))
                     ?? found.FirstOrDefault(o => !others.Any(n => o.GetType().Name.EndsWith(n)))
                     ?? found.FirstOrDefault();
