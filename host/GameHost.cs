@@ -11,7 +11,8 @@ public static class GameHost
 {
     static readonly Assembly Game = typeof(OpeningSceneController).Assembly;
 
-    // What each scene holds at its root: its controller and the objects the code finds in it.
+    // What each scene holds: its controller and the objects the code finds in it, each by its path in the scene
+    // ("Canvas/PortalController"; "Name:Type" where the object's name is not its type's).
     public static readonly string[][] Scenes =
     {
         new[] { "OpeningScene", "OpeningSceneController" },
@@ -19,7 +20,13 @@ public static class GameHost
         new[] { "LoadApiScene", "LoadApiSceneController", "ApiDataController", "UserDialogManager", "UserTopDialog", "UserNewDialog", "UserMigrateDialog", "UserAgreementDialog" },
         new[] { "AssetBundleDownloadScene", "AssetBundleDownloadSceneController" },
         new[] { "TutorialScene", "TutorialSceneController" },
-        new[] { "MainScene", "MainSceneController", "PortalController", "PortalMenu", "UserInfosUIController", "UserExpUIController", "StaminaUIController", "LoginBonusController", "NoticeController" },
+        new[] { "MainScene", "MainSceneController", "Canvas", "Canvas/PortalController", "Canvas/PortalMenu", "Canvas/UserInfosUIController", "Canvas/UserExpUIController", "Canvas/StaminaUIController", "Canvas/LoginBonusController", "Canvas/NoticeController",
+            // the menus PortalController's fields name
+            "Canvas/ChapterMenu:QuestAreaMenu", "Canvas/QuestStageMenu", "Canvas/SpecialStageMenu:QuestStageMenu", "Canvas/QuestScenariaMenu:QuestScenarioMenu", "Canvas/PresentMenu:PresentPageController",
+            "Canvas/MissionMenu:AchievementMenuController", "Canvas/MenuMenu:HelpMenuController", "Canvas/ShopMenu", "Canvas/GachaMenu", "Canvas/CharacterList:CharacterMenu", "Canvas/FriendMenu", "Canvas/OtherMenu", "Canvas/SupportMenu",
+            "Canvas/InfoGemMenu", "Canvas/MigrationMenu", "Canvas/AboutMigrationMenu", "Canvas/PublishMenu", "Canvas/MigrationCodeMenu", "Canvas/UserMigrationMenu", "Canvas/FriendSearchMenu", "Canvas/FriendListMenu",
+            // the character tab's list
+            "Canvas/CharacterListMenu" },
         new[] { "BattleScene", "BattleSceneController" },
         new[] { "AdvScene", "AdvSceneController", "Canvas" },
         new[] { "LoadingScene", "LoadingSceneController" },
@@ -45,9 +52,31 @@ public static class GameHost
         PlayerPrefs.SetString(AssetBundleSettings.AssetBundleURLCustomPrefKey, serverUrl + "asset_bundle/");
         PlayerPrefs.Save();
         foreach (var scene in Scenes)
-            SceneManager.Register(scene[0], scene.Skip(1).Concat(BaseContainer).Select(FindType).Where(t => t != null).ToArray());
+            SceneManager.Register(scene[0], scene.Skip(1).Concat(BaseContainer)
+                .Select(path => new KeyValuePair<string, Type>(path.Split(':')[0], FindType(path.Substring(path.LastIndexOfAny(new[] { '/', ':' }) + 1))))
+                .Where(e => e.Value != null).ToArray());
+        SceneManager.sceneLoaded -= FillLists;
+        SceneManager.sceneLoaded += FillLists;
         Animator.AnimationEvents.Clear();
         foreach (var e in AnimationEvents) Animator.AnimationEvents[e.Key] = e.Value;
+    }
+
+    /// <summary>The lists and arrays the scenes' objects and prefabs hold, which the placeholders leave empty:
+    /// the menus the portal loads ahead (those with loading to do), a gacha entry's two price buttons.</summary>
+    static void FillLists(Scene scene, LoadSceneMode mode)
+    {
+        var portal = UnityEngine.Object.FindObjectOfType<PortalController>();
+        if (portal == null) return;
+        portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
+        var gachaEntry = ((GachaMenu)portal.GachaMenu).GachaEntryPrefab;
+        gachaEntry.PriceEntryElements = Enumerable.Range(1, 2).Select(i => new GachaEntry.PriceEntryElement { PriceEntryButton = Child<Button>(gachaEntry, "PriceButton" + i), PriceEntryText = Child<Text>(gachaEntry, "PriceText" + i) }).ToArray();
+    }
+
+    static T Child<T>(Component owner, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(owner.transform, false);
+        return go.AddComponent<T>();
     }
 
     static Type FindType(string name)
@@ -55,16 +84,48 @@ public static class GameHost
         return Game.GetTypes().FirstOrDefault(t => t.Name == name) ?? typeof(Canvas).Assembly.GetType("UnityEngine." + name);
     }
 
-    static Component Find(string componentName)
+    /// <summary>The active objects, roots first in the order they were made, each followed by its children in sibling order.</summary>
+    static IEnumerable<GameObject> Hierarchy(Transform t = null)
     {
-        var type = FindType(componentName);
-        if (type == null) throw new ArgumentException("no component " + componentName);
-        var found = UnityEngine.Object.FindObjectOfType(type) as Component;
-        if (found == null) throw new ArgumentException("no " + componentName + " in the scene");
+        var level = t == null ? UnityEngine.Object.FindObjectsOfType<Transform>().Where(r => r.parent == null)
+                              : Enumerable.Range(0, t.childCount).Select(t.GetChild);
+        foreach (var child in level.Where(c => c.gameObject.activeInHierarchy))
+        {
+            yield return child.gameObject;
+            foreach (var g in Hierarchy(child)) yield return g;
+        }
+    }
+
+    /// <summary>"Kind" or "Kind#n" (the n-th, from 1): the active component of that type, or the active object of that name.</summary>
+    static T Nth<T>(string kind, Func<GameObject, string, T> match) where T : class
+    {
+        int hash = kind.IndexOf('#');
+        int n = hash < 0 ? 1 : int.Parse(kind.Substring(hash + 1));
+        var found = Hierarchy().Select(g => match(g, hash < 0 ? kind : kind.Substring(0, hash))).Where(x => x != null).Skip(n - 1).FirstOrDefault();
+        if (found == null) throw new ArgumentException("no " + kind + " in the scene");
         return found;
     }
 
-    /// <summary>One typed line: "tap C.M", "type C.F text" or "frames N".</summary>
+    static Component Find(string componentName)
+    {
+        var type = FindType(componentName.Split('#')[0]);
+        if (type == null) throw new ArgumentException("no component " + componentName);
+        return Nth(componentName, (g, k) => g.GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType));
+    }
+
+    /// <summary>Under a see-through CanvasGroup (alpha 0), as menus hide themselves.</summary>
+    static bool Hidden(Transform t)
+    {
+        var group = t.GetComponent<CanvasGroup>();
+        return group != null && group.alpha <= 0f || t.parent != null && Hidden(t.parent);
+    }
+
+    static string PathOf(Transform t)
+    {
+        return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
+    }
+
+    /// <summary>One typed line: "tap C.M", "click Name", "show [Name]", "type C.F text" or "frames N".</summary>
     public static void Execute(string line)
     {
         line = line.Trim();
@@ -82,6 +143,20 @@ public static class GameHost
                 var method = component.GetType().GetMethod(target[1], BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
                 if (method == null) throw new ArgumentException("no public " + parts[1] + "()");
                 method.Invoke(component, null);
+                break;
+            }
+            case "click":
+            {
+                var button = Nth(parts[1], (g, k) => g.name == k ? g.GetComponent<Button>() : null);
+                button.onClick.Invoke();
+                break;
+            }
+            case "show":
+            {
+                var under = parts.Length > 1 ? Nth(parts[1], (g, k) => g.name == k || g.GetComponents<Component>().Any(c => c.GetType().Name == k) ? g : null) : null;
+                foreach (var g in under == null ? Hierarchy() : new[] { under }.Concat(Hierarchy(under.transform)))
+                    foreach (var text in g.GetComponents<Text>().Where(x => x.enabled && !string.IsNullOrEmpty(x.text) && !Hidden(g.transform)))
+                        Console.WriteLine("[show] " + PathOf(g.transform) + ": " + text.text.Replace("\n", "\\n"));
                 break;
             }
             case "type":

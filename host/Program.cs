@@ -29,7 +29,7 @@ public static class Program
         {
             Console.WriteLine("[host] > " + line);
             try { GameHost.Execute(line); }
-            catch (Exception e) { Console.WriteLine("[host] " + (e.InnerException ?? e).Message); }
+            catch (Exception e) { Console.WriteLine("[host] " + (Environment.GetEnvironmentVariable("HOST_TRACE") != null ? (e.InnerException ?? e).ToString() : (e.InnerException ?? e).Message)); }
         }
         GameHost.RunFrames(endFrames);
         Console.WriteLine("[host] stopped in " + SceneManager.GetActiveScene().name);

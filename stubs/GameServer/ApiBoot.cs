@@ -1,5 +1,6 @@
 // Stand-in for the game's server: boot, account, system and debug APIs (version/check, user/create, auth/login, the gets, debug/*).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -158,6 +159,7 @@ namespace GameServer
             lb["total_day"] = I(lb, "total_day") + 1;
             lb["continuous_day"] = continuous ? I(lb, "continuous_day") + 1 : 1;
             var list = new JsonArray();
+            var todays = new List<string>();
             foreach (var bonus in Arr(lb, "bonuses").OfType<JsonObject>())
             {
                 var days = Arr(bonus, "rewards");
@@ -170,7 +172,9 @@ namespace GameServer
                     foreach (var rw in (days[i] as JsonArray) ?? new JsonArray())
                     {
                         rewards.Add(new JsonObject { ["object_id"] = S(rw, "object_id"), ["name"] = S(rw, "name", ""), ["num"] = I(rw, "num", 1), ["receive_flg"] = i + 1 <= day ? 1 : 0 });
-                        if (i + 1 == day) AddPresent(S(rw, "object_id"), I(rw, "num", 1), S(bonus, "name", "Login bonus"), "Day " + day + " login bonus");
+                        if (i + 1 != day) continue;
+                        AddPresent(S(rw, "object_id"), I(rw, "num", 1), S(bonus, "name", "Login bonus"), "Day " + day + " login bonus");
+                        todays.Add(S(bonus, "name", "") + " day " + day + ": " + S(rw, "name", "") + " x" + I(rw, "num", 1));
                     }
                     rewardList.Add(new JsonObject { ["day"] = i + 1, ["reward"] = rewards });
                 }
@@ -181,7 +185,8 @@ namespace GameServer
                 ["total_day"] = I(lb, "total_day"),
                 ["continuous_day"] = I(lb, "continuous_day"),
                 ["login_bonus_list"] = list,
-                ["dialog"] = Obj(lb, "dialog").DeepClone(),
+                // the dialog tells the day's rewards
+                ["dialog"] = new JsonObject { ["title"] = S(Obj(lb, "dialog"), "title", ""), ["message"] = string.Join("\n", todays.Append(S(Obj(lb, "dialog"), "message", ""))) },
             };
         }
 

@@ -23,7 +23,7 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        class Entry { public string name; public Type[] roots; }
+        class Entry { public string name; public KeyValuePair<string, Type>[] roots; }
         static readonly List<Entry> scenes = new List<Entry>();
         static readonly List<KeyValuePair<int, AsyncOperation>> pending = new List<KeyValuePair<int, AsyncOperation>>();
         static int active = -1;
@@ -32,10 +32,20 @@ namespace UnityEngine.SceneManagement
         /// each root type gets its own GameObject named after the type. Registering a name again replaces its roots.</summary>
         public static void Register(string scene, params Type[] roots)
         {
+            Register(scene, roots.Select(t => new KeyValuePair<string, Type>(t.Name, t)).ToArray());
+        }
+
+        /// <summary>Host-facing: as above, each object given by its path in the scene ("Canvas/PortalController"):
+        /// the last name is the object holding the component, the names before it its parents (objects of the scene made before it, else plain ones).</summary>
+        public static void Register(string scene, KeyValuePair<string, Type>[] roots)
+        {
             var e = scenes.FirstOrDefault(s => s.name == scene);
             if (e != null) e.roots = roots;
             else scenes.Add(new Entry { name = scene, roots = roots });
         }
+
+        /// <summary>Raised when a scene is built, after its objects' Awake and OnEnable, before their Start.</summary>
+        public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         public static int sceneCount { get { return active >= 0 ? 1 : 0; } }
         public static int sceneCountInBuildSettings { get { return scenes.Count; } }
@@ -104,10 +114,19 @@ namespace UnityEngine.SceneManagement
             World.BeginDefer();
             try
             {
-                foreach (var type in scenes[index].roots)
+                foreach (var root in scenes[index].roots)
                 {
-                    var go = new GameObject(type.Name) { isPlaceholder = true };
-                    var c = World.AddComponent(go, type, false);
+                    var path = root.Key.Split('/');
+                    Transform parent = null;
+                    for (int i = 0; i < path.Length - 1; i++)
+                    {
+                        var p = parent == null ? World.Roots().FirstOrDefault(t => t.name == path[i]) : parent.FindDirect(path[i]);
+                        if (p == null) { p = new GameObject(path[i]) { isPlaceholder = true }.transform; p.SetParent(parent, false); }
+                        parent = p;
+                    }
+                    var go = new GameObject(path[path.Length - 1]) { isPlaceholder = true };
+                    if (parent != null) go.transform.SetParent(parent, false);
+                    var c = World.AddComponent(go, root.Value, false);
                     if (c != null) created.Add(c);
                 }
                 foreach (var c in created) Placeholders.Fill(c);
@@ -118,6 +137,7 @@ namespace UnityEngine.SceneManagement
             }
             foreach (var mb in World.behaviours.ToArray())
                 if (!mb.destroyed && mb.gameObjectInternal.activeInHierarchy) Messages.Send(mb, "OnLevelWasLoaded", index);
+            if (sceneLoaded != null) sceneLoaded(GetActiveScene(), LoadSceneMode.Single);
         }
 
         internal static void ResetState()

@@ -158,8 +158,7 @@ namespace Helper
         if (UserDataModel.GetInstance.userCharacters.Characters != null &&
           0 < UserDataModel.GetInstance.userCharacters.Characters.Count)
         {
-          var _charaData = UserDataModel.GetInstance.userCharacters.GetCharacterForID(
-            UserDataModel.GetInstance.userCharacters.Characters[0].id);
+          var _charaData = UserDataModel.GetInstance.userDecks.Decks[i].GetCharacterAtIndex(0);
 
           if (_charaData == null) { continue; }
           _leaderList.Add(_charaData);
