@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -36,6 +37,18 @@ public abstract class GameTest : IDisposable
         SceneManager.LoadScene(scene);
         RunUntil(() => ActiveScene == scene);
         EngineLoop.Run(5);
+    }
+
+    /// <summary>A returning player (the seed account, tutorial done) boots into MainScene.</summary>
+    protected static PortalController ReachPortal()
+    {
+        ObscuredPrefs.SetString("uuid", "seed-uuid-0001");
+        ObscuredPrefs.SetString("password", "seed-password-0001");
+        Load("TopScene");
+        Find<TopSceneController>().OnTap_Start();
+        RunUntil(() => ActiveScene == "MainScene");
+        EngineLoop.Run(30);
+        return Find<PortalController>();
     }
 
     public void Dispose()

@@ -1,24 +1,11 @@
 using System.Linq;
 using System.Text.Json.Nodes;
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
 /// <summary>J7 home: the portal.</summary>
 public class PortalTests : GameTest
 {
-    /// <summary>A returning player (the seed account, tutorial done) boots into MainScene.</summary>
-    static PortalController ReachPortal()
-    {
-        ObscuredPrefs.SetString("uuid", "seed-uuid-0001");
-        ObscuredPrefs.SetString("password", "seed-password-0001");
-        Load("TopScene");
-        Find<TopSceneController>().OnTap_Start();
-        RunUntil(() => ActiveScene == "MainScene");
-        EngineLoop.Run(30);
-        return Find<PortalController>();
-    }
-
     long ServerItem(string id)
     {
         return (long)((JsonArray)Server.State["items"]).First(i => (string)i["item_id"] == id)["num"];
