@@ -61,13 +61,19 @@ public static class GameHost
         foreach (var e in AnimationEvents) Animator.AnimationEvents[e.Key] = e.Value;
     }
 
-    /// <summary>The lists and arrays the scenes' objects and prefabs hold, which the placeholders leave empty:
-    /// the menus the portal loads ahead (those with loading to do), a gacha entry's two price buttons.</summary>
+    /// <summary>What the scenes' objects and prefabs hold that the placeholders can't tell: lists and arrays (they leave them empty),
+    /// and fields of one type that the scene wires to different objects. The menus the portal loads ahead (those with loading to do),
+    /// the present and mission badges on the portal's buttons, a gacha entry's two price buttons; the curve the menus' transitions follow.</summary>
     static void FillLists(Scene scene, LoadSceneMode mode)
     {
+        // the menus' transition curve (Resources/AnimationCurveContainer): ease from 0 to 1
+        if (Resources.FindObjectsOfTypeAll<AMenu>().Length > 0 && MenuManager.CurveContainer.DefaultCurve.length == 0)
+            MenuManager.CurveContainer.DefaultCurve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
         var portal = UnityEngine.Object.FindObjectOfType<PortalController>();
         if (portal == null) return;
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
+        ((PresentPageController)portal.PresentMenu).NumberBubbleController = Child<NumberBubbleController>(portal, "PresentNumber");
+        ((AchievementMenuController)portal.MissionMenu).NumberBubbleController = Child<NumberBubbleController>(portal, "MissionNumber");
         var gachaEntry = ((GachaMenu)portal.GachaMenu).GachaEntryPrefab;
         gachaEntry.PriceEntryElements = Enumerable.Range(1, 2).Select(i => new GachaEntry.PriceEntryElement { PriceEntryButton = Child<Button>(gachaEntry, "PriceButton" + i), PriceEntryText = Child<Text>(gachaEntry, "PriceText" + i) }).ToArray();
     }
