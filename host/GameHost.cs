@@ -38,6 +38,9 @@ public static class GameHost
     // What the game's base container prefab (Base/BaseContainer) holds beside the scene and no code creates.
     static readonly string[] BaseContainer = { "GenericApiErrorHelper", "ExceptionHandler" };
 
+    // What the debug menu prefab (Base/DebugMenuPrefab), which ASceneController brings in debug builds, holds (J27).
+    static readonly Type[] DebugMenuPrefab = { typeof(DebugMenu), typeof(HUDFPS) };
+
     // The events the game's animation clips would carry: animator state -> (method, time in s).
     public static readonly Dictionary<string, List<AnimationEventEntry>> AnimationEvents = new Dictionary<string, List<AnimationEventEntry>>
     {
@@ -55,6 +58,8 @@ public static class GameHost
             SceneManager.Register(scene[0], scene.Skip(1).Concat(BaseContainer)
                 .Select(path => new KeyValuePair<string, Type>(path.Split(':')[0], FindType(path.Substring(path.LastIndexOfAny(new[] { '/', ':' }) + 1))))
                 .Where(e => e.Value != null).ToArray());
+        var debugMenu = Resources.Load<GameObject>("Base/DebugMenuPrefab");
+        foreach (var type in DebugMenuPrefab) debugMenu.AddComponent(type);
         SceneManager.sceneLoaded -= FillLists;
         SceneManager.sceneLoaded += FillLists;
         Animator.AnimationEvents.Clear();
@@ -125,7 +130,7 @@ public static class GameHost
         return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
     }
 
-    /// <summary>One typed line: "tap C.M", "click Name", "show [Name]", "type C.F text" or "frames N".</summary>
+    /// <summary>One typed line: "tap C.M", "click Name", "show [Name]", "type C.F text", "frames N", "gui Text", "hold X Y N" or "key K".</summary>
     public static void Execute(string line)
     {
         line = line.Trim();
@@ -157,6 +162,18 @@ public static class GameHost
                 foreach (var g in under == null ? Hierarchy() : new[] { under }.Concat(Hierarchy(under.transform)))
                     foreach (var text in g.GetComponents<Text>().Where(x => x.enabled && !string.IsNullOrEmpty(x.text) && !Hidden(g.transform)))
                         Console.WriteLine("[show] " + PathOf(g.transform) + ": " + text.text.Replace("\n", "\\n"));
+                // J27: the on-screen GUIText and what the last OnGUI pass drew (buttons by the name `gui` takes)
+                foreach (var g in under == null ? Hierarchy() : new[] { under }.Concat(Hierarchy(under.transform)))
+                    foreach (var text in g.GetComponents<GUIText>().Where(x => x.enabled && !string.IsNullOrEmpty(x.text)))
+                        Console.WriteLine("[show] " + PathOf(g.transform) + ": " + text.text);
+                var counts = new Dictionary<string, int>();
+                foreach (var control in GUIScreen.Drawn)
+                {
+                    int nth = 1;
+                    if (control.kind != "label") counts[control.text] = nth = counts.TryGetValue(control.text, out nth) ? nth + 1 : 1;
+                    if (under == null || control.owner != null && (control.owner == under || control.owner.transform.IsChildOf(under.transform)))
+                        Console.WriteLine("[gui] " + control.kind + ": " + (control.text + (nth > 1 ? "#" + nth : "")).Replace("\n", "\\n") + (control.kind == "toggle" ? " = " + control.on : ""));
+                }
                 break;
             }
             case "type":
@@ -168,6 +185,34 @@ public static class GameHost
                 if (input == null) throw new ArgumentException("no InputField " + parts[1]);
                 input.text = parts.Length > 2 ? parts[2] : "";
                 input.onEndEdit.Invoke(input.text);
+                break;
+            }
+            case "gui": // J27: presses the button or toggle of that text ("SET#2": the second) in the next frame's OnGUI
+            {
+                var text = line.Substring(4).Trim();
+                int hash = text.LastIndexOf('#'), n;
+                if (hash > 0 && int.TryParse(text.Substring(hash + 1), out n)) text = text.Substring(0, hash);
+                else n = 1;
+                GUIScreen.Press(text, n);
+                RunFrames(1);
+                if (!GUIScreen.Pressed) throw new ArgumentException("no button " + line.Substring(4).Trim() + " on the GUI");
+                break;
+            }
+            case "hold": // J27: "hold X Y FRAMES": the mouse (a finger) pressed at that screen point for that many frames, then lifted
+            {
+                var at = line.Split(' ');
+                Input.mousePosition = new Vector3(float.Parse(at[1]), float.Parse(at[2]), 0f);
+                Input.SetMouseButton(0, true);
+                RunFrames(int.Parse(at[3]));
+                Input.SetMouseButton(0, false);
+                break;
+            }
+            case "key": // J27: "key F4": that key pressed for one frame, then released
+            {
+                var key = (KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true);
+                Input.SetKey(key, true);
+                RunFrames(1);
+                Input.SetKey(key, false);
                 break;
             }
             default:

@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop: host-facing frame driver (one frame = starts, FixedUpdate, Update, invokes, coroutines, animators, LateUpdate, end-of-frame, destroys, scene loads).
+// Stand-in for Unity's player loop: host-facing frame driver (one frame = starts, FixedUpdate, Update, invokes, coroutines, animators, LateUpdate, OnGUI, end-of-frame, destroys, scene loads).
 using System;
 
 namespace UnityEngine
@@ -29,6 +29,7 @@ namespace UnityEngine
             Coroutines.Tick();
             World.RaiseAfterUpdate();
             World.CallAll("LateUpdate");
+            GUIScreen.Run();
             Coroutines.TickEndOfFrame();
             World.ProcessDestroys();
             SceneManagement.SceneManager.ProcessPending();

@@ -1,5 +1,9 @@
-// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIContent, GUISkin, GUIUtility, GUIText, Event): nothing is drawn and nobody clicks, so each call returns what the caller passed or the default (Button false, Toggle its value, TextField its text, scroll views their position).
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIContent, GUISkin, GUIUtility, GUIText, Event): nothing is drawn; each frame runs
+// the OnGUI passes (GUIScreen), keeping the labels, buttons and toggles drawn; a button or toggle is pressed only when the host names it, else each call
+// returns what the caller passed or the default (Button false, Toggle its value, TextField its text, scroll views their position).
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -102,21 +106,21 @@ namespace UnityEngine
         public static int depth { get; set; }
         public static string tooltip { get; set; } = "";
 
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Label(Rect position, GUIContent content) { }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { }
-        public static void Label(Rect position, Texture image) { }
-        public static void Box(Rect position, string text) { }
-        public static void Box(Rect position, string text, GUIStyle style) { }
-        public static void Box(Rect position, GUIContent content) { }
+        public static void Label(Rect position, string text) { GUIScreen.Draw("label", text); }
+        public static void Label(Rect position, string text, GUIStyle style) { GUIScreen.Draw("label", text); }
+        public static void Label(Rect position, GUIContent content) { GUIScreen.Draw("label", content == null ? null : content.text); }
+        public static void Label(Rect position, GUIContent content, GUIStyle style) { GUIScreen.Draw("label", content == null ? null : content.text); }
+        public static void Label(Rect position, Texture image) { GUIScreen.Draw("label", null); }
+        public static void Box(Rect position, string text) { GUIScreen.Draw("label", text); }
+        public static void Box(Rect position, string text, GUIStyle style) { GUIScreen.Draw("label", text); }
+        public static void Box(Rect position, GUIContent content) { GUIScreen.Draw("label", content == null ? null : content.text); }
         public static void DrawTexture(Rect position, Texture image) { }
-        public static bool Button(Rect position, string text) { return false; }
-        public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-        public static bool Button(Rect position, GUIContent content) { return false; }
-        public static bool Button(Rect position, Texture image) { return false; }
-        public static bool Toggle(Rect position, bool value, string text) { return value; }
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return value; }
+        public static bool Button(Rect position, string text) { return GUIScreen.Control("button", text, false); }
+        public static bool Button(Rect position, string text, GUIStyle style) { return GUIScreen.Control("button", text, false); }
+        public static bool Button(Rect position, GUIContent content) { return GUIScreen.Control("button", content == null ? null : content.text, false); }
+        public static bool Button(Rect position, Texture image) { return GUIScreen.Control("button", null, false); }
+        public static bool Toggle(Rect position, bool value, string text) { return GUIScreen.Control("toggle", text, value); }
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return GUIScreen.Control("toggle", text, value); }
         public static string TextField(Rect position, string text) { return text; }
         public static string TextField(Rect position, string text, int maxLength) { return text; }
         public static string TextArea(Rect position, string text) { return text; }
@@ -133,27 +137,27 @@ namespace UnityEngine
 
     public class GUILayout
     {
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
-        public static void Label(GUIContent content, params GUILayoutOption[] options) { }
-        public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { }
-        public static void Label(Texture image, params GUILayoutOption[] options) { }
-        public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options) { }
-        public static void Box(string text, params GUILayoutOption[] options) { }
-        public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { }
-        public static void Box(GUIContent content, params GUILayoutOption[] options) { }
-        public static void Box(Texture image, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
-        public static bool Button(GUIContent content, params GUILayoutOption[] options) { return false; }
-        public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return false; }
-        public static bool Button(Texture image, params GUILayoutOption[] options) { return false; }
-        public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) { return false; }
+        public static void Label(string text, params GUILayoutOption[] options) { GUIScreen.Draw("label", text); }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUIScreen.Draw("label", text); }
+        public static void Label(GUIContent content, params GUILayoutOption[] options) { GUIScreen.Draw("label", content == null ? null : content.text); }
+        public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUIScreen.Draw("label", content == null ? null : content.text); }
+        public static void Label(Texture image, params GUILayoutOption[] options) { GUIScreen.Draw("label", null); }
+        public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options) { GUIScreen.Draw("label", null); }
+        public static void Box(string text, params GUILayoutOption[] options) { GUIScreen.Draw("label", text); }
+        public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { GUIScreen.Draw("label", text); }
+        public static void Box(GUIContent content, params GUILayoutOption[] options) { GUIScreen.Draw("label", content == null ? null : content.text); }
+        public static void Box(Texture image, params GUILayoutOption[] options) { GUIScreen.Draw("label", null); }
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUIScreen.Control("button", text, false); }
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUIScreen.Control("button", text, false); }
+        public static bool Button(GUIContent content, params GUILayoutOption[] options) { return GUIScreen.Control("button", content == null ? null : content.text, false); }
+        public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return GUIScreen.Control("button", content == null ? null : content.text, false); }
+        public static bool Button(Texture image, params GUILayoutOption[] options) { return GUIScreen.Control("button", null, false); }
+        public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) { return GUIScreen.Control("button", null, false); }
         public static bool RepeatButton(string text, params GUILayoutOption[] options) { return false; }
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
-        public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return value; }
-        public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) { return value; }
-        public static bool Toggle(bool value, Texture image, params GUILayoutOption[] options) { return value; }
+        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUIScreen.Control("toggle", text, value); }
+        public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return GUIScreen.Control("toggle", text, value); }
+        public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) { return GUIScreen.Control("toggle", content == null ? null : content.text, value); }
+        public static bool Toggle(bool value, Texture image, params GUILayoutOption[] options) { return GUIScreen.Control("toggle", null, value); }
         public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options) { return selected; }
         public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return selected; }
         public static string TextField(string text, params GUILayoutOption[] options) { return text; }
@@ -252,4 +256,82 @@ namespace UnityEngine
     }
 
     public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
+
+    /// <summary>One label, button or toggle drawn by an OnGUI pass, with the object whose OnGUI drew it.</summary>
+    public struct GUIControl
+    {
+        public string kind;
+        public string text;
+        public bool on;
+        public GameObject owner;
+    }
+
+    /// <summary>The OnGUI passes of a frame, run as Unity runs them after LateUpdate: Layout, then each input event (a press the host
+    /// gave: MouseUp) and Repaint, each after its own Layout. Keeps what the last Repaint drew; the host presses a button by its text.</summary>
+    public static class GUIScreen
+    {
+        static List<GUIControl> drawing;
+        static GameObject owner;
+        static string pressText;
+        static int pressNth, pressSeen;
+
+        /// <summary>What the last Repaint pass drew, in order.</summary>
+        public static List<GUIControl> Drawn { get; private set; } = new List<GUIControl>();
+
+        /// <summary>Whether the last press reached its control.</summary>
+        public static bool Pressed { get; private set; }
+
+        /// <summary>The n-th (from 1) button or toggle with that text is pressed in the next frame's OnGUI.</summary>
+        public static void Press(string text, int nth)
+        {
+            pressText = text;
+            pressNth = nth;
+            Pressed = false;
+        }
+
+        internal static void Run()
+        {
+            if (pressText != null)
+            {
+                Pass(EventType.MouseUp);
+                pressText = null;
+            }
+            Pass(EventType.Repaint);
+            Event.current = new Event();
+        }
+
+        static void Pass(EventType type)
+        {
+            foreach (var eventType in new[] { EventType.Layout, type })
+            {
+                Event.current = new Event { type = eventType };
+                pressSeen = 0;
+                if (eventType == EventType.Repaint) drawing = new List<GUIControl>();
+                foreach (var mb in World.behaviours.ToArray())
+                    if (mb.started && !mb.destroyed && mb.isActiveAndEnabled && Messages.Find(mb.GetType(), "OnGUI") != null)
+                    {
+                        owner = mb.gameObject;
+                        Messages.Call(mb, "OnGUI");
+                    }
+                if (eventType == EventType.Repaint) Drawn = drawing;
+                drawing = null;
+            }
+        }
+
+        internal static void Draw(string kind, string text, bool on = false)
+        {
+            if (drawing != null && !string.IsNullOrEmpty(text)) drawing.Add(new GUIControl { kind = kind, text = text, on = on, owner = owner });
+        }
+
+        /// <summary>A button (false unless pressed) or a toggle (its value, flipped when pressed); a press uses the event, as Unity's controls do.</summary>
+        internal static bool Control(string kind, string text, bool value)
+        {
+            Draw(kind, text, value);
+            if (Event.current.type != EventType.MouseUp || text == null || text != pressText || ++pressSeen != pressNth) return value;
+            Event.current.Use();
+            Pressed = true;
+            GUI.changed = true;
+            return !value;
+        }
+    }
 }
