@@ -26,7 +26,9 @@ public static class GameHost
             "Canvas/MissionMenu:AchievementMenuController", "Canvas/MenuMenu:HelpMenuController", "Canvas/ShopMenu", "Canvas/GachaMenu", "Canvas/CharacterList:CharacterMenu", "Canvas/FriendMenu", "Canvas/OtherMenu", "Canvas/SupportMenu",
             "Canvas/InfoGemMenu", "Canvas/MigrationMenu", "Canvas/AboutMigrationMenu", "Canvas/PublishMenu", "Canvas/MigrationCodeMenu", "Canvas/UserMigrationMenu", "Canvas/FriendSearchMenu", "Canvas/FriendListMenu",
             // the character tab's list
-            "Canvas/CharacterListMenu" },
+            "Canvas/CharacterListMenu",
+            // J15 friends: the menus the friend menus open
+            "Canvas/FriendRequestListMenu", "Canvas/FriendDetailMenu" },
         new[] { "BattleScene", "BattleSceneController" },
         new[] { "AdvScene", "AdvSceneController", "Canvas" },
         new[] { "LoadingScene", "LoadingSceneController" },
@@ -65,9 +67,21 @@ public static class GameHost
     /// the menus the portal loads ahead (those with loading to do), a gacha entry's two price buttons.</summary>
     static void FillLists(Scene scene, LoadSceneMode mode)
     {
+        // J9: the menu transitions' curve (prefab AnimationCurveContainer) goes straight from 0 to 1
+        var curves = Resources.Load<GameObject>("AnimationCurveContainer").GetComponent<AnimationCurveContainer>();
+        if (curves.DefaultCurve.length == 0) curves.DefaultCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
         var portal = UnityEngine.Object.FindObjectOfType<PortalController>();
         if (portal == null) return;
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
+        // J15: the friend menus hold their own parameter entries (not the character evolution's of that name)
+        var friendMenu = (FriendMenu)portal.FriendMenu;
+        friendMenu.BaseParamEntry = Child<EvolParameterEntry>(friendMenu, "BaseParamEntry");
+        var friendDetailMenu = ((FriendListMenu)portal.FriendListMenu).FriendDetailMenu;
+        friendDetailMenu.BaseParamEntry = Child<EvolParameterEntry>(friendDetailMenu, "BaseParamEntry");
+        // J15: the search menu's ID field, which hands the typed ID on when the editing ends
+        var friendSearchMenu = (FriendSearchMenu)portal.FriendSearchMenu;
+        friendSearchMenu.InputField = new List<InputField> { Child<InputField>(friendSearchMenu, "InputField") };
+        friendSearchMenu.InputField[0].onEndEdit.AddListener(text => friendSearchMenu.EndInputField());
         var gachaEntry = ((GachaMenu)portal.GachaMenu).GachaEntryPrefab;
         gachaEntry.PriceEntryElements = Enumerable.Range(1, 2).Select(i => new GachaEntry.PriceEntryElement { PriceEntryButton = Child<Button>(gachaEntry, "PriceButton" + i), PriceEntryText = Child<Text>(gachaEntry, "PriceText" + i) }).ToArray();
     }
@@ -164,7 +178,7 @@ public static class GameHost
                 var target = Split(parts[1]);
                 var component = Find(target[0]);
                 var field = component.GetType().GetField(target[1], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-                var input = field == null ? null : field.GetValue(component) as InputField;
+                var input = field == null ? null : field.GetValue(component) as InputField ?? (field.GetValue(component) as List<InputField>)?.FirstOrDefault();
                 if (input == null) throw new ArgumentException("no InputField " + parts[1]);
                 input.text = parts.Length > 2 ? parts[2] : "";
                 input.onEndEdit.Invoke(input.text);

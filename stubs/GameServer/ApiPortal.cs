@@ -247,20 +247,20 @@ namespace GameServer
             };
         }
 
-        /// <summary>An other player by user_id; 108001 when unknown.</summary>
+        /// <summary>An other player by user_id; 110001 when unknown.</summary>
         private JsonObject OtherUser(JsonObject r)
         {
             long id = I(r, "user_id", -1);
             var u = Arr(State, "users").OfType<JsonObject>().FirstOrDefault(x => I(x, "user_id") == id);
-            if (u == null) throw new ApiError(108001);
+            if (u == null) throw new ApiError(110001);
             return u;
         }
 
         private JsonNode FriendChange(JsonObject r, long from, long to)
         {
             var u = OtherUser(r);
-            if (I(u, "status") != from) throw new ApiError(108001);
-            if (to == 1 && FriendCount() >= I(User, "max_friend_count", 20)) throw new ApiError(108002);
+            if (I(u, "status") != from) throw new ApiError(110001);
+            if (to == 1 && FriendCount() >= I(User, "max_friend_count", 20)) throw new ApiError(110002);
             u["status"] = to;
             u["date"] = NowString;
             return new JsonObject();
@@ -268,13 +268,14 @@ namespace GameServer
 
         private long FriendCount() { return Arr(State, "users").Count(u => I(u, "status") == 1); }
 
-        /// <summary>Sends a request (0 → 11); a pending request from them (21) makes friends. 108003 already friend or requested, 108002 list full.</summary>
+        /// <summary>Sends a request (0 → 11); a pending request from them (21) makes friends. 110005 already friends, 110004 already requested, 110002 list full.</summary>
         private JsonNode FriendRequest(JsonObject r)
         {
             var u = OtherUser(r);
             long st = I(u, "status");
-            if (st == 1 || st == 11) throw new ApiError(108003);
-            if (FriendCount() >= I(User, "max_friend_count", 20)) throw new ApiError(108002);
+            if (st == 1) throw new ApiError(110005);
+            if (st == 11) throw new ApiError(110004);
+            if (FriendCount() >= I(User, "max_friend_count", 20)) throw new ApiError(110002);
             u["status"] = st == 21 ? 1 : 11;
             u["date"] = NowString;
             return new JsonObject();
@@ -284,7 +285,7 @@ namespace GameServer
         {
             string code = S(r, "support_code", "");
             var u = Arr(State, "users").FirstOrDefault(x => S(x, "support_code") == code);
-            if (u == null || string.IsNullOrEmpty(code)) throw new ApiError(108001);
+            if (u == null || string.IsNullOrEmpty(code)) throw new ApiError(110001);
             return FriendJson(u);
         }
 

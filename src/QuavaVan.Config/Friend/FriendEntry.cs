@@ -108,15 +108,15 @@ public class FriendEntry : ADataEntry<FriendModel>
 				{
 					this.LastPlayTime.text = Localization.Get("Friend_Last_Play_In_3Days");
 				}
-				else if (timeSpan.Hours > 6)
+				else if (timeSpan.TotalHours > 6)
 				{
 					this.LastPlayTime.text = Localization.Get("Friend_Last_Play_In_24Hours");
 				}
-				else if (timeSpan.Hours > 1)
+				else if (timeSpan.TotalHours > 1)
 				{
 					this.LastPlayTime.text = Localization.Get("Friend_Last_Play_In_6Hours");
 				}
-				else if (timeSpan.Minutes > 15)
+				else if (timeSpan.TotalMinutes > 15)
 				{
 					this.LastPlayTime.text = Localization.Get("Friend_Last_Play_In_1Hour");
 				}
