@@ -12,6 +12,7 @@ namespace UnityEngine
         internal bool dontDestroyOnLoad;
         /// <summary>Stands in for missing scene/prefab content: GetComponent of a missing concrete component adds a filled one.</summary>
         internal bool isPlaceholder;
+        internal bool fromSceneTable; // made by SceneManager for a registered scene object (not for a field)
         internal readonly int creationOrder;
         /// <summary>A loaded asset (Resources prefab): outside the world, never active, kept across scenes.</summary>
         internal bool isAsset;

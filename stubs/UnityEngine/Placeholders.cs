@@ -66,13 +66,13 @@ namespace UnityEngine
             if (!IsEngineType(ft))
             {
                 // the scene's object of that type (a derived one for an abstract field), if there is one;
-                // among several, the one named for the field (object "SpecialStageMenu", or type "UserTopDialog" for "TopDialog", "TeamEditMenu" for "TeamEdit"), else one named for no other field,
+                // among several, the one named for the field (a scene object "SpecialStageMenu", or type "UserTopDialog" for "TopDialog", "TeamEditMenu" for "TeamEdit"), else one named for no other field,
                 // for an abstract field the scene's own before those kept from earlier scenes
                 var found = World.FindObjects(ft, false).OrderBy(o => ft.IsAbstract && ((Component)o).transform.root.gameObject.dontDestroyOnLoad).ToList();
                 var others = Fields(comp.GetType()).Where(o => o.Name != fieldName && o.FieldType == ft).Select(o => o.Name).ToList();
                 // a child made for another field of this component is that field's own object, not a shared one
                 found.RemoveAll(o => ((Component)o).transform.parent == owner && others.Contains(((Component)o).gameObject.name));
-                var existing = found.FirstOrDefault(o => o.name == fieldName && ((Component)o).gameObject != comp.gameObject) ?? found.FirstOrDefault(o => o.GetType().Name.EndsWith(fieldName))
+                var existing = found.FirstOrDefault(o => o.name == fieldName && ((Component)o).gameObject.fromSceneTable && ((Component)o).gameObject != comp.gameObject) ?? found.FirstOrDefault(o => o.GetType().Name.EndsWith(fieldName))
                     ?? found.FirstOrDefault(o => o.GetType().Name == fieldName + "Menu")
                     ?? found.FirstOrDefault(o => !others.Any(n => o.GetType().Name.EndsWith(n)))
                     ?? found.FirstOrDefault();

@@ -124,7 +124,7 @@ namespace UnityEngine.SceneManagement
                         if (p == null) { p = new GameObject(path[i]) { isPlaceholder = true }.transform; p.SetParent(parent, false); }
                         parent = p;
                     }
-                    var go = new GameObject(path[path.Length - 1]) { isPlaceholder = true };
+                    var go = new GameObject(path[path.Length - 1]) { isPlaceholder = true, fromSceneTable = true };
                     if (parent != null) go.transform.SetParent(parent, false);
                     var c = World.AddComponent(go, root.Value, false);
                     if (c != null) created.Add(c);
