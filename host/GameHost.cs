@@ -26,7 +26,9 @@ public static class GameHost
             "Canvas/MissionMenu:AchievementMenuController", "Canvas/MenuMenu:HelpMenuController", "Canvas/ShopMenu", "Canvas/GachaMenu", "Canvas/CharacterList:CharacterMenu", "Canvas/FriendMenu", "Canvas/OtherMenu", "Canvas/SupportMenu",
             "Canvas/InfoGemMenu", "Canvas/MigrationMenu", "Canvas/AboutMigrationMenu", "Canvas/PublishMenu", "Canvas/MigrationCodeMenu", "Canvas/UserMigrationMenu", "Canvas/FriendSearchMenu", "Canvas/FriendListMenu",
             // the character tab's list
-            "Canvas/CharacterListMenu" },
+            "Canvas/CharacterListMenu",
+            // J9: the gacha machine plays over the gacha menu, before its result menu opens
+            "Canvas/GachaAnimController:GachaAnimationController" },
         new[] { "BattleScene", "BattleSceneController" },
         new[] { "AdvScene", "AdvSceneController", "Canvas" },
         new[] { "LoadingScene", "LoadingSceneController" },
@@ -41,6 +43,29 @@ public static class GameHost
     // The events the game's animation clips would carry: animator state -> (method, time in s).
     public static readonly Dictionary<string, List<AnimationEventEntry>> AnimationEvents = new Dictionary<string, List<AnimationEventEntry>>
     {
+        // J9 the gacha machine (SpineAnims/Gacha/Gacha): its start sound; each turn of the drop hands out a capsule
+        { "Start_Free", new List<AnimationEventEntry> { new AnimationEventEntry("Play_SE", 0f, 201) } },
+        { "Start_Rare", new List<AnimationEventEntry> { new AnimationEventEntry("Play_SE", 0f, 201) } },
+        { "Start_Event", new List<AnimationEventEntry> { new AnimationEventEntry("Play_SE", 0f, 201) } },
+        { "Gacha_Drop", new List<AnimationEventEntry> { new AnimationEventEntry("podGet", 0.4f), new AnimationEventEntry("Play_SE", 0.4f, 205) } },
+    };
+
+    // The controllers' transitions: a trigger or parameter value -> the state it enters; a state played through -> the next
+    // (itself: a loop); and the states' lengths in seconds (default 1).
+    public static readonly Dictionary<string, string> StateEntries = new Dictionary<string, string>
+    {
+        { "Tapped", "Gacha_Drop" }, { "End", "Gacha_End" }, // J9 gacha machine
+    };
+    public static readonly Dictionary<string, string> StateExits = new Dictionary<string, string>
+    {
+        // J9 gacha machine, character get (SpineAnims/CharacterGet/CharacterGet)
+        { "Start_Free", "Idle_Free" }, { "Start_Rare", "Idle_Rare" }, { "Start_Event", "Idle_Event" }, { "Gacha_Drop", "Gacha_Drop" },
+        { "CharaGet_N", "CharaGet_Idle" }, { "CharaGet_N+", "CharaGet_Idle" }, { "CharaGet_R", "CharaGet_Idle" },
+        { "CharaGet_R+", "CharaGet_Idle" }, { "CharaGet_SR", "CharaGet_Idle" }, { "CharaGet_SR+", "CharaGet_Idle" },
+    };
+    public static readonly Dictionary<string, float> StateLengths = new Dictionary<string, float>
+    {
+        { "Gacha_Drop", 0.5f }, { "Appear", 0.5f }, { "Reveal", 0.5f }, // J9 gacha machine, result capsules
     };
 
     /// <summary>Points the game at its server and registers the scene table.</summary>
@@ -59,17 +84,34 @@ public static class GameHost
         SceneManager.sceneLoaded += FillLists;
         Animator.AnimationEvents.Clear();
         foreach (var e in AnimationEvents) Animator.AnimationEvents[e.Key] = e.Value;
+        Animator.StateEntries.Clear();
+        foreach (var e in StateEntries) Animator.StateEntries[e.Key] = e.Value;
+        Animator.StateExits.Clear();
+        foreach (var e in StateExits) Animator.StateExits[e.Key] = e.Value;
+        Animator.StateLengths.Clear();
+        foreach (var e in StateLengths) Animator.StateLengths[e.Key] = e.Value;
     }
 
     /// <summary>The lists and arrays the scenes' objects and prefabs hold, which the placeholders leave empty:
     /// the menus the portal loads ahead (those with loading to do), a gacha entry's two price buttons.</summary>
     static void FillLists(Scene scene, LoadSceneMode mode)
     {
+        // J9: the menu transitions' curve (prefab AnimationCurveContainer) goes straight from 0 to 1
+        var curves = Resources.Load<GameObject>("AnimationCurveContainer").GetComponent<AnimationCurveContainer>();
+        if (curves.DefaultCurve.length == 0) curves.DefaultCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
         var portal = UnityEngine.Object.FindObjectOfType<PortalController>();
         if (portal == null) return;
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
         var gachaEntry = ((GachaMenu)portal.GachaMenu).GachaEntryPrefab;
         gachaEntry.PriceEntryElements = Enumerable.Range(1, 2).Select(i => new GachaEntry.PriceEntryElement { PriceEntryButton = Child<Button>(gachaEntry, "PriceButton" + i), PriceEntryText = Child<Text>(gachaEntry, "PriceText" + i) }).ToArray();
+        // J9: the entry's banner frame names its own entry; prefabs are assets, not on the screen
+        Child<BannerController>(gachaEntry, "Frame").target = gachaEntry;
+        gachaEntry.gameObject.SetActive(false);
+        var gachaMenu = (GachaMenu)portal.GachaMenu;
+        gachaMenu.GachaPoint.transform.SetParent(gachaMenu.GachaPointObj.transform, false);
+        var capsule = gachaMenu.GachaResultMenu.EntryPrefab;
+        capsule.EntryPrefab.gameObject.SetActive(false);
+        capsule.gameObject.SetActive(false);
     }
 
     static T Child<T>(Component owner, string name) where T : Component
@@ -125,7 +167,7 @@ public static class GameHost
         return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
     }
 
-    /// <summary>One typed line: "tap C.M", "click Name", "show [Name]", "type C.F text" or "frames N".</summary>
+    /// <summary>One typed line: "tap C.M", "click Name", "show [Name]", "type C.F text", "touch" or "frames N".</summary>
     public static void Execute(string line)
     {
         line = line.Trim();
@@ -159,6 +201,11 @@ public static class GameHost
                         Console.WriteLine("[show] " + PathOf(g.transform) + ": " + text.text.Replace("\n", "\\n"));
                 break;
             }
+            case "touch": // J9: a touch anywhere on the screen, for one frame (what Input.GetMouseButtonDown(0) sees)
+                Input.SetMouseButton(0, true);
+                RunFrames(1);
+                Input.SetMouseButton(0, false);
+                break;
             case "type":
             {
                 var target = Split(parts[1]);

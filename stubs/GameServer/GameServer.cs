@@ -30,8 +30,8 @@ namespace GameServer
         public JsonObject State { get; private set; }
         /// <summary>Base URL ending with '/', set by Start().</summary>
         public string Url { get; private set; }
-        /// <summary>Random source for draws, combine success and drops (replace it for fixed results).</summary>
-        public Random Rng { get; set; } = new Random();
+        /// <summary>Random source for draws, combine success and drops (seeded, so a run repeats; replace it for other results).</summary>
+        public Random Rng { get; set; } = new Random(1);
         /// <summary>Added to the clock (e.g. to let stamina recover in a test).</summary>
         public TimeSpan TimeShift { get; set; }
 

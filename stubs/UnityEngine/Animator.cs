@@ -91,6 +91,10 @@ namespace UnityEngine
         /// Setting a parameter that meets a condition plays its state (restarting it once it has played through).</summary>
         public static readonly Dictionary<string, string> StateEntries = new Dictionary<string, string>();
 
+        /// <summary>Host table standing in for the controller's exit-time transitions: a state -> the state it enters once it has
+        /// played through (itself: it loops).</summary>
+        public static readonly Dictionary<string, string> StateExits = new Dictionary<string, string>();
+
         /// <summary>Length in seconds of a state (default 1 s).</summary>
         public static readonly Dictionary<string, float> StateLengths = new Dictionary<string, float>();
 
@@ -222,7 +226,7 @@ namespace UnityEngine
 
         static string NameOf(int hash)
         {
-            foreach (var n in AnimationEvents.Keys.Concat(StateEntries.Values).Concat(StateLengths.Keys))
+            foreach (var n in AnimationEvents.Keys.Concat(StateEntries.Values).Concat(StateLengths.Keys).Concat(StateExits.Keys))
                 if (StringToHash(n) == hash) return n;
             return "#" + hash;
         }
@@ -253,12 +257,15 @@ namespace UnityEngine
         // ---- time and events ----
         void Advance(float dt)
         {
-            foreach (var s in layers.Values.ToList())
+            foreach (var kv in layers.ToList())
             {
+                var s = kv.Value;
                 float before = s.time;
                 s.time += dt * speed;
                 FireEvents(s, before);
                 if (destroyed) return;
+                string next;
+                if (s.time >= Length(s.name) && StateExits.TryGetValue(s.name, out next)) Play(next, kv.Key, 0f);
             }
         }
 
