@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.WWW and WWWForm: a real HTTP request (HttpClient) completing asynchronously; coroutines wait on it (isDone reads a volatile flag).
+// Stand-in for Unity's UnityEngine.WWW and WWWForm: a real HTTP request (HttpClient) completing asynchronously; coroutines wait on it (isDone turns true at a frame's start).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,14 +12,21 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient();
-        static readonly List<Task> inFlight = new List<Task>();
+        static readonly List<KeyValuePair<WWW, Task>> inFlight = new List<KeyValuePair<WWW, Task>>();
+        static Task last = Task.CompletedTask;
 
-        /// <summary>Each frame starts by waiting (bounded) for the requests sent before it, so an answer arrives by the next frame and runs repeat.</summary>
+        /// <summary>Each frame starts by waiting (bounded) for the requests sent before it, and only then are they done:
+        /// an answer arrives at the next frame, never within the frame that sent it, so runs repeat.</summary>
         internal static void AwaitInFlight()
         {
-            Task[] tasks;
-            lock (inFlight) { tasks = inFlight.ToArray(); inFlight.Clear(); }
-            if (tasks.Length > 0) Task.WaitAll(tasks, TimeSpan.FromSeconds(30));
+            KeyValuePair<WWW, Task>[] sent;
+            lock (inFlight) { sent = inFlight.ToArray(); inFlight.Clear(); }
+            if (sent.Length > 0) Task.WaitAll(sent.Select(kv => kv.Value).ToArray(), TimeSpan.FromSeconds(30));
+            foreach (var kv in sent)
+            {
+                if (!kv.Value.IsCompleted) kv.Key.errorValue = "Request timeout";
+                kv.Key.done = true;
+            }
         }
 
         readonly string urlValue;
@@ -58,8 +65,12 @@ namespace UnityEngine
                 request.Content = new ByteArrayContent(postData);
                 request.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
             }
-            var task = Task.Run(() => Send(request));
-            lock (inFlight) inFlight.Add(task);
+            // sent one after the other, in the order the game made them, so the server sees them in the same order each run
+            lock (inFlight)
+            {
+                last = last.ContinueWith(t => Send(request)).Unwrap();
+                inFlight.Add(new KeyValuePair<WWW, Task>(this, last));
+            }
         }
 
         async Task Send(HttpRequestMessage request)
@@ -84,10 +95,6 @@ namespace UnityEngine
             catch (Exception e)
             {
                 errorValue = e.InnerException != null ? e.InnerException.Message : e.Message;
-            }
-            finally
-            {
-                done = true;
             }
         }
 

@@ -1,15 +1,18 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 public abstract class ATweenTransition : ATransition
 {
 	public float Duration = 0.2f;
 	public AnimationCurve Curve;
 
-	private int tweenLock;
+	// the tweens still running; a tween gone with its menu's scene no longer holds the transition
+	private List<UITweener> tweenLock = new List<UITweener>();
 
 	protected virtual void StartTween( UITweener tweener )
 	{
-		tweenLock++;
+		tweenLock.RemoveAll( x => x == null );
+		tweenLock.Add( tweener );
 		tweener.SetOnFinished( OnTweenOver );
 		tweener.duration = Duration;
 		tweener.style = UITweener.Style.Once;
@@ -26,8 +29,8 @@ public abstract class ATweenTransition : ATransition
 	
 	protected virtual void OnTweenOver()
 	{
-		tweenLock--;
-		if ( tweenLock <= 0 )
+		tweenLock.RemoveAll( x => x == null || !x.enabled );
+		if ( tweenLock.Count == 0 )
 			IsAnimationOver = true;
 	}
 }
