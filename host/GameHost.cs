@@ -64,6 +64,7 @@ public static class GameHost
         foreach (var type in DebugMenuPrefab) debugMenu.AddComponent(type);
         SceneManager.sceneLoaded -= FillLists;
         SceneManager.sceneLoaded += FillLists;
+        FillPrefabs();
         Animator.AnimationEvents.Clear();
         foreach (var e in AnimationEvents) Animator.AnimationEvents[e.Key] = e.Value;
     }
@@ -92,6 +93,16 @@ public static class GameHost
         friendSearchMenu.InputField[0].onEndEdit.AddListener(text => friendSearchMenu.EndInputField());
         var gachaEntry = ((GachaMenu)portal.GachaMenu).GachaEntryPrefab;
         gachaEntry.PriceEntryElements = Enumerable.Range(1, 2).Select(i => new GachaEntry.PriceEntryElement { PriceEntryButton = Child<Button>(gachaEntry, "PriceButton" + i), PriceEntryText = Child<Text>(gachaEntry, "PriceText" + i) }).ToArray();
+    }
+
+    /// <summary>What the missing prefabs hold that the code reads as already set.</summary>
+    static void FillPrefabs()
+    {
+        // J18: the menus' transition curve (AnimationCurveContainer); a blank curve leaves a fading menu see-through
+        Resources.Load<GameObject>("AnimationCurveContainer").GetComponent<AnimationCurveContainer>().DefaultCurve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
+        // J17: the Adventure prefab's five character slots start empty
+        var adventure = Resources.Load<GameObject>("Adventure/Adventure");
+        for (int i = 1; i <= 5; i++) Child<RawImage>(adventure.transform, "Pos" + i).gameObject.SetActive(false);
     }
 
     static T Child<T>(Component owner, string name) where T : Component

@@ -42,6 +42,7 @@ namespace GameServer
                 foreach (var area in AllAreas().Select(a => a.Item1))
                     foreach (var adv in Arr(area, "adv").OfType<JsonObject>().Where(a => I(a, "id") == id))
                         adv["already_read"] = true;
+                ProgressMissions(3, id);
                 return new JsonObject { ["id"] = id, ["result"] = I(r, "result", 1) };
             };
             apis["quest/end"] = QuestEnd;

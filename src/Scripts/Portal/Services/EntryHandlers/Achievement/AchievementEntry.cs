@@ -108,13 +108,13 @@ public class AchievementEntry : ADataEntry<MissionModel>
         Title.text = entryData.name;
 
         if (!string.IsNullOrEmpty (entryData.opened_at) &&
-            !string.IsNullOrEmpty (entryData.opened_at))
+            !string.IsNullOrEmpty (entryData.closed_at))
         {
             DateTime From = new DateTime ();
             DateTime.TryParse (entryData.opened_at, out From);
 
             DateTime Thru = new DateTime ();
-            DateTime.TryParse (entryData.opened_at, out Thru);
+            DateTime.TryParse (entryData.closed_at, out Thru);
 
             var displayDate = string.Format ("{0}/{1}~{2}/{3}",
                                             From.Month, From.Day,
