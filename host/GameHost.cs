@@ -25,6 +25,8 @@ public static class GameHost
             "Canvas/ChapterMenu:QuestAreaMenu", "Canvas/QuestStageMenu", "Canvas/SpecialStageMenu:QuestStageMenu", "Canvas/QuestScenariaMenu:QuestScenarioMenu", "Canvas/PresentMenu:PresentPageController",
             "Canvas/MissionMenu:AchievementMenuController", "Canvas/MenuMenu:HelpMenuController", "Canvas/ShopMenu", "Canvas/GachaMenu", "Canvas/CharacterList:CharacterMenu", "Canvas/FriendMenu", "Canvas/OtherMenu", "Canvas/SupportMenu",
             "Canvas/InfoGemMenu", "Canvas/MigrationMenu", "Canvas/AboutMigrationMenu", "Canvas/PublishMenu", "Canvas/MigrationCodeMenu", "Canvas/UserMigrationMenu", "Canvas/FriendSearchMenu", "Canvas/FriendListMenu",
+            // J17/J19: the story starter the scenario menu and the mission window share
+            "QuestADVStartProcess",
             // the character tab's list
             "Canvas/CharacterListMenu",
             // J15 friends: the menus the friend menus open
