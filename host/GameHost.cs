@@ -100,8 +100,6 @@ public static class GameHost
     /// <summary>What the missing prefabs hold that the code reads as already set.</summary>
     static void FillPrefabs()
     {
-        // J18: the menus' transition curve (AnimationCurveContainer); a blank curve leaves a fading menu see-through
-        Resources.Load<GameObject>("AnimationCurveContainer").GetComponent<AnimationCurveContainer>().DefaultCurve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
         // J17: the Adventure prefab's five character slots start empty
         var adventure = Resources.Load<GameObject>("Adventure/Adventure");
         for (int i = 1; i <= 5; i++) Child<RawImage>(adventure.transform, "Pos" + i).gameObject.SetActive(false);
