@@ -25,6 +25,8 @@ public static class GameHost
             "Canvas/ChapterMenu:QuestAreaMenu", "Canvas/QuestStageMenu", "Canvas/SpecialStageMenu:QuestStageMenu", "Canvas/QuestScenariaMenu:QuestScenarioMenu", "Canvas/PresentMenu:PresentPageController",
             "Canvas/MissionMenu:AchievementMenuController", "Canvas/MenuMenu:HelpMenuController", "Canvas/ShopMenu", "Canvas/GachaMenu", "Canvas/CharacterList:CharacterMenu", "Canvas/FriendMenu", "Canvas/OtherMenu", "Canvas/SupportMenu",
             "Canvas/InfoGemMenu", "Canvas/MigrationMenu", "Canvas/AboutMigrationMenu", "Canvas/PublishMenu", "Canvas/MigrationCodeMenu", "Canvas/UserMigrationMenu", "Canvas/FriendSearchMenu", "Canvas/FriendListMenu",
+            // J17/J19: the story starter the scenario menu and the mission window share
+            "QuestADVStartProcess",
             // the character tab's list
             "Canvas/CharacterListMenu",
             // J15 friends: the menus the friend menus open
@@ -89,6 +91,7 @@ public static class GameHost
         foreach (var type in DebugMenuPrefab) debugMenu.AddComponent(type);
         SceneManager.sceneLoaded -= FillLists;
         SceneManager.sceneLoaded += FillLists;
+        FillPrefabs();
         Animator.AnimationEvents.Clear();
         foreach (var e in AnimationEvents) Animator.AnimationEvents[e.Key] = e.Value;
         Animator.StateEntries.Clear();
@@ -131,6 +134,14 @@ public static class GameHost
         var capsule = gachaMenu.GachaResultMenu.EntryPrefab;
         capsule.EntryPrefab.gameObject.SetActive(false);
         capsule.gameObject.SetActive(false);
+    }
+
+    /// <summary>What the missing prefabs hold that the code reads as already set.</summary>
+    static void FillPrefabs()
+    {
+        // J17: the Adventure prefab's five character slots start empty
+        var adventure = Resources.Load<GameObject>("Adventure/Adventure");
+        for (int i = 1; i <= 5; i++) Child<RawImage>(adventure.transform, "Pos" + i).gameObject.SetActive(false);
     }
 
     static T Child<T>(Component owner, string name) where T : Component
