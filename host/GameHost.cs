@@ -26,7 +26,9 @@ public static class GameHost
             "Canvas/MissionMenu:AchievementMenuController", "Canvas/MenuMenu:HelpMenuController", "Canvas/ShopMenu", "Canvas/GachaMenu", "Canvas/CharacterList:CharacterMenu", "Canvas/FriendMenu", "Canvas/OtherMenu", "Canvas/SupportMenu",
             "Canvas/InfoGemMenu", "Canvas/MigrationMenu", "Canvas/AboutMigrationMenu", "Canvas/PublishMenu", "Canvas/MigrationCodeMenu", "Canvas/UserMigrationMenu", "Canvas/FriendSearchMenu", "Canvas/FriendListMenu",
             // the character tab's list
-            "Canvas/CharacterListMenu" },
+            "Canvas/CharacterListMenu",
+            // J10-J13 characters: the sale list, the sort menu the character lists open
+            "Canvas/CharacterSellMenu", "Canvas/SortMenu" },
         new[] { "BattleScene", "BattleSceneController" },
         new[] { "AdvScene", "AdvSceneController", "Canvas" },
         new[] { "LoadingScene", "LoadingSceneController" },
@@ -55,6 +57,8 @@ public static class GameHost
             SceneManager.Register(scene[0], scene.Skip(1).Concat(BaseContainer)
                 .Select(path => new KeyValuePair<string, Type>(path.Split(':')[0], FindType(path.Substring(path.LastIndexOfAny(new[] { '/', ':' }) + 1))))
                 .Where(e => e.Value != null).ToArray());
+        // the menus' transition curve (the AnimationCurveContainer prefab's DefaultCurve): from 0 to 1
+        Resources.Load<GameObject>("AnimationCurveContainer").GetComponent<AnimationCurveContainer>().DefaultCurve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
         SceneManager.sceneLoaded -= FillLists;
         SceneManager.sceneLoaded += FillLists;
         Animator.AnimationEvents.Clear();
@@ -70,6 +74,30 @@ public static class GameHost
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
         var gachaEntry = ((GachaMenu)portal.GachaMenu).GachaEntryPrefab;
         gachaEntry.PriceEntryElements = Enumerable.Range(1, 2).Select(i => new GachaEntry.PriceEntryElement { PriceEntryButton = Child<Button>(gachaEntry, "PriceButton" + i), PriceEntryText = Child<Text>(gachaEntry, "PriceText" + i) }).ToArray();
+        // J10-J13: the sort menu's buttons (one a style, named "Sort_<style>", a press picks it), the material slots of strengthen and evolution
+        var characterMenu = (CharacterMenu)portal.CharacterList;
+        var sortMenu = ((CharacterListMenu)characterMenu.CharacterList).SortMenu;
+        sortMenu.SortButtons = Enum.GetValues(typeof(SortComparer.SortStyles)).Cast<SortComparer.SortStyles>().Where(s => s != SortComparer.SortStyles.None).Select(style =>
+        {
+            var sortButton = Child<SortButton>(sortMenu, "Sort_" + style);
+            sortButton.SortStyle = style;
+            sortButton.Callback.AddListener(sortMenu.ToggleSort);
+            Child<Text>(sortButton, "Text");
+            sortButton.gameObject.AddComponent<Button>().onClick.AddListener(() => sortButton.OnValueChanged(true));
+            return sortButton;
+        }).ToArray();
+        characterMenu.CharacterStrengthen.MaterialEntries.AddRange(Enumerable.Range(1, 5).Select(i => MaterialSlot(characterMenu.CharacterStrengthen, i)));
+        characterMenu.CharacterEvolution.MaterialEntries.AddRange(Enumerable.Range(1, 5).Select(i => MaterialSlot(characterMenu.CharacterEvolution, i)));
+        // the strengthen and evolution screens are saved inactive: they show when the menu manager opens them
+        characterMenu.CharacterStrengthen.gameObject.SetActive(false);
+        characterMenu.CharacterEvolution.gameObject.SetActive(false);
+    }
+
+    static CharacterEntry MaterialSlot(Component owner, int index)
+    {
+        var entry = Child<CharacterEntry>(owner, "MaterialEntry" + index);
+        entry.gameObject.AddComponent<Image>();
+        return entry;
     }
 
     static T Child<T>(Component owner, string name) where T : Component
