@@ -88,7 +88,8 @@ public static class GameHost
         }).ToArray();
         characterMenu.CharacterStrengthen.MaterialEntries.AddRange(Enumerable.Range(1, 5).Select(i => MaterialSlot(characterMenu.CharacterStrengthen, i)));
         characterMenu.CharacterEvolution.MaterialEntries.AddRange(Enumerable.Range(1, 5).Select(i => MaterialSlot(characterMenu.CharacterEvolution, i)));
-        // the strengthen and evolution screens are saved inactive: they show when the menu manager opens them
+        // the strengthen and evolution screens are saved inactive: they show when the menu manager opens them; the get animation they name sits beside them
+        characterMenu.CharacterEvolution.CharaGetAnimController.transform.SetParent(characterMenu.transform, false);
         characterMenu.CharacterStrengthen.gameObject.SetActive(false);
         characterMenu.CharacterEvolution.gameObject.SetActive(false);
     }

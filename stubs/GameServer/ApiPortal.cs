@@ -94,7 +94,8 @@ namespace GameServer
             return list;
         }
 
-        /// <summary>Feeds materials to a base: exp (x1, x1.5, x2 on success 1-3), skill level +1 per material of the same character, costs level * count * combine_coin_cost_base coins. simulate computes without applying.</summary>
+        /// <summary>Feeds materials to a base: each material's material_exp * its level (x1.5 of the base's element, as the game's estimate), all x1, x1.5, x2 on success 1-3;
+        /// skill level +1 per material of the same character, costs level * count * combine_coin_cost_base coins (104002 when short). simulate computes without applying.</summary>
         private JsonNode Combine(JsonObject r)
         {
             var baseChar = OwnedChar(r);
@@ -110,7 +111,8 @@ namespace GameServer
                 success = roll < 0.05 ? 3 : roll < 0.2 ? 2 : 1;
             }
             double factor = success == 3 ? 2.0 : success == 2 ? 1.5 : 1.0;
-            long gained = (long)(mats.Sum(m => I(CharJson(m), "material_exp")) * factor);
+            long element = I(CharDef(S(baseChar, "character_id")), "element", 1);
+            long gained = (long)(mats.Sum(m => I(CharDef(S(m, "character_id")), "material_exp", 50) * I(m, "level", 1) * (I(CharDef(S(m, "character_id")), "element", 1) == element ? 1.5 : 1.0)) * factor);
             var result = (JsonObject)baseChar.DeepClone();
             long maxLevel = I(CharDef(S(baseChar, "character_id")), "max_level", 20);
             long exp = Math.Min(I(baseChar, "exp", CharMinExp(level)) + gained, CharMinExp(maxLevel));
@@ -127,7 +129,6 @@ namespace GameServer
                 foreach (var kv in result.ToList()) baseChar[kv.Key] = kv.Value?.DeepClone();
                 RemoveChars(mats.Select(m => I(m, "id")));
             }
-            else if (ItemCount(Coin) < coin) throw new ApiError(104002);
             return new JsonObject
             {
                 ["simulate"] = simulate,

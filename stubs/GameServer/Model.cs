@@ -201,7 +201,7 @@ namespace GameServer
                 ["max_luck"] = I(d, "max_luck", 5),
                 ["cost"] = I(d, "cost", 3),
                 ["price"] = I(d, "price", 100) + 10 * (level - 1),
-                ["material_exp"] = I(d, "material_exp", 50) * level,
+                ["material_exp"] = I(d, "material_exp", 50),
                 ["ai"] = I(d, "ai", 1),
                 ["element_id"] = element,
                 ["element_name"] = ElementNames[Math.Clamp((int)element, 0, 5)],

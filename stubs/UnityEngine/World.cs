@@ -259,8 +259,10 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (var root in objects.Where(g => !g.destroyed && g.transform.parentInternal == null).ToList())
-                DestroyNow(root);
+            // what an OnDisable/OnDestroy makes while the world goes (a singleton asked for again) goes too
+            for (int pass = 0; pass < 5 && objects.Any(g => !g.destroyed && g.transform.parentInternal == null); pass++)
+                foreach (var root in objects.Where(g => !g.destroyed && g.transform.parentInternal == null).ToList())
+                    DestroyNow(root);
             objects.Clear();
             behaviours.Clear();
             pendingStarts.Clear();
