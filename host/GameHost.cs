@@ -32,7 +32,9 @@ public static class GameHost
             // J15 friends: the menus the friend menus open
             "Canvas/FriendRequestListMenu", "Canvas/FriendDetailMenu",
             // J9: the gacha machine plays over the gacha menu, before its result menu opens
-            "Canvas/GachaAnimController:GachaAnimationController" },
+            "Canvas/GachaAnimController:GachaAnimationController",
+            // J10-J13 characters: the sale list, the sort menu the character lists open
+            "Canvas/CharacterSellMenu", "Canvas/SortMenu" },
         new[] { "BattleScene", "BattleSceneController" },
         new[] { "AdvScene", "AdvSceneController", "Canvas" },
         new[] { "LoadingScene", "LoadingSceneController" },
@@ -134,6 +136,31 @@ public static class GameHost
         var capsule = gachaMenu.GachaResultMenu.EntryPrefab;
         capsule.EntryPrefab.gameObject.SetActive(false);
         capsule.gameObject.SetActive(false);
+        // J10-J13: the sort menu's buttons (one a style, named "Sort_<style>", a press picks it), the material slots of strengthen and evolution
+        var characterMenu = (CharacterMenu)portal.CharacterList;
+        var sortMenu = ((CharacterListMenu)characterMenu.CharacterList).SortMenu;
+        sortMenu.SortButtons = Enum.GetValues(typeof(SortComparer.SortStyles)).Cast<SortComparer.SortStyles>().Where(s => s != SortComparer.SortStyles.None).Select(style =>
+        {
+            var sortButton = Child<SortButton>(sortMenu, "Sort_" + style);
+            sortButton.SortStyle = style;
+            sortButton.Callback.AddListener(sortMenu.ToggleSort);
+            Child<Text>(sortButton, "Text");
+            sortButton.gameObject.AddComponent<Button>().onClick.AddListener(() => sortButton.OnValueChanged(true));
+            return sortButton;
+        }).ToArray();
+        characterMenu.CharacterStrengthen.MaterialEntries.AddRange(Enumerable.Range(1, 5).Select(i => MaterialSlot(characterMenu.CharacterStrengthen, i)));
+        characterMenu.CharacterEvolution.MaterialEntries.AddRange(Enumerable.Range(1, 5).Select(i => MaterialSlot(characterMenu.CharacterEvolution, i)));
+        // the strengthen and evolution screens are saved inactive: they show when the menu manager opens them; the get animation they name sits beside them
+        characterMenu.CharacterEvolution.CharaGetAnimController.transform.SetParent(characterMenu.transform, false);
+        characterMenu.CharacterStrengthen.gameObject.SetActive(false);
+        characterMenu.CharacterEvolution.gameObject.SetActive(false);
+    }
+
+    static CharacterEntry MaterialSlot(Component owner, int index)
+    {
+        var entry = Child<CharacterEntry>(owner, "MaterialEntry" + index);
+        entry.gameObject.AddComponent<Image>();
+        return entry;
     }
 
     /// <summary>What the missing prefabs hold that the code reads as already set.</summary>
