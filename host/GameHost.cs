@@ -25,6 +25,8 @@ public static class GameHost
             "Canvas/ChapterMenu:QuestAreaMenu", "Canvas/QuestStageMenu", "Canvas/SpecialStageMenu:QuestStageMenu", "Canvas/QuestScenariaMenu:QuestScenarioMenu", "Canvas/PresentMenu:PresentPageController",
             "Canvas/MissionMenu:AchievementMenuController", "Canvas/MenuMenu:HelpMenuController", "Canvas/ShopMenu", "Canvas/GachaMenu", "Canvas/CharacterList:CharacterMenu", "Canvas/FriendMenu", "Canvas/OtherMenu", "Canvas/SupportMenu",
             "Canvas/InfoGemMenu", "Canvas/MigrationMenu", "Canvas/AboutMigrationMenu", "Canvas/PublishMenu", "Canvas/MigrationCodeMenu", "Canvas/UserMigrationMenu", "Canvas/FriendSearchMenu", "Canvas/FriendListMenu",
+            // J14/J16: the portal's quest categories, the team, guest and colosseum menus, the quest start and the unfinished battle check
+            "Canvas/PortalMenu/QuestCategoryController", "Canvas/TeamEditMenu", "Canvas/QuestGuestMenu", "Canvas/ColosseumMenu", "Canvas/QuestStarterProcess:QuestStartProcess", "Canvas/UnfinishedBattleCheckController",
             // the character tab's list
             "Canvas/CharacterListMenu" },
         new[] { "BattleScene", "BattleSceneController" },
@@ -70,6 +72,11 @@ public static class GameHost
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
         var gachaEntry = ((GachaMenu)portal.GachaMenu).GachaEntryPrefab;
         gachaEntry.PriceEntryElements = Enumerable.Range(1, 2).Select(i => new GachaEntry.PriceEntryElement { PriceEntryButton = Child<Button>(gachaEntry, "PriceButton" + i), PriceEntryText = Child<Text>(gachaEntry, "PriceText" + i) }).ToArray();
+        // J14: the portal's character frames, one per element (Fire..Dark), as team member entries read them
+        for (int i = portal.CharacterFrame.Count; i < 5; i++) { portal.CharacterFrame.Add(Resources.Load<Sprite>("CharacterFrame" + i)); portal.CharacterFrameBG.Add(Resources.Load<Sprite>("CharacterFrameBG" + i)); }
+        // J14: the team menu's formation, a 3x3 grid of slots (formation indexes 1-9)
+        var formation = ((QuestStageMenu)portal.QuestStageMenu).TeamEditMenu.FormationController;
+        formation.FormationSlots = Enumerable.Range(1, 9).Select(i => Child<Transform>(formation, "Slot" + i)).ToArray();
     }
 
     static T Child<T>(Component owner, string name) where T : Component

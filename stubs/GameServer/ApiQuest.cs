@@ -45,6 +45,18 @@ namespace GameServer
                 return new JsonObject { ["id"] = id, ["result"] = I(r, "result", 1) };
             };
             apis["quest/end"] = QuestEnd;
+            apis["deck/set"] = DeckSet;
+        }
+
+        /// <summary>The deck takes the characters given (0 an empty slot) and is answered; an unknown deck, a character the player doesn't own, one twice or more than character_count_in_deck is refused.</summary>
+        private JsonNode DeckSet(JsonObject r)
+        {
+            var deck = Arr(State, "decks").OfType<JsonObject>().FirstOrDefault(d => I(d, "id") == I(r, "id"));
+            var ids = Longs(r["character"]);
+            var members = ids.Where(id => id != 0).ToList();
+            if (deck == null || ids.Count > ConfigInt("character_count_in_deck", 4) || members.Any(id => FindChar(id) == null) || members.Distinct().Count() != members.Count) throw new ApiError(999);
+            deck["character"] = ToArray(ids.Select(id => (JsonNode)id));
+            return deck.DeepClone();
         }
 
         private JsonObject NormalQuest { get { return Obj(Obj(State, "quest"), "normal"); } }
@@ -157,7 +169,7 @@ namespace GameServer
             return new JsonObject { ["object_id"] = S(d, "object_id"), ["num"] = I(d, "num", 1), ["effect"] = new JsonArray(), ["rarity_id"] = I(d, "rarity_id", rarity) };
         }
 
-        /// <summary>Starts a battle on an open stage: charges its stamina (campaign 1 scales it), 105001 when short; the battle comes from the stage's sets and waves, drops rolled now.</summary>
+        /// <summary>Starts a battle on an open stage: charges its stamina (campaign 1 scales it until its end_at), 105001 when short; the battle comes from the stage's sets and waves, drops rolled now.</summary>
         private JsonNode QuestStart(JsonObject r)
         {
             var s = FindStage(I(r, "stage_id"));
@@ -168,7 +180,7 @@ namespace GameServer
             var helper = HelperUser(I(r, "helper"));
             long cost = I(s.Stage, "action_cost", 5);
             var campaign = s.Stage["campaign"] ?? s.Area["campaign"];
-            if (campaign != null && I(campaign, "conf_type") == 1) cost = (long)Math.Round(cost * I(campaign, "value", 100) / 100.0 + 0.0001, MidpointRounding.AwayFromZero);
+            if (campaign != null && I(campaign, "conf_type") == 1 && DateTime.Parse(S(campaign, "end_at", "2000-01-01")) > Now) cost = (long)Math.Round(cost * I(campaign, "value", 100) / 100.0 + 0.0001, MidpointRounding.AwayFromZero);
             RecoverStamina();
             if (I(User, "action_point") < cost) throw new ApiError(105001);
             bool wasFull = I(User, "action_point") >= I(User, "max_action_point", 20);

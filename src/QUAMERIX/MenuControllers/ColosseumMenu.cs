@@ -8,7 +8,7 @@ using System.Text;
 /// Colosseum (PvP) menu: shows the opponents the server gave for the chosen colosseum stage (quest/pvp_info, kept in the PvpContainer).
 /// Its challenge button goes on to the guest and team selection (OnTapped_Challenge, listened to by the QuestStageMenu).
 /// </summary>
-public class ColosseumMenu : AMenu
+public class ColosseumMenu : MenuEntry
 {
 	public Text StageNameText;
 	public Text OpponentsText;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -6,9 +7,9 @@ using UnityEngine.UI;
 /// <summary>
 /// Team edit menu: shows one of the user's decks (previous/next), its members (TeamMemberEntry) and formation
 /// (TeamFormationController), the guest chosen before, lets the player change a member from the character list,
-/// and hands the deck index to whoever listens to OnTapped_Confirm.
+/// saves the changed deck on the server (deck/set) and hands the deck index to whoever listens to OnTapped_Confirm.
 /// </summary>
-public class TeamEditMenu : AMenu
+public class TeamEditMenu : MenuEntry
 {
     /// <summary> The deck on screen: its index in the user's decks and one member entry per deck slot. </summary>
     public class DeckPage
@@ -38,6 +39,7 @@ public class TeamEditMenu : AMenu
     private Models.FriendModel Guest;
     private Models.PlayerCharacterModel FormationLeader;
     private int EditedSlot = -1;
+    private bool IsWaitingForAPI;
 
     private readonly DeckPage currentDeck = new DeckPage();
     public DeckPage CurrentDeck { get { return currentDeck; } }
@@ -50,6 +52,10 @@ public class TeamEditMenu : AMenu
     //-----------------------------------------------------------------------
     void OnDestroy()
     {
+        if (IsWaitingForAPI && NetApiManager.HasInstance())
+        {
+            MonoSingleton<NetApiManager>.GetInstance.ApiResultEvent -= OnApiResult;
+        }
         OnSave_Deck = null;
         OnTapped_Confirm = null;
         Guest = null;
@@ -227,32 +233,51 @@ public class TeamEditMenu : AMenu
         SimpleSingleton<MenuManager>.GetInstance.CloseCurrentMenu(TransitionContainer.Transitions.Alpha);
     }
 
-    /// <summary> Puts the character (0: none) in the slot of the current deck and saves the deck. </summary>
+    /// <summary> Sends the current deck with the character (0: none) in the slot to the server; its answer replaces the deck. </summary>
     private void SetMember(int slot, int characterID)
     {
         PlayerDeckModel deck = CurrentDeck.Model;
-        if (deck == null || slot < 0)
+        if (deck == null || slot < 0 || IsWaitingForAPI)
         {
             return;
         }
-        while (deck.character.Count <= slot)
+        ArrayList characters = new ArrayList();
+        for (int i = 0; i < Math.Max(deck.character.Count, slot + 1); i++)
         {
-            deck.character.Add(0);
+            characters.Add(i == slot ? characterID : (i < deck.character.Count ? deck.character[i] : 0));
         }
-        deck.character[slot] = characterID;
         EditedSlot = -1;
 
-        SaveDeck();
-        Refresh();
+        Hashtable data = new Hashtable();
+        data.Add("id", deck.id);
+        data.Add("character", characters);
+        IsWaitingForAPI = true;
+        DialogManager.OpenDialog_Loading();
+        MonoSingleton<NetApiManager>.GetInstance.ApiResultEvent += OnApiResult;
+        MonoSingleton<NetApiManager>.GetInstance.StartApi("deck/set", data, true);
     }
 
-    /// <summary> The deck is kept in UserDataModel (the server has no deck API to send it to). </summary>
-    private void SaveDeck()
+    /// <summary> deck/set answers the saved deck: it replaces the user's deck, then OnSave_Deck is raised. </summary>
+    private void OnApiResult(string url, int result, object data, Hashtable table)
     {
+        if (url != "deck/set")
+        {
+            return;
+        }
+        MonoSingleton<NetApiManager>.GetInstance.ApiResultEvent -= OnApiResult;
+        IsWaitingForAPI = false;
+        DialogManager.CloseDialog_Loading();
+        if (result != 0)
+        {
+            GenericApiErrorHelper.CheckError(result);
+            return;
+        }
+        MonoSingleton<UserDataModel>.GetInstance.userDecks.ReplaceDeckData((Hashtable)data);
         if (OnSave_Deck != null)
         {
             OnSave_Deck();
         }
+        Refresh();
     }
 
     private void OnTap_FormationButton(TeamMemberEntry entry)

@@ -59,7 +59,7 @@ public class QuestAreaEntry : ADataEntry<Models.QuestAreaModel>
                 TypeVisual.GetComponent<Image>().sprite = PortalController.QuestTypeDifficult;
                 TypeVisual.SetActive(true);
                 Plate.sprite = PortalController.AreaPlateDifficult;
-                PlateBG.sprite = PortalController.AreaPlateExpertBG;
+                PlateBG.sprite = PortalController.AreaPlateDifficultBG;
                 PlateBG.gameObject.SetActive(true);
                 break;
             case QuestStageModel.DifficultyTypes.Expert:
