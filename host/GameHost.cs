@@ -72,6 +72,9 @@ public static class GameHost
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
         var gachaEntry = ((GachaMenu)portal.GachaMenu).GachaEntryPrefab;
         gachaEntry.PriceEntryElements = Enumerable.Range(1, 2).Select(i => new GachaEntry.PriceEntryElement { PriceEntryButton = Child<Button>(gachaEntry, "PriceButton" + i), PriceEntryText = Child<Text>(gachaEntry, "PriceText" + i) }).ToArray();
+        // the menu transitions' curve (prefab AnimationCurveContainer): from 0 to 1 over the transition, or menus fade in to nothing
+        var curve = MenuManager.CurveContainer.DefaultCurve;
+        if (curve.length == 0) { curve.AddKey(new Keyframe(0f, 0f, 1f, 1f)); curve.AddKey(new Keyframe(1f, 1f, 1f, 1f)); }
         // J14: the portal's character frames, one per element (Fire..Dark), as team member entries read them
         for (int i = portal.CharacterFrame.Count; i < 5; i++) { portal.CharacterFrame.Add(Resources.Load<Sprite>("CharacterFrame" + i)); portal.CharacterFrameBG.Add(Resources.Load<Sprite>("CharacterFrameBG" + i)); }
         // J14: the team menu's formation, a 3x3 grid of slots (formation indexes 1-9)
