@@ -129,7 +129,7 @@ public class QuestTests : GameTest
     public void J16_CampaignsEndAtTheirTime_UnfinishedBattleReopensTheStage()
     {
         Server.State["quest"]["normal"]["area"][1]["campaign"] = new JsonObject { ["conf_type"] = 1, ["value"] = 50, ["end_at"] = GameServer.GameServer.Fmt(Server.Now.AddMinutes(-1)) };
-        var portal = ReachPortal();
+        ReachPortal();
         Category("Coin Festival").OnTap();
         var stages = Current<QuestStageMenu>();
         Assert.True(((QuestStageEntry)stages.Entries[0]).Campaign.gameObject.activeSelf);
