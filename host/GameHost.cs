@@ -27,6 +27,8 @@ public static class GameHost
             "Canvas/InfoGemMenu", "Canvas/MigrationMenu", "Canvas/AboutMigrationMenu", "Canvas/PublishMenu", "Canvas/MigrationCodeMenu", "Canvas/UserMigrationMenu", "Canvas/FriendSearchMenu", "Canvas/FriendListMenu",
             // J17/J19: the story starter the scenario menu and the mission window share
             "QuestADVStartProcess",
+            // J14/J16: the portal's quest categories, the team, guest and colosseum menus, the quest start and the unfinished battle check
+            "Canvas/PortalMenu/QuestCategoryController", "Canvas/TeamEditMenu", "Canvas/QuestGuestMenu", "Canvas/ColosseumMenu", "Canvas/QuestStarterProcess:QuestStartProcess", "Canvas/UnfinishedBattleCheckController",
             // the character tab's list
             "Canvas/CharacterListMenu",
             // J15 friends: the menus the friend menus open
@@ -128,14 +130,10 @@ public static class GameHost
         friendSearchMenu.InputField[0].onEndEdit.AddListener(text => friendSearchMenu.EndInputField());
         var gachaEntry = ((GachaMenu)portal.GachaMenu).GachaEntryPrefab;
         gachaEntry.PriceEntryElements = Enumerable.Range(1, 2).Select(i => new GachaEntry.PriceEntryElement { PriceEntryButton = Child<Button>(gachaEntry, "PriceButton" + i), PriceEntryText = Child<Text>(gachaEntry, "PriceText" + i) }).ToArray();
-        // J9: the entry's banner frame names its own entry; prefabs are assets, not on the screen
+        // J9: the entry's banner frame names its own entry
         Child<BannerController>(gachaEntry, "Frame").target = gachaEntry;
-        gachaEntry.gameObject.SetActive(false);
         var gachaMenu = (GachaMenu)portal.GachaMenu;
         gachaMenu.GachaPoint.transform.SetParent(gachaMenu.GachaPointObj.transform, false);
-        var capsule = gachaMenu.GachaResultMenu.EntryPrefab;
-        capsule.EntryPrefab.gameObject.SetActive(false);
-        capsule.gameObject.SetActive(false);
         // J10-J13: the sort menu's buttons (one a style, named "Sort_<style>", a press picks it), the material slots of strengthen and evolution
         var characterMenu = (CharacterMenu)portal.CharacterList;
         var sortMenu = ((CharacterListMenu)characterMenu.CharacterList).SortMenu;
@@ -154,6 +152,11 @@ public static class GameHost
         characterMenu.CharacterEvolution.CharaGetAnimController.transform.SetParent(characterMenu.transform, false);
         characterMenu.CharacterStrengthen.gameObject.SetActive(false);
         characterMenu.CharacterEvolution.gameObject.SetActive(false);
+        // J14: the portal's character frames, one per element (Fire..Dark), as team member entries read them
+        for (int i = portal.CharacterFrame.Count; i < 5; i++) { portal.CharacterFrame.Add(Resources.Load<Sprite>("CharacterFrame" + i)); portal.CharacterFrameBG.Add(Resources.Load<Sprite>("CharacterFrameBG" + i)); }
+        // J14: the team menu's formation, a 3x3 grid of slots (formation indexes 1-9)
+        var formation = ((QuestStageMenu)portal.QuestStageMenu).TeamEditMenu.FormationController;
+        formation.FormationSlots = Enumerable.Range(1, 9).Select(i => Child<Transform>(formation, "Slot" + i)).ToArray();
     }
 
     static CharacterEntry MaterialSlot(Component owner, int index)

@@ -1,4 +1,5 @@
 // Stand-in for missing scene/prefab content (DESIGN.md rules 1-2): fills a new component's null Object fields as the scene or prefab would have.
+// A field named "...Prefab" gets a prefab placeholder asset (outside the scene, as Resources.Load gives), which the code instantiates.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,6 +62,9 @@ namespace UnityEngine
 
         static Object Make(Type ft, string fieldName, Transform owner, Component comp)
         {
+            // a prefab the code instantiates is an asset, outside the scene
+            if (fieldName.EndsWith("Prefab") && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.ContainsGenericParameters))
+                return Resources.CreateBlank(ft, fieldName);
             if (ft == typeof(GameObject)) return Child(fieldName, owner);
             if (!typeof(Component).IsAssignableFrom(ft) || ft.ContainsGenericParameters) return null;
             if (!IsEngineType(ft))
