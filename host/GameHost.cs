@@ -16,7 +16,9 @@ public static class GameHost
     public static readonly string[][] Scenes =
     {
         new[] { "OpeningScene", "OpeningSceneController" },
-        new[] { "TopScene", "TopSceneController", "TopSupportMenu" },
+        new[] { "TopScene", "TopSceneController", "TopSupportMenu",
+            // J22: the support menu's migration menu (apply a code on a fresh install)
+            "TopMigrationMenu:UserMigrationMenu" },
         new[] { "LoadApiScene", "LoadApiSceneController", "ApiDataController", "UserDialogManager", "UserTopDialog", "UserNewDialog", "UserMigrateDialog", "UserAgreementDialog" },
         new[] { "AssetBundleDownloadScene", "AssetBundleDownloadSceneController" },
         new[] { "TutorialScene", "TutorialSceneController" },
@@ -65,6 +67,9 @@ public static class GameHost
     /// the menus the portal loads ahead (those with loading to do), a gacha entry's two price buttons.</summary>
     static void FillLists(Scene scene, LoadSceneMode mode)
     {
+        // J22: the menus' fade curve (prefab AnimationCurveContainer), 0 to 1, without which an Alpha transition ends unseen
+        if (scene.name == "MainScene" || scene.name == "TopScene")
+            MenuManager.CurveContainer.DefaultCurve.keys = AnimationCurve.Linear(0f, 0f, 1f, 1f).keys;
         var portal = UnityEngine.Object.FindObjectOfType<PortalController>();
         if (portal == null) return;
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
@@ -165,6 +170,8 @@ public static class GameHost
                 var component = Find(target[0]);
                 var field = component.GetType().GetField(target[1], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
                 var input = field == null ? null : field.GetValue(component) as InputField;
+                var shown = field == null ? null : field.GetValue(component) as Text; // the Text an input field shows (J22)
+                if (shown != null) { shown.text = parts.Length > 2 ? parts[2] : ""; break; }
                 if (input == null) throw new ArgumentException("no InputField " + parts[1]);
                 input.text = parts.Length > 2 ? parts[2] : "";
                 input.onEndEdit.Invoke(input.text);

@@ -192,7 +192,7 @@ yield return 0;
 	{
 		if (data.ContainsKey("after"))
 		{
-			int actionPoint = (int)data["after"];
+			int actionPoint = (int)(long)data["after"];
 			UserDataModel.GetInstance.UserInfo.SetActionPoint(actionPoint);
 		}
 	}
@@ -204,7 +204,7 @@ yield return 0;
 	{
 		if (data.ContainsKey("item_id") && (string)data["item_id"] == "I9000005" && data.ContainsKey("num"))
 		{
-			int maxCharacterCount = (int)data["num"];
+			int maxCharacterCount = (int)(long)data["num"];
 			UserDataModel.GetInstance.userItems.SetMaxCharacterCount(maxCharacterCount);
 		}
 	}
@@ -228,7 +228,7 @@ yield return 0;
 			Hashtable data = (Hashtable)resultArray[i];
 			if (data != null && data.ContainsKey("effect_type"))
 			{
-				int tag = (int)data["effect_type"];
+				int tag = (int)(long)data["effect_type"];
 				if (GemConsumeUIController.ParsingForShopEffects.ContainsKey(tag))
 				{
 					GemConsumeUIController.ParsingForShopEffects[tag](data);
