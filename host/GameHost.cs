@@ -59,6 +59,8 @@ public static class GameHost
                 .Where(e => e.Value != null).ToArray());
         SceneManager.sceneLoaded -= FillLists;
         SceneManager.sceneLoaded += FillLists;
+        // J22: the menus' fade curve (prefab AnimationCurveContainer), 0 to 1, without which an Alpha transition ends unseen
+        Resources.Load<GameObject>("AnimationCurveContainer").GetComponent<AnimationCurveContainer>().DefaultCurve.keys = AnimationCurve.Linear(0f, 0f, 1f, 1f).keys;
         Animator.AnimationEvents.Clear();
         foreach (var e in AnimationEvents) Animator.AnimationEvents[e.Key] = e.Value;
     }
@@ -67,9 +69,6 @@ public static class GameHost
     /// the menus the portal loads ahead (those with loading to do), a gacha entry's two price buttons.</summary>
     static void FillLists(Scene scene, LoadSceneMode mode)
     {
-        // J22: the menus' fade curve (prefab AnimationCurveContainer), 0 to 1, without which an Alpha transition ends unseen
-        if (scene.name == "MainScene" || scene.name == "TopScene")
-            MenuManager.CurveContainer.DefaultCurve.keys = AnimationCurve.Linear(0f, 0f, 1f, 1f).keys;
         var portal = UnityEngine.Object.FindObjectOfType<PortalController>();
         if (portal == null) return;
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
