@@ -16,7 +16,9 @@ public static class GameHost
     public static readonly string[][] Scenes =
     {
         new[] { "OpeningScene", "OpeningSceneController" },
-        new[] { "TopScene", "TopSceneController", "TopSupportMenu" },
+        new[] { "TopScene", "TopSceneController", "TopSupportMenu",
+            // J22: the support menu's migration menu (apply a code on a fresh install)
+            "TopMigrationMenu:UserMigrationMenu" },
         new[] { "LoadApiScene", "LoadApiSceneController", "ApiDataController", "UserDialogManager", "UserTopDialog", "UserNewDialog", "UserMigrateDialog", "UserAgreementDialog" },
         new[] { "AssetBundleDownloadScene", "AssetBundleDownloadSceneController" },
         new[] { "TutorialScene", "TutorialSceneController" },
@@ -284,6 +286,8 @@ public static class GameHost
                 var component = Find(target[0]);
                 var field = component.GetType().GetField(target[1], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
                 var input = field == null ? null : field.GetValue(component) as InputField ?? (field.GetValue(component) as List<InputField>)?.FirstOrDefault();
+                var shown = field == null ? null : field.GetValue(component) as Text; // the Text an input field shows (J22)
+                if (shown != null) { shown.text = parts.Length > 2 ? parts[2] : ""; break; }
                 if (input == null) throw new ArgumentException("no InputField " + parts[1]);
                 input.text = parts.Length > 2 ? parts[2] : "";
                 input.onEndEdit.Invoke(input.text);
