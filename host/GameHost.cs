@@ -27,7 +27,12 @@ public static class GameHost
             "Canvas/InfoGemMenu", "Canvas/MigrationMenu", "Canvas/AboutMigrationMenu", "Canvas/PublishMenu", "Canvas/MigrationCodeMenu", "Canvas/UserMigrationMenu", "Canvas/FriendSearchMenu", "Canvas/FriendListMenu",
             // the character tab's list
             "Canvas/CharacterListMenu" },
-        new[] { "BattleScene", "BattleSceneController" },
+        new[] { "BattleScene", "BattleSceneController",
+            // J24 the battle: its managers, the two masters (one object each, their modules together) and the battle UI
+            "Main Camera:Camera", "MasterManager", "MapManager", "TimeManager", "PauseManager", "InputManager", "DamageManager", "DropManager", "EndGameWatcher", "CutInManager", "BattleResourceHolder", "BattleBGMController", "BattleTextUIController", "UnitUIManager",
+            "MasterPlayer:MasterPlayerController", "MasterPlayer:MasterPlayerFormationController", "MasterPlayer:MasterPlayerMoveController", "MasterPlayer:MasterPlayerTargetController", "MasterPlayer:MasterPlayerDeathController", "MasterPlayer:MasterPlayerHPGaugeController", "MasterPlayer:MasterPassiveEffectWatcher",
+            "MasterEnemy:MasterEnemyController", "MasterEnemy:MasterEnemyWaveController", "MasterEnemy:MasterCharacteristicsController", "MasterEnemy:MasterDeathController", "MasterEnemy:MasterEnemyHPGaugeController", "MasterEnemy:MasterEnemyDropController", "MasterEnemy:MasterPassiveEffectWatcher", "BattlePhaseManager",
+            "Canvas", "Canvas/WaveCountController", "Canvas/FormationUIController", "Canvas/PauseUIController", "Canvas/DropUIController", "Canvas/ExDialogController" },
         new[] { "AdvScene", "AdvSceneController", "Canvas" },
         new[] { "LoadingScene", "LoadingSceneController" },
         new[] { "ResetScene", "ResetSceneController" },
@@ -41,6 +46,59 @@ public static class GameHost
     // The events the game's animation clips would carry: animator state -> (method, time in s).
     public static readonly Dictionary<string, List<AnimationEventEntry>> AnimationEvents = new Dictionary<string, List<AnimationEventEntry>>
     {
+        // J24 a unit's three combo steps and its skill: the hit, then the next step may follow, then the step ends
+        { "Attack1", Hit(0.3f) }, { "Attack2", Hit(0.3f) }, { "Attack3", Hit(0.3f) }, { "Skill", Hit(0.5f) },
+    };
+
+    // The animator controllers' transitions: a parameter's condition ("Param=Value", or the trigger "Param") -> the state it enters.
+    public static readonly Dictionary<string, string> AnimationStates = new Dictionary<string, string>
+    {
+        // J24 a unit's attacks, skill, hit, death and return to idle
+        { "AttackCombo=0", "Attack1" }, { "AttackCombo=1", "Attack2" }, { "AttackCombo=2", "Attack3" }, { "SpecialAttackCombo=0", "Skill" },
+        { "IdleDamage", "Damage" }, { "Death", "Death" }, { "Continue", "Idle" }, { "BackToIdle", "Idle" },
+    };
+
+    static List<AnimationEventEntry> Hit(float time)
+    {
+        return new List<AnimationEventEntry> { new AnimationEventEntry("ExecuteAttackEffect", time), new AnimationEventEntry("AllowComboCancel", time + 0.2f), new AnimationEventEntry("StopAttack", time + 0.5f) };
+    }
+
+    // The prefabs the scenes' objects hold (prefab content is the host's): path ('?' any letter, '*' any name) -> its components,
+    // each by the path of its object in the prefab ("" the root); PrefabContent puts in the lists and values that fields can't get.
+    public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
+    {
+        // J24 a player's and an enemy's unit: the container, its unit with the modules; a character's model; the attacks and FX they hold
+        { "Battle/PlayerUnit", new[] { "Unit:UnitPlayerController", "Unit:UnitPlayerCharacteristicsController", "Unit:UnitPlayerModelLoader", "Unit:UnitPlayerMoveController", "Unit:UnitPlayerSkillController", "Unit:UnitDeathController",
+            "Unit:UnitAIController", "Unit:UnitAnimationController", "Unit:UnitAttackController", "Unit:UnitInputController", "Unit:UnitFXController", "Unit:ActorColorController", "Unit:EntityPassiveEffectController", ":UnitContainer" } },
+        { "Battle/EnemyUnit", new[] { "Unit:UnitEnemyController", "Unit:UnitEnemyCharacteristicsController", "Unit:UnitEnemyModelLoader", "Unit:UnitEnemyMoveController", "Unit:UnitEnemySkillController", "Unit:UnitEnemyDeathController", "Unit:UnitEnemyBossController",
+            "Unit:UnitAIController", "Unit:UnitAnimationController", "Unit:UnitAttackController", "Unit:UnitInputController", "Unit:UnitFXController", "Unit:ActorColorController", "Unit:EntityPassiveEffectController", ":UnitEnemyContainer" } },
+        { "Models_Characters/C?????/C?????", new[] { ":EntityModelInfos", ":SpineFollowBoneManager", ":ModelAttackData", ":PropsAttacher", "Skeleton:SkeletonRenderer", "Combo:ComboData", "SkillFX:SkillFXData" } },
+        { "Battle/Attack", new[] { ":ProjectileAttack" } },
+        { "Battle/Projectile", new[] { ":Projectile", ":AttackContact_Damage" } },
+        { "Battle/PreSkillFX", new[] { ":ParticleSystem", ":ParticleAutoDisable" } },
+        { "Battle/DamageText", new[] { ":BattleTextUIDamageController", ":TweenAlpha" } },
+        { "Battle/SkillCutIn", new[] { ":SkillCutInController" } },
+    };
+
+    static readonly Dictionary<string, Action<GameObject>> PrefabContent = new Dictionary<string, Action<GameObject>>
+    {
+        // J24 the model's bones, its three-step combo and skill FX; the attack shoots a homing projectile that deals the attacker's damage
+        { "Models_Characters/C?????/C?????", model =>
+            {
+                var infos = model.GetComponent<EntityModelInfos>();
+                infos.ShadowBone = "root";
+                infos.AttackTargetBone = infos.AttackOriginBone = "body_01";
+                model.GetComponentInChildren<ComboData>(true).ComboAttacks.AddRange(Enumerable.Repeat(Resources.Load<AAttack>("Battle/Attack"), 3));
+                model.GetComponentInChildren<SkillFXData>(true).PreSkillFX = Resources.Load<ParticleSystem>("Battle/PreSkillFX");
+            } },
+        { "Battle/Attack", attack => { var a = attack.GetComponent<ProjectileAttack>(); a.EstimatedAttackRange = 20f; a.ProjectilePrefab = Resources.Load<AProjectile>("Battle/Projectile"); } },
+        { "Battle/Projectile", projectile => projectile.GetComponent<Projectile>().Speed = 20f },
+        { "Battle/DamageText", text =>
+            {
+                var tween = text.GetComponent<TweenAlpha>();
+                text.GetComponent<BattleTextUIDamageController>().Tweeners = new UITweener[] { tween };
+                tween.AddOnFinished(text.GetComponent<BattleTextUIDamageController>().OnTweenOver);
+            } },
     };
 
     /// <summary>Points the game at its server and registers the scene table.</summary>
@@ -55,21 +113,45 @@ public static class GameHost
             SceneManager.Register(scene[0], scene.Skip(1).Concat(BaseContainer)
                 .Select(path => new KeyValuePair<string, Type>(path.Split(':')[0], FindType(path.Substring(path.LastIndexOfAny(new[] { '/', ':' }) + 1))))
                 .Where(e => e.Value != null).ToArray());
+        foreach (var prefab in Prefabs)
+            Resources.RegisterPrefab(prefab.Key, prefab.Value.Select(part => new KeyValuePair<string, Type>(part.Split(':')[0], FindType(part.Split(':')[1]))).ToArray(), PrefabContent.ContainsKey(prefab.Key) ? PrefabContent[prefab.Key] : null);
         SceneManager.sceneLoaded -= FillLists;
         SceneManager.sceneLoaded += FillLists;
         Animator.AnimationEvents.Clear();
         foreach (var e in AnimationEvents) Animator.AnimationEvents[e.Key] = e.Value;
+        Animator.StateEntries.Clear();
+        foreach (var e in AnimationStates) Animator.StateEntries[e.Key] = e.Value;
     }
 
     /// <summary>The lists and arrays the scenes' objects and prefabs hold, which the placeholders leave empty:
     /// the menus the portal loads ahead (those with loading to do), a gacha entry's two price buttons.</summary>
     static void FillLists(Scene scene, LoadSceneMode mode)
     {
+        FillBattle();
         var portal = UnityEngine.Object.FindObjectOfType<PortalController>();
         if (portal == null) return;
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
         var gachaEntry = ((GachaMenu)portal.GachaMenu).GachaEntryPrefab;
         gachaEntry.PriceEntryElements = Enumerable.Range(1, 2).Select(i => new GachaEntry.PriceEntryElement { PriceEntryButton = Child<Button>(gachaEntry, "PriceButton" + i), PriceEntryText = Child<Text>(gachaEntry, "PriceText" + i) }).ToArray();
+    }
+
+    /// <summary>J24: the masters' unit prefabs, the player's group moving as one, the enemy's ahead of it.</summary>
+    static void FillBattle()
+    {
+        var player = UnityEngine.Object.FindObjectOfType<MasterPlayerController>();
+        var enemy = UnityEngine.Object.FindObjectOfType<MasterEnemyWaveController>();
+        if (player == null || enemy == null) return;
+        UnityEngine.Object.DestroyImmediate(player.UnitContainerPrefab.gameObject);
+        player.UnitContainerPrefab = Resources.Load<UnitContainer>("Battle/PlayerUnit");
+        UnityEngine.Object.DestroyImmediate(enemy.ActorContainerPrefab.gameObject);
+        enemy.ActorContainerPrefab = Resources.Load<UnitContainer>("Battle/EnemyUnit");
+        var texts = UnityEngine.Object.FindObjectOfType<BattleTextUIController>();
+        texts.EnemyDamageTextPrefab = texts.EnemyDamageEffectiveTextPrefab = texts.EnemyDamageNonEffectiveTextPrefab = texts.PlayerDamageTextPrefab
+            = texts.PlayerDamageEffectiveTextPrefab = texts.PlayerDamageNonEffectiveTextPrefab = texts.PlayerHealTextPrefab = Resources.Load<GameObject>("Battle/DamageText");
+        UnityEngine.Object.FindObjectOfType<CutInManager>().SkillCutInPrefab = Resources.Load<SkillCutInController>("Battle/SkillCutIn");
+        player.GetComponent<MasterPlayerMoveController>().MoveTarget = player.transform;
+        enemy.transform.SetParent(player.transform, false);
+        enemy.transform.localPosition = new Vector3(6f, 0f, 0f);
     }
 
     static T Child<T>(Component owner, string name) where T : Component

@@ -181,7 +181,7 @@ namespace GameServer
                 {
                     var v = Longs(e);
                     while (v.Count < 6) v.Add(0);
-                    effects.Add(new JsonObject { ["effect_id"] = v[0], ["value"] = v[1], ["target_id"] = v[2], ["passive_flag"] = v[3], ["passive_time"] = v[4], ["passive_tick"] = v[5] });
+                    effects.Add(new JsonObject { ["effect_id"] = v[0], ["value"] = v[1], ["target_id"] = v[2], ["passive_flag"] = v[3], ["passive_time"] = v[4] * 1000, ["passive_tick"] = v[5] * 1000 });
                 }
             }
             return new JsonObject
@@ -221,7 +221,7 @@ namespace GameServer
                 ["skill_id"] = I(d, "skill_id", 0),
                 ["skill_level"] = I(c, "skill_level", 1),
                 ["skill_max_level"] = I(skill, "max", 1),
-                ["skill_cool_down_time"] = I(skill, "cd", 20),
+                ["skill_cool_down_time"] = I(skill, "cd", 20) * 1000, // the seed in seconds, the game reads milliseconds
                 ["skill_atk_num"] = I(skill, "atk", 1),
                 ["skill_effect"] = effects,
                 ["rarity_id"] = rarity,

@@ -153,6 +153,10 @@ namespace UnityEngine
             }
             var t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || v is string || t.IsValueType) return v;
+            // a handler on an object of the copied tree (a tween's onFinished wired in the prefab) is the copy's
+            var d = v as Delegate;
+            if (d != null && d.Target is Object && map.ContainsKey((Object)d.Target) && d.GetInvocationList().Length == 1)
+                return Delegate.CreateDelegate(d.GetType(), map[(Object)d.Target], d.Method);
             if (v is Delegate || level > 7) return NotCopied;
             if (IsUnityEvent(t)) return NotCopied; // runtime listeners are not copied; the copy keeps its own event
             var arr = v as Array;

@@ -65,6 +65,12 @@ namespace UnityEngine
             if (!typeof(Component).IsAssignableFrom(ft) || ft.ContainsGenericParameters) return null;
             if (!IsEngineType(ft))
             {
+                // in a prefab (an asset), the prefab's own object of that type
+                if (owner.gameObject.IsAsset)
+                {
+                    var own = owner.root.GetComponentsInChildren(ft, true).FirstOrDefault(o => o != comp);
+                    if (own != null) return own;
+                }
                 // the scene's object of that type (a derived one for an abstract field), if there is one;
                 // among several, the one named for the field (object "SpecialStageMenu", or type "UserTopDialog" for "TopDialog", "TeamEditMenu" for "TeamEdit"), else one named for no other field,
                 // for an abstract field the scene's own before those kept from earlier scenes
@@ -72,6 +78,8 @@ namespace UnityEngine
                 var others = Fields(comp.GetType()).Where(o => o.Name != fieldName && o.FieldType == ft).Select(o => o.Name).ToList();
                 // a child made for another field of this component is that field's own object, not a shared one
                 found.RemoveAll(o => ((Component)o).transform.parent == owner && others.Contains(((Component)o).gameObject.name));
+                // a scene can't hold objects kept from earlier scenes (a kept loading dialog's tweener is not a battle's)
+                if (!owner.root.gameObject.dontDestroyOnLoad) found.RemoveAll(o => ((Component)o).transform.root.gameObject.dontDestroyOnLoad);
                 var existing = found.FirstOrDefault(o => o.name == fieldName && ((Component)o).gameObject != comp.gameObject) ?? found.FirstOrDefault(o => o.GetType().Name.EndsWith(fieldName))
                     ?? found.FirstOrDefault(o => o.GetType().Name == fieldName + "Menu")
                     ?? found.FirstOrDefault(o => !others.Any(n => o.GetType().Name.EndsWith(n)))

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Resources and TextAsset (DESIGN.md rule 3): text assets are read from files under the output's Resources/ folder;
-// anything else missing comes back as a blank placeholder of the requested type named after its path (a GameObject placeholder for prefabs).
+// the prefabs the host registers are built from their content; anything else missing comes back as a blank placeholder of the requested type named after its path (a GameObject placeholder for prefabs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,6 +41,43 @@ namespace UnityEngine
             return Directory.GetFiles(dir).Where(f => Path.GetFileNameWithoutExtension(f) == name && !f.EndsWith(".meta")).OrderBy(f => f).FirstOrDefault();
         }
 
+        static readonly Dictionary<string, KeyValuePair<KeyValuePair<string, Type>[], Action<GameObject>>> prefabs = new Dictionary<string, KeyValuePair<KeyValuePair<string, Type>[], Action<GameObject>>>();
+
+        /// <summary>Host-facing: the content of a prefab that the game's scene objects hold (DESIGN.md: prefab content is the host's),
+        /// each component by the path of its object in the prefab ("" the root, "Unit", "Unit/Rig"). Loading the path builds it as an asset:
+        /// an object's components given together (each one's requirements met by the others), then filled (rule 1, the prefab's own objects first).
+        /// A path may hold '*' for any name and '?' for any letter; content, when given, then puts in what the fields can't hold (lists, values).</summary>
+        public static void RegisterPrefab(string path, KeyValuePair<string, Type>[] parts, Action<GameObject> content = null)
+        {
+            prefabs[path] = new KeyValuePair<KeyValuePair<string, Type>[], Action<GameObject>>(parts, content);
+        }
+
+        static string PrefabOf(string path)
+        {
+            return prefabs.Keys.FirstOrDefault(k => k == path || System.Text.RegularExpressions.Regex.IsMatch(path, "^" + System.Text.RegularExpressions.Regex.Escape(k).Replace("\\*", "[^/]*").Replace("\\?", "[^/]") + "$"));
+        }
+
+        static GameObject BuildPrefab(string path)
+        {
+            var prefab = prefabs[PrefabOf(path)];
+            var root = new GameObject(Path.GetFileName(path)) { isPlaceholder = true, isAsset = true };
+            var made = new List<Component>();
+            foreach (var group in prefab.Key.GroupBy(p => p.Key))
+            {
+                var t = root.transform;
+                foreach (var name in group.Key.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    var next = t.FindDirect(name);
+                    if (next == null) { next = new GameObject(name) { isPlaceholder = true }.transform; next.SetParent(t, false); }
+                    t = next;
+                }
+                made.AddRange(World.AddComponents(t.gameObject, group.Select(p => p.Value).ToList(), false));
+            }
+            foreach (var c in made) Placeholders.Fill(c);
+            if (prefab.Value != null) prefab.Value(root);
+            return root;
+        }
+
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type systemTypeInstance)
@@ -50,6 +87,14 @@ namespace UnityEngine
             string key = type.FullName + ":" + path;
             Object o;
             if (cache.TryGetValue(key, out o) && o) return o;
+            if ((type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && PrefabOf(path) != null)
+            {
+                Object built;
+                if (!cache.TryGetValue(typeof(GameObject).FullName + ":" + path, out built) || !built) cache[typeof(GameObject).FullName + ":" + path] = built = BuildPrefab(path);
+                o = type == typeof(GameObject) || type == typeof(Object) ? built : ((GameObject)built).GetComponent(type);
+                if (o != null) cache[key] = o;
+                return o;
+            }
             if (type == typeof(TextAsset) || type == typeof(Object))
             {
                 var file = FindFile(path);

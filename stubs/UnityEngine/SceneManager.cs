@@ -36,7 +36,7 @@ namespace UnityEngine.SceneManagement
         }
 
         /// <summary>Host-facing: as above, each object given by its path in the scene ("Canvas/PortalController"):
-        /// the last name is the object holding the component, the names before it its parents (objects of the scene made before it, else plain ones).</summary>
+        /// the last name is the object holding the component (the same object for a path given twice), the names before it its parents (objects of the scene made before it, else plain ones).</summary>
         public static void Register(string scene, KeyValuePair<string, Type>[] roots)
         {
             var e = scenes.FirstOrDefault(s => s.name == scene);
@@ -114,7 +114,8 @@ namespace UnityEngine.SceneManagement
             World.BeginDefer();
             try
             {
-                foreach (var root in scenes[index].roots)
+                var roots = scenes[index].roots;
+                foreach (var root in roots)
                 {
                     var path = root.Key.Split('/');
                     Transform parent = null;
@@ -124,10 +125,13 @@ namespace UnityEngine.SceneManagement
                         if (p == null) { p = new GameObject(path[i]) { isPlaceholder = true }.transform; p.SetParent(parent, false); }
                         parent = p;
                     }
-                    var go = new GameObject(path[path.Length - 1]) { isPlaceholder = true };
-                    if (parent != null) go.transform.SetParent(parent, false);
-                    var c = World.AddComponent(go, root.Value, false);
-                    if (c != null) created.Add(c);
+                    // a path named before is the same object: it holds this component too
+                    var go = (parent == null ? World.Roots().FirstOrDefault(t => t.name == path[path.Length - 1]) : parent.FindDirect(path[path.Length - 1]))?.gameObject;
+                    if (go == null || !created.Any(c => c.gameObject == go)) go = new GameObject(path[path.Length - 1]) { isPlaceholder = true };
+                    if (parent != null && go.transform.parent != parent) go.transform.SetParent(parent, false);
+                    if (created.Any(c => c.gameObject == go)) continue;
+                    // the object's components, given together
+                    created.AddRange(World.AddComponents(go, roots.Where(r => r.Key == root.Key).Select(r => r.Value).Where(t => t != null).ToList(), false));
                 }
                 foreach (var c in created) Placeholders.Fill(c);
             }

@@ -15,6 +15,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> delayedDestroys = new List<KeyValuePair<Object, float>>();
         static int deferDepth;
         static readonly List<MonoBehaviour> deferred = new List<MonoBehaviour>();
+        static readonly List<KeyValuePair<GameObject, Type>> adding = new List<KeyValuePair<GameObject, Type>>();
 
         /// <summary>Engine-side per-frame work (animators...), run after Update, coroutines and invokes, before LateUpdate.</summary>
         internal static event Action AfterUpdate;
@@ -47,16 +48,50 @@ namespace UnityEngine
                 Debug.LogError("AddComponent: cannot add '" + type.Name + "' (not a concrete Component)");
                 return null;
             }
-            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && !req.IsAbstract && go.components.All(c => c.destroyed || !req.IsInstanceOfType(c)))
-                        AddComponent(go, req, fill);
+            // a requirement met by a component being added already (A requires B requires A) is not added twice
+            adding.Add(new KeyValuePair<GameObject, Type>(go, type));
+            try
+            {
+                foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
+                    foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                        if (req != null && !req.IsAbstract && go.components.All(c => c.destroyed || !req.IsInstanceOfType(c))
+                            && !adding.Any(a => a.Key == go && req.IsAssignableFrom(a.Value)))
+                            AddComponent(go, req, fill);
+            }
+            finally { adding.RemoveAt(adding.Count - 1); }
             var comp = (Component)Activator.CreateInstance(type, true);
             Attach(go, comp);
             if (fill) Placeholders.Fill(comp);
             var mb = comp as MonoBehaviour;
             if (mb != null && go.activeInHierarchy) Activate(mb);
             return comp;
+        }
+
+        /// <summary>Components an object holds together (a scene's or prefab's object): each one's requirements met by the others given;
+        /// all are attached before any is filled (when fill) or woken.</summary>
+        internal static List<Component> AddComponents(GameObject go, IList<Type> types, bool fill)
+        {
+            var made = new List<Component>();
+            var before = go.components.ToList();
+            foreach (var t in types) adding.Add(new KeyValuePair<GameObject, Type>(go, t));
+            BeginDefer();
+            try
+            {
+                foreach (var t in types)
+                {
+                    var c = go.components.FirstOrDefault(x => !x.destroyed && x.GetType() == t && !made.Contains(x)) ?? AddComponent(go, t, false);
+                    if (c != null) made.Add(c);
+                }
+                // with those their requirements brought
+                made.AddRange(go.components.Where(c => !before.Contains(c) && !made.Contains(c) && !(c is Transform)));
+                if (fill) foreach (var c in made) Placeholders.Fill(c);
+            }
+            finally
+            {
+                adding.RemoveRange(adding.Count - types.Count, types.Count);
+                EndDefer();
+            }
+            return made;
         }
 
         internal static void Attach(GameObject go, Component comp)

@@ -22,7 +22,7 @@ public class ParticleAutoDisable : MonoBehaviour
 
     void Update()
     {
-        timer += Time.deltaTime;
+        timer += Time.unscaledDeltaTime;
         if (timer >= Duration)
         {
             gameObject.SetActive(false);
