@@ -53,9 +53,9 @@ public static class GameHost
     // The animator controllers' transitions: a parameter's condition ("Param=Value", or the trigger "Param") -> the state it enters.
     public static readonly Dictionary<string, string> AnimationStates = new Dictionary<string, string>
     {
-        // J24 a unit's attacks, skill, hit, death and return to idle
+        // J24 a unit's attacks, skill, death and return to idle (a hit plays over idle only: no state of its own here)
         { "AttackCombo=0", "Attack1" }, { "AttackCombo=1", "Attack2" }, { "AttackCombo=2", "Attack3" }, { "SpecialAttackCombo=0", "Skill" },
-        { "IdleDamage", "Damage" }, { "Death", "Death" }, { "Continue", "Idle" }, { "BackToIdle", "Idle" },
+        { "Death", "Death" }, { "Continue", "Idle" }, { "BackToIdle", "Idle" },
     };
 
     static List<AnimationEventEntry> Hit(float time)
@@ -78,6 +78,8 @@ public static class GameHost
         { "Battle/PreSkillFX", new[] { ":ParticleSystem", ":ParticleAutoDisable" } },
         { "Battle/DamageText", new[] { ":BattleTextUIDamageController", ":TweenAlpha" } },
         { "Battle/SkillCutIn", new[] { ":SkillCutInController" } },
+        { "Battle/UnitUI", new[] { ":UnitUIController" } },
+        { "Battle/FormationButton", new[] { ":FormationButtonController" } },
     };
 
     static readonly Dictionary<string, Action<GameObject>> PrefabContent = new Dictionary<string, Action<GameObject>>
@@ -135,23 +137,33 @@ public static class GameHost
         gachaEntry.PriceEntryElements = Enumerable.Range(1, 2).Select(i => new GachaEntry.PriceEntryElement { PriceEntryButton = Child<Button>(gachaEntry, "PriceButton" + i), PriceEntryText = Child<Text>(gachaEntry, "PriceText" + i) }).ToArray();
     }
 
-    /// <summary>J24: the masters' unit prefabs, the player's group moving as one, the enemy's ahead of it.</summary>
+    /// <summary>J24: the prefabs the battle's objects hold; the player's group moving as one, the enemy's ahead of it.</summary>
     static void FillBattle()
     {
         var player = UnityEngine.Object.FindObjectOfType<MasterPlayerController>();
         var enemy = UnityEngine.Object.FindObjectOfType<MasterEnemyWaveController>();
         if (player == null || enemy == null) return;
-        UnityEngine.Object.DestroyImmediate(player.UnitContainerPrefab.gameObject);
-        player.UnitContainerPrefab = Resources.Load<UnitContainer>("Battle/PlayerUnit");
-        UnityEngine.Object.DestroyImmediate(enemy.ActorContainerPrefab.gameObject);
-        enemy.ActorContainerPrefab = Resources.Load<UnitContainer>("Battle/EnemyUnit");
+        player.UnitContainerPrefab = Prefab(player.UnitContainerPrefab, "Battle/PlayerUnit");
+        enemy.ActorContainerPrefab = Prefab(enemy.ActorContainerPrefab, "Battle/EnemyUnit");
+        var cutIns = UnityEngine.Object.FindObjectOfType<CutInManager>();
+        cutIns.SkillCutInPrefab = Prefab(cutIns.SkillCutInPrefab, "Battle/SkillCutIn");
+        var unitUI = UnityEngine.Object.FindObjectOfType<UnitUIManager>();
+        unitUI.UnitUIPrefab = Prefab(unitUI.UnitUIPrefab, "Battle/UnitUI");
+        var formationUI = UnityEngine.Object.FindObjectOfType<FormationUIController>();
+        formationUI.FormationButtonPrefab = Prefab(formationUI.FormationButtonPrefab, "Battle/FormationButton");
         var texts = UnityEngine.Object.FindObjectOfType<BattleTextUIController>();
         texts.EnemyDamageTextPrefab = texts.EnemyDamageEffectiveTextPrefab = texts.EnemyDamageNonEffectiveTextPrefab = texts.PlayerDamageTextPrefab
-            = texts.PlayerDamageEffectiveTextPrefab = texts.PlayerDamageNonEffectiveTextPrefab = texts.PlayerHealTextPrefab = Resources.Load<GameObject>("Battle/DamageText");
-        UnityEngine.Object.FindObjectOfType<CutInManager>().SkillCutInPrefab = Resources.Load<SkillCutInController>("Battle/SkillCutIn");
+            = texts.PlayerDamageEffectiveTextPrefab = texts.PlayerDamageNonEffectiveTextPrefab = texts.PlayerHealTextPrefab = Prefab(texts.PlayerHealTextPrefab.transform, "Battle/DamageText").gameObject;
         player.GetComponent<MasterPlayerMoveController>().MoveTarget = player.transform;
         enemy.transform.SetParent(player.transform, false);
         enemy.transform.localPosition = new Vector3(6f, 0f, 0f);
+    }
+
+    /// <summary>The registered prefab in place of the placeholder that stood in for it in the scene.</summary>
+    static T Prefab<T>(T placeholder, string path) where T : Component
+    {
+        if (placeholder != null) UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
+        return Resources.Load<T>(path);
     }
 
     static T Child<T>(Component owner, string name) where T : Component

@@ -203,8 +203,8 @@ namespace GameServer
                 waves.Add(new JsonObject
                 {
                     ["boss_flg"] = I(w, "boss_flg"),
-                    ["min_fmt_switch_time"] = I(w, "min_fmt_switch_time", 10),
-                    ["max_fmt_switch_time"] = I(w, "max_fmt_switch_time", 20),
+                    ["min_fmt_switch_time"] = I(w, "min_fmt_switch_time", 10) * 100, // the seed in seconds, the game reads hundredths
+                    ["max_fmt_switch_time"] = I(w, "max_fmt_switch_time", 20) * 100,
                     ["enemy"] = enemies,
                     ["drop_item"] = wd,
                 });

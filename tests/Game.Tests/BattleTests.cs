@@ -22,14 +22,12 @@ public class BattleTests : GameTest
     [Fact]
     public void Scratch()
     {
-        StartBattle(1011);
-        for (int i = 0; i < 20; i++)
+        StartBattle(1042);
+        for (int i = 0; i < 50; i++)
         {
-            EngineLoop.Run(30);
+            EngineLoop.Run(60);
             var phase = BattlePhaseManager.GetInstance;
             var mm = MasterManager.GetInstance;
-            var sac = CutInManager.GetInstance.SkillAnimController;
-            output.WriteLine("  bg " + sac.BGTween.transform.parent.name + "/" + sac.BGTween.name + " " + sac.BGTween.tweenFactor + " " + sac.BGTween.enabled + " " + sac.BGTween.gameObject.activeInHierarchy + " cam " + sac.SkillCamera.enabled);
             output.WriteLine(Time.time + " ts=" + Time.timeScale + " skill=" + CutInManager.GetInstance.SkillAnimController.IsInAnim + " " + phase.CurrentState + " wave " + phase.CurrentWaveIndex + " P " + mm.MasterPlayer.CharacteristicsController.CurrHP + "/" + mm.MasterPlayer.CharacteristicsController.MaxHP + " E " + mm.MasterEnemy.CharacteristicsController.CurrHP + "/" + mm.MasterEnemy.CharacteristicsController.MaxHP);
             foreach (var u in mm.MasterPlayer.Units.Concat(mm.MasterEnemy.Units ?? new System.Collections.Generic.List<UnitContainer>()))
             {
