@@ -32,7 +32,7 @@ public static class GameHost
             "Main Camera:Camera", "MasterManager", "MapManager", "TimeManager", "PauseManager", "InputManager", "DamageManager", "DropManager", "EndGameWatcher", "CutInManager", "BattleResourceHolder", "BattleBGMController", "BattleTextUIController", "UnitUIManager",
             "MasterPlayer:MasterPlayerController", "MasterPlayer:MasterPlayerFormationController", "MasterPlayer:MasterPlayerMoveController", "MasterPlayer:MasterPlayerTargetController", "MasterPlayer:MasterPlayerDeathController", "MasterPlayer:MasterPlayerHPGaugeController", "MasterPlayer:MasterPassiveEffectWatcher",
             "MasterEnemy:MasterEnemyController", "MasterEnemy:MasterEnemyWaveController", "MasterEnemy:MasterCharacteristicsController", "MasterEnemy:MasterDeathController", "MasterEnemy:MasterEnemyHPGaugeController", "MasterEnemy:MasterEnemyDropController", "MasterEnemy:MasterPassiveEffectWatcher", "BattlePhaseManager",
-            "Canvas", "Canvas/WaveCountController", "Canvas/FormationUIController", "Canvas/PauseUIController", "Canvas/DropUIController", "Canvas/ExDialogController" },
+            "Canvas", "Canvas/WaveCountController", "Canvas/PlayerHPGauge:HPGauge", "Canvas/EnemyHPGauge:HPGauge", "Canvas/FormationUIController", "Canvas/PauseUIController", "Canvas/DropUIController", "Canvas/ExDialogController" },
         new[] { "AdvScene", "AdvSceneController", "Canvas" },
         new[] { "LoadingScene", "LoadingSceneController" },
         new[] { "ResetScene", "ResetSceneController" },
@@ -95,6 +95,7 @@ public static class GameHost
             } },
         { "Battle/Attack", attack => { var a = attack.GetComponent<ProjectileAttack>(); a.EstimatedAttackRange = 20f; a.ProjectilePrefab = Resources.Load<AProjectile>("Battle/Projectile"); } },
         { "Battle/Projectile", projectile => projectile.GetComponent<Projectile>().Speed = 20f },
+        { "Battle/SkillCutIn", cutIn => cutIn.GetComponent<SkillCutInController>().Animator.updateMode = AnimatorUpdateMode.UnscaledTime },
         { "Battle/DamageText", text =>
             {
                 var tween = text.GetComponent<TweenAlpha>();
@@ -154,6 +155,8 @@ public static class GameHost
         var texts = UnityEngine.Object.FindObjectOfType<BattleTextUIController>();
         texts.EnemyDamageTextPrefab = texts.EnemyDamageEffectiveTextPrefab = texts.EnemyDamageNonEffectiveTextPrefab = texts.PlayerDamageTextPrefab
             = texts.PlayerDamageEffectiveTextPrefab = texts.PlayerDamageNonEffectiveTextPrefab = texts.PlayerHealTextPrefab = Prefab(texts.PlayerHealTextPrefab.transform, "Battle/DamageText").gameObject;
+        player.GetComponent<MasterHPGaugeController>().MasterHPGauge = GameObject.Find("PlayerHPGauge").GetComponent<HPGauge>();
+        enemy.GetComponent<MasterHPGaugeController>().MasterHPGauge = GameObject.Find("EnemyHPGauge").GetComponent<HPGauge>();
         player.GetComponent<MasterPlayerMoveController>().MoveTarget = player.transform;
         enemy.transform.SetParent(player.transform, false);
         enemy.transform.localPosition = new Vector3(6f, 0f, 0f);

@@ -35,6 +35,7 @@ public class MasterPassiveEffectWatcher : MonoBehaviour
     {
         masterController.OnUnitsGenerated += OnUnitsGenerated;
         OnUnitsGenerated();
+        OnStart();
     }
 
     private void OnStart()

@@ -14,7 +14,7 @@ public class BattleTests : GameTest
     {
         ReachPortal();
         var data = UserDataModel.GetInstance;
-        var stage = data.questContainer.NormalQuests.area.SelectMany(a => a.stage).Select(s => s.GetFilteredStageForDifficulty(Models.QuestStageModel.DifficultyTypes.Normal)).First(s => s != null && s.id == stageId);
+        var stage = data.questContainer.NormalQuests.area.Concat(data.questContainer.CustomAreas).SelectMany(a => a.stage).Select(s => s.GetFilteredStageForDifficulty(Models.QuestStageModel.DifficultyTypes.Normal)).First(s => s != null && s.id == stageId);
         new GameObject("QuestStartProcess").AddComponent<QuestStartProcess>().LaunchProcess(stage, null, data.userDecks.Decks[0]);
         RunUntil(() => ActiveScene == "BattleScene");
     }
@@ -22,7 +22,7 @@ public class BattleTests : GameTest
     [Fact]
     public void Scratch()
     {
-        StartBattle(1042);
+        StartBattle(3001);
         for (int i = 0; i < 50; i++)
         {
             EngineLoop.Run(60);
