@@ -29,10 +29,10 @@ public static class GameHost
             "Canvas/CharacterListMenu" },
         new[] { "BattleScene", "BattleSceneController",
             // J24 the battle: its managers, the two masters (one object each, their modules together) and the battle UI
-            "Main Camera:Camera", "MasterManager", "MapManager", "TimeManager", "PauseManager", "InputManager", "DamageManager", "DropManager", "EndGameWatcher", "CutInManager", "BattleResourceHolder", "BattleBGMController", "BattleTextUIController", "UnitUIManager",
+            "Main Camera:Camera", "Main Camera:CameraController", "MasterManager", "MapManager", "TimeManager", "PauseManager", "InputManager", "DamageManager", "DropManager", "EndGameWatcher", "CutInManager", "BattleResourceHolder", "BattleBGMController", "BattleTextUIController", "UnitUIManager",
             "MasterPlayer:MasterPlayerController", "MasterPlayer:MasterPlayerFormationController", "MasterPlayer:MasterPlayerMoveController", "MasterPlayer:MasterPlayerTargetController", "MasterPlayer:MasterPlayerDeathController", "MasterPlayer:MasterPlayerHPGaugeController", "MasterPlayer:MasterPassiveEffectWatcher",
             "MasterEnemy:MasterEnemyController", "MasterEnemy:MasterEnemyWaveController", "MasterEnemy:MasterCharacteristicsController", "MasterEnemy:MasterDeathController", "MasterEnemy:MasterEnemyHPGaugeController", "MasterEnemy:MasterEnemyDropController", "MasterEnemy:MasterPassiveEffectWatcher", "BattlePhaseManager",
-            "Canvas", "Canvas/WaveCountController", "Canvas/PlayerHPGauge:HPGauge", "Canvas/EnemyHPGauge:HPGauge", "Canvas/FormationUIController", "Canvas/PauseUIController", "Canvas/DropUIController", "Canvas/ExDialogController" },
+            "Canvas", "Canvas/WaveCountController", "Canvas/PlayerHPGauge:HPGauge", "Canvas/EnemyHPGauge:HPGauge", "Canvas/SkillAnimationController", "Canvas/FormationUIController", "Canvas/PauseUIController", "Canvas/DropUIController", "Canvas/ExDialogController" },
         new[] { "AdvScene", "AdvSceneController", "Canvas" },
         new[] { "LoadingScene", "LoadingSceneController" },
         new[] { "ResetScene", "ResetSceneController" },
@@ -58,6 +58,14 @@ public static class GameHost
         { "Death", "Death" }, { "Continue", "Idle" }, { "BackToIdle", "Idle" },
     };
 
+    /// <summary>A battle text fades out, then puts itself away.</summary>
+    static void FadingText(GameObject text)
+    {
+        var tween = text.GetComponent<TweenAlpha>();
+        text.GetComponent<BattleTextUIElementController>().Tweeners = new UITweener[] { tween };
+        tween.AddOnFinished(text.GetComponent<BattleTextUIElementController>().OnTweenOver);
+    }
+
     static List<AnimationEventEntry> Hit(float time)
     {
         return new List<AnimationEventEntry> { new AnimationEventEntry("ExecuteAttackEffect", time), new AnimationEventEntry("AllowComboCancel", time + 0.2f), new AnimationEventEntry("StopAttack", time + 0.5f) };
@@ -69,14 +77,15 @@ public static class GameHost
     {
         // J24 a player's and an enemy's unit: the container, its unit with the modules; a character's model; the attacks and FX they hold
         { "Battle/PlayerUnit", new[] { "Unit:UnitPlayerController", "Unit:UnitPlayerCharacteristicsController", "Unit:UnitPlayerModelLoader", "Unit:UnitPlayerMoveController", "Unit:UnitPlayerSkillController", "Unit:UnitDeathController",
-            "Unit:UnitAIController", "Unit:UnitAnimationController", "Unit:UnitAttackController", "Unit:UnitInputController", "Unit:UnitFXController", "Unit:ActorColorController", "Unit:EntityPassiveEffectController", ":UnitContainer" } },
+            "Unit:UnitAIController", "Unit:UnitAnimationController", "Unit:UnitAttackController", "Unit:UnitInputController", "Unit:UnitFXController", "Unit:ActorColorController", "Unit:EntityPassiveEffectController", "Unit:Rigidbody", ":UnitContainer" } },
         { "Battle/EnemyUnit", new[] { "Unit:UnitEnemyController", "Unit:UnitEnemyCharacteristicsController", "Unit:UnitEnemyModelLoader", "Unit:UnitEnemyMoveController", "Unit:UnitEnemySkillController", "Unit:UnitEnemyDeathController", "Unit:UnitEnemyBossController",
-            "Unit:UnitAIController", "Unit:UnitAnimationController", "Unit:UnitAttackController", "Unit:UnitInputController", "Unit:UnitFXController", "Unit:ActorColorController", "Unit:EntityPassiveEffectController", ":UnitEnemyContainer" } },
+            "Unit:UnitAIController", "Unit:UnitAnimationController", "Unit:UnitAttackController", "Unit:UnitInputController", "Unit:UnitFXController", "Unit:ActorColorController", "Unit:EntityPassiveEffectController", "Unit:Rigidbody", ":UnitEnemyContainer" } },
         { "Models_Characters/C?????/C?????", new[] { ":EntityModelInfos", ":SpineFollowBoneManager", ":ModelAttackData", ":PropsAttacher", "Skeleton:SkeletonRenderer", "Combo:ComboData", "SkillFX:SkillFXData" } },
         { "Battle/Attack", new[] { ":ProjectileAttack" } },
         { "Battle/Projectile", new[] { ":Projectile", ":AttackContact_Damage" } },
         { "Battle/PreSkillFX", new[] { ":ParticleSystem", ":ParticleAutoDisable" } },
         { "Battle/DamageText", new[] { ":BattleTextUIDamageController", ":TweenAlpha" } },
+        { "Battle/BonusText", new[] { ":BattleFormationBonusController", ":TweenAlpha" } },
         { "Battle/SkillCutIn", new[] { ":SkillCutInController" } },
         { "Battle/UnitUI", new[] { ":UnitUIController" } },
         { "Battle/FormationButton", new[] { ":FormationButtonController" } },
@@ -93,15 +102,12 @@ public static class GameHost
                 model.GetComponentInChildren<ComboData>(true).ComboAttacks.AddRange(Enumerable.Repeat(Resources.Load<AAttack>("Battle/Attack"), 3));
                 model.GetComponentInChildren<SkillFXData>(true).PreSkillFX = Resources.Load<ParticleSystem>("Battle/PreSkillFX");
             } },
+        { "Battle/PlayerUnit", unit => unit.SetLayerRecursively(Constants.Layer_PlayerUnit) },
+        { "Battle/EnemyUnit", unit => unit.SetLayerRecursively(Constants.Layer_EnemyUnit) },
         { "Battle/Attack", attack => { var a = attack.GetComponent<ProjectileAttack>(); a.EstimatedAttackRange = 20f; a.ProjectilePrefab = Resources.Load<AProjectile>("Battle/Projectile"); } },
         { "Battle/Projectile", projectile => projectile.GetComponent<Projectile>().Speed = 20f },
         { "Battle/SkillCutIn", cutIn => cutIn.GetComponent<SkillCutInController>().Animator.updateMode = AnimatorUpdateMode.UnscaledTime },
-        { "Battle/DamageText", text =>
-            {
-                var tween = text.GetComponent<TweenAlpha>();
-                text.GetComponent<BattleTextUIDamageController>().Tweeners = new UITweener[] { tween };
-                tween.AddOnFinished(text.GetComponent<BattleTextUIDamageController>().OnTweenOver);
-            } },
+        { "Battle/DamageText", FadingText }, { "Battle/BonusText", FadingText },
     };
 
     /// <summary>Points the game at its server and registers the scene table.</summary>
@@ -155,9 +161,14 @@ public static class GameHost
         var texts = UnityEngine.Object.FindObjectOfType<BattleTextUIController>();
         texts.EnemyDamageTextPrefab = texts.EnemyDamageEffectiveTextPrefab = texts.EnemyDamageNonEffectiveTextPrefab = texts.PlayerDamageTextPrefab
             = texts.PlayerDamageEffectiveTextPrefab = texts.PlayerDamageNonEffectiveTextPrefab = texts.PlayerHealTextPrefab = Prefab(texts.PlayerHealTextPrefab.transform, "Battle/DamageText").gameObject;
+        texts.FormationBonusPrefab = Prefab(texts.FormationBonusPrefab.transform, "Battle/BonusText").gameObject;
         player.GetComponent<MasterHPGaugeController>().MasterHPGauge = GameObject.Find("PlayerHPGauge").GetComponent<HPGauge>();
         enemy.GetComponent<MasterHPGaugeController>().MasterHPGauge = GameObject.Find("EnemyHPGauge").GetComponent<HPGauge>();
         player.GetComponent<MasterPlayerMoveController>().MoveTarget = player.transform;
+        var camera = UnityEngine.Object.FindObjectOfType<CameraController>();
+        camera.Target = player.transform;
+        camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(-1f, 2f, -12f);
         enemy.transform.SetParent(player.transform, false);
         enemy.transform.localPosition = new Vector3(6f, 0f, 0f);
     }
@@ -222,7 +233,7 @@ public static class GameHost
         return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
     }
 
-    /// <summary>One typed line: "tap C.M", "click Name", "show [Name]", "type C.F text" or "frames N".</summary>
+    /// <summary>One typed line: "tap C.M", "click Name", "show [Name]", "type C.F text", "touch [Name]" or "frames N".</summary>
     public static void Execute(string line)
     {
         line = line.Trim();
@@ -254,6 +265,19 @@ public static class GameHost
                 foreach (var g in under == null ? Hierarchy() : new[] { under }.Concat(Hierarchy(under.transform)))
                     foreach (var text in g.GetComponents<Text>().Where(x => x.enabled && !string.IsNullOrEmpty(x.text) && !Hidden(g.transform)))
                         Console.WriteLine("[show] " + PathOf(g.transform) + ": " + text.text.Replace("\n", "\\n"));
+                break;
+            }
+            case "touch": // a touch on the screen for one frame (what Input.GetMouseButtonDown(0) sees), or where an object is shown (a tap there)
+            {
+                var at = parts.Length > 1 ? Camera.main.WorldToScreenPoint(Nth(parts[1], (g, k) => g.name == k || g.GetComponents<Component>().Any(c => c.GetType().Name == k) ? g : null).transform.position) : Input.mousePosition;
+                Input.mousePosition = at;
+                Input.SetMouseButton(0, true);
+                Input.SetTouches(new Touch { fingerId = 1, position = at, phase = TouchPhase.Began });
+                RunFrames(1);
+                Input.SetMouseButton(0, false);
+                Input.SetTouches(new Touch { fingerId = 1, position = at, phase = TouchPhase.Ended });
+                RunFrames(1);
+                Input.SetTouches();
                 break;
             }
             case "type":

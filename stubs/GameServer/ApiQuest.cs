@@ -228,8 +228,8 @@ namespace GameServer
                     ["name"] = S(s.Stage, "name", ""),
                     ["action_cost"] = cost,
                     ["background_id"] = S(s.Stage, "background_id", S(s.Area, "bg_id", "B0001")),
-                    ["bgm_id"] = S(s.Stage, "bgm_id", "101"),
-                    ["bgm_boss_id"] = S(s.Stage, "bgm_boss_id", "102"),
+                    ["bgm_id"] = S(s.Stage, "bgm_id", "31"), // the game's battle BGMs are 30-39
+                    ["bgm_boss_id"] = S(s.Stage, "bgm_boss_id", "32"),
                     ["continue_cnt"] = I(s.Stage, "continue_cnt", 3),
                     ["adv_id"] = I(s.Stage, "adv_id"),
                 },

@@ -62,6 +62,7 @@ namespace UnityEngine
         {
             var go = new GameObject(src.name, true);
             go.isPlaceholder = src.isPlaceholder;
+            go.madeForField = src.madeForField;
             go.activeSelfFlag = src.activeSelfFlag;
             go.tag = src.tag;
             go.layer = src.layer;

@@ -12,6 +12,8 @@ namespace UnityEngine
         internal bool dontDestroyOnLoad;
         /// <summary>Stands in for missing scene/prefab content: GetComponent of a missing concrete component adds a filled one.</summary>
         internal bool isPlaceholder;
+        /// <summary>Made by the placeholders for a component's field: that component's own part, not one the scene shares.</summary>
+        internal bool madeForField;
         internal readonly int creationOrder;
         /// <summary>A loaded asset (Resources prefab): outside the world, never active, kept across scenes.</summary>
         internal bool isAsset;

@@ -35,6 +35,14 @@ namespace UnityEngine
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
 
+#pragma warning disable SYSLIB0050 // Unity serialization flags
+        static bool IsSerializableClass(Type t)
+        {
+            return t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && (t.Attributes & TypeAttributes.Serializable) != 0
+                && t.Assembly != typeof(object).Assembly && !t.IsGenericType && t.GetConstructor(Type.EmptyTypes) != null;
+        }
+#pragma warning restore SYSLIB0050
+
         /// <summary>Rule 1: each null public or [SerializeField] field of a UnityEngine.Object type gets what the scene/prefab would hold.</summary>
         internal static void Fill(Component comp)
         {
@@ -45,8 +53,10 @@ namespace UnityEngine
             {
                 foreach (var f in Fields(comp.GetType()).ToList())
                 {
-                    if (!IsSerialized(f) || !typeof(Object).IsAssignableFrom(f.FieldType)) continue;
-                    if (!ReferenceEquals(f.GetValue(comp), null)) continue;
+                    if (!IsSerialized(f) || !ReferenceEquals(f.GetValue(comp), null)) continue;
+                    // a [Serializable] class is never null once serialized (a resource holder's sprite pair)
+                    if (IsSerializableClass(f.FieldType)) { f.SetValue(comp, Activator.CreateInstance(f.FieldType)); continue; }
+                    if (!typeof(Object).IsAssignableFrom(f.FieldType)) continue;
                     if (comp.destroyed || comp.gameObjectInternal == null) return;
                     var value = Make(f.FieldType, f.Name, comp.transform, comp);
                     if (value != null) f.SetValue(comp, value);
@@ -78,6 +88,8 @@ namespace UnityEngine
                 var others = Fields(comp.GetType()).Where(o => o.Name != fieldName && o.FieldType == ft).Select(o => o.Name).ToList();
                 // a child made for another field of this component is that field's own object, not a shared one
                 found.RemoveAll(o => ((Component)o).transform.parent == owner && others.Contains(((Component)o).gameObject.name));
+                // a child made for a field of another component is that component's own part (its tweener, its gauge), not the scene's
+                found.RemoveAll(o => ((Component)o).gameObject.madeForField);
                 // a scene can't hold objects kept from earlier scenes (a kept loading dialog's tweener is not a battle's)
                 if (!owner.root.gameObject.dontDestroyOnLoad) found.RemoveAll(o => ((Component)o).transform.root.gameObject.dontDestroyOnLoad);
                 var existing = found.FirstOrDefault(o => o.name == fieldName && ((Component)o).gameObject != comp.gameObject) ?? found.FirstOrDefault(o => o.GetType().Name.EndsWith(fieldName))
@@ -96,6 +108,7 @@ namespace UnityEngine
         static GameObject Child(string name, Transform owner)
         {
             var go = GameObject.CreatePlaceholder(name);
+            go.madeForField = true;
             go.transform.SetParent(owner, false);
             return go;
         }
