@@ -10,13 +10,14 @@ public class BattleTests : GameTest
     static MasterPlayerController Player { get { return MasterManager.GetInstance.MasterPlayer; } }
     static MasterEnemyController Enemy { get { return MasterManager.GetInstance.MasterEnemy; } }
 
-    /// <summary>From the portal, quest/start on the stage as QuestStartProcess sends it (deck 1, no guest) fills the battle data and loads BattleScene.</summary>
-    static void StartBattle(int stageId)
+    /// <summary>From the portal, quest/start on the stage as QuestStartProcess sends it (deck 1, the guest if named) fills the battle data and loads BattleScene.</summary>
+    static void StartBattle(int stageId, string guest = null)
     {
         ReachPortal();
         var data = UserDataModel.GetInstance;
         var stage = data.questContainer.CustomAreas.SelectMany(a => a.stage).Select(s => s.GetFilteredStageForDifficulty(Models.QuestStageModel.DifficultyTypes.Normal)).First(s => s.id == stageId);
-        new GameObject("QuestStartProcess").AddComponent<QuestStartProcess>().LaunchProcess(stage, null, data.userDecks.Decks[0]);
+        var helper = data.FriendContainer.FriendList.FirstOrDefault(f => f.nickname == guest);
+        new GameObject("QuestStartProcess").AddComponent<QuestStartProcess>().LaunchProcess(stage, helper, data.userDecks.Decks[0]);
         RunUntil(() => ActiveScene == "BattleScene");
     }
 
@@ -31,10 +32,12 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void J24_TrialOfWaves_FocusAndSkill_BothWavesCleared_BossBGM_Win()
+    public void J24_TrialOfWaves_WithGuest_FocusAndSkill_BothWavesCleared_BossBGM_Win()
     {
-        StartBattle(3001);
+        StartBattle(3001, "Fiona");
         RunUntilPhase(States.Battle);
+        Assert.Equal(new[] { "C00100", "C00200", "C00300", "C00400", "C00300" }, Player.Units.Select(u => u.UnitController.UnitData.character_id));
+        Assert.Equal(25, Player.Units[4].UnitController.UnitData.level);   // Fiona's Cyra
         Assert.Equal(new[] { "C05050", "C05050", "C05000" }, Enemy.Units.Select(u => u.UnitController.UnitData.character_id));
         Assert.Equal("1", Find<WaveCountController>().CurrWaveText.text);
 
