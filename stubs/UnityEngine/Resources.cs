@@ -71,7 +71,7 @@ namespace UnityEngine
                     if (next == null) { next = new GameObject(name) { isPlaceholder = true }.transform; next.SetParent(t, false); }
                     t = next;
                 }
-                made.AddRange(World.AddComponents(t.gameObject, group.Select(p => p.Value).ToList(), false));
+                made.AddRange(World.AddComponents(t.gameObject, group.Select(p => p.Value).ToList()));
             }
             foreach (var c in made) Placeholders.Fill(c);
             if (prefab.Value != null) prefab.Value(root);

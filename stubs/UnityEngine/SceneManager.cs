@@ -131,7 +131,7 @@ namespace UnityEngine.SceneManagement
                     if (parent != null && go.transform.parent != parent) go.transform.SetParent(parent, false);
                     if (created.Any(c => c.gameObject == go)) continue;
                     // the object's components, given together
-                    created.AddRange(World.AddComponents(go, roots.Where(r => r.Key == root.Key).Select(r => r.Value).Where(t => t != null).ToList(), false));
+                    created.AddRange(World.AddComponents(go, roots.Where(r => r.Key == root.Key).Select(r => r.Value).Where(t => t != null).ToList()));
                 }
                 foreach (var c in created) Placeholders.Fill(c);
             }

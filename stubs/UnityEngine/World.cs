@@ -68,8 +68,8 @@ namespace UnityEngine
         }
 
         /// <summary>Components an object holds together (a scene's or prefab's object): each one's requirements met by the others given;
-        /// all are attached before any is filled (when fill) or woken.</summary>
-        internal static List<Component> AddComponents(GameObject go, IList<Type> types, bool fill)
+        /// all are attached before any is woken; the caller fills them once the whole scene or prefab is there.</summary>
+        internal static List<Component> AddComponents(GameObject go, IList<Type> types)
         {
             var made = new List<Component>();
             var before = go.components.ToList();
@@ -84,7 +84,6 @@ namespace UnityEngine
                 }
                 // with those their requirements brought
                 made.AddRange(go.components.Where(c => !before.Contains(c) && !made.Contains(c) && !(c is Transform)));
-                if (fill) foreach (var c in made) Placeholders.Fill(c);
             }
             finally
             {

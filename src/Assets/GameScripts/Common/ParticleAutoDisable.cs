@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// On a pooled particle FX: deactivates its GameObject when the particles have played (Duration seconds after it was enabled
-/// or Reset), so the pool can hand it out again.
+/// On a pooled particle FX: deactivates its GameObject when the particles have played (Duration seconds of real time after it was enabled
+/// or Reset: a skill's FX plays while the battle is stopped), so the pool can hand it out again.
 /// </summary>
 public class ParticleAutoDisable : MonoBehaviour
 {
