@@ -39,7 +39,12 @@ public static class GameHost
             "Canvas/GachaAnimController:GachaAnimationController",
             // J10-J13 characters: the sale list, the sort menu the character lists open
             "Canvas/CharacterSellMenu", "Canvas/SortMenu" },
-        new[] { "BattleScene", "BattleSceneController" },
+        new[] { "BattleScene", "BattleSceneController",
+            // J24 the battle: its managers, the two masters (one object each, their modules together) and the battle UI
+            "Main Camera:Camera", "Main Camera:CameraController", "MasterManager", "MapManager", "TimeManager", "PauseManager", "InputManager", "DamageManager", "DropManager", "EndGameWatcher", "CutInManager", "BattleResourceHolder", "BattleBGMController", "BattleTextUIController", "UnitUIManager",
+            "MasterPlayer:MasterPlayerController", "MasterPlayer:MasterPlayerFormationController", "MasterPlayer:MasterPlayerMoveController", "MasterPlayer:MasterPlayerTargetController", "MasterPlayer:MasterPlayerDeathController", "MasterPlayer:MasterPlayerHPGaugeController", "MasterPlayer:MasterPassiveEffectWatcher",
+            "MasterEnemy:MasterEnemyController", "MasterEnemy:MasterEnemyWaveController", "MasterEnemy:MasterCharacteristicsController", "MasterEnemy:MasterDeathController", "MasterEnemy:MasterEnemyHPGaugeController", "MasterEnemy:MasterEnemyDropController", "MasterEnemy:MasterPassiveEffectWatcher", "BattlePhaseManager",
+            "Canvas", "Canvas/WaveCountController", "Canvas/PlayerHPGauge:HPGauge", "Canvas/EnemyHPGauge:HPGauge", "Canvas/SkillAnimationController", "Canvas/FormationUIController", "Canvas/PauseUIController", "Canvas/DropUIController", "Canvas/ExDialogController" },
         new[] { "AdvScene", "AdvSceneController", "Canvas" },
         new[] { "LoadingScene", "LoadingSceneController" },
         new[] { "ResetScene", "ResetSceneController" },
@@ -61,13 +66,18 @@ public static class GameHost
         { "Start_Rare", new List<AnimationEventEntry> { new AnimationEventEntry("Play_SE", 0f, 201) } },
         { "Start_Event", new List<AnimationEventEntry> { new AnimationEventEntry("Play_SE", 0f, 201) } },
         { "Gacha_Drop", new List<AnimationEventEntry> { new AnimationEventEntry("podGet", 0.4f), new AnimationEventEntry("Play_SE", 0.4f, 205) } },
+        // J24 a unit's three combo steps and its skill: the hit, then the next step may follow, then the step ends
+        { "Attack1", Hit(0.3f) }, { "Attack2", Hit(0.3f) }, { "Attack3", Hit(0.3f) }, { "Skill", Hit(0.5f) },
     };
 
-    // The controllers' transitions: a trigger or parameter value -> the state it enters; a state played through -> the next
+    // The controllers' transitions: a trigger ("Param") or parameter value ("Param=Value") -> the state it enters; a state played through -> the next
     // (itself: a loop); and the states' lengths in seconds (default 1).
     public static readonly Dictionary<string, string> StateEntries = new Dictionary<string, string>
     {
         { "Tapped", "Gacha_Drop" }, { "End", "Gacha_End" }, // J9 gacha machine
+        // J24 a unit's attacks, skill, death and return to idle (a hit plays over idle only: no state of its own here)
+        { "AttackCombo=0", "Attack1" }, { "AttackCombo=1", "Attack2" }, { "AttackCombo=2", "Attack3" }, { "SpecialAttackCombo=0", "Skill" },
+        { "Death", "Death" }, { "Continue", "Idle" }, { "BackToIdle", "Idle" },
     };
     public static readonly Dictionary<string, string> StateExits = new Dictionary<string, string>
     {
@@ -79,6 +89,58 @@ public static class GameHost
     public static readonly Dictionary<string, float> StateLengths = new Dictionary<string, float>
     {
         { "Gacha_Drop", 0.5f }, { "Appear", 0.5f }, { "Reveal", 0.5f }, // J9 gacha machine, result capsules
+    };
+
+    /// <summary>A battle text fades out, then puts itself away.</summary>
+    static void FadingText(GameObject text)
+    {
+        var tween = text.GetComponent<TweenAlpha>();
+        text.GetComponent<BattleTextUIElementController>().Tweeners = new UITweener[] { tween };
+        tween.AddOnFinished(text.GetComponent<BattleTextUIElementController>().OnTweenOver);
+    }
+
+    static List<AnimationEventEntry> Hit(float time)
+    {
+        return new List<AnimationEventEntry> { new AnimationEventEntry("ExecuteAttackEffect", time), new AnimationEventEntry("AllowComboCancel", time + 0.2f), new AnimationEventEntry("StopAttack", time + 0.5f) };
+    }
+
+    // The prefabs the scenes' objects hold (prefab content is the host's): path ('?' any letter, '*' any name) -> its components,
+    // each by the path of its object in the prefab ("" the root); PrefabContent puts in the lists and values that fields can't get.
+    public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
+    {
+        // J24 a player's and an enemy's unit: the container, its unit with the modules; a character's model; the attacks and FX they hold
+        { "Battle/PlayerUnit", new[] { "Unit:UnitPlayerController", "Unit:UnitPlayerCharacteristicsController", "Unit:UnitPlayerModelLoader", "Unit:UnitPlayerMoveController", "Unit:UnitPlayerSkillController", "Unit:UnitDeathController",
+            "Unit:UnitAIController", "Unit:UnitAnimationController", "Unit:UnitAttackController", "Unit:UnitInputController", "Unit:UnitFXController", "Unit:ActorColorController", "Unit:EntityPassiveEffectController", "Unit:Rigidbody", ":UnitContainer" } },
+        { "Battle/EnemyUnit", new[] { "Unit:UnitEnemyController", "Unit:UnitEnemyCharacteristicsController", "Unit:UnitEnemyModelLoader", "Unit:UnitEnemyMoveController", "Unit:UnitEnemySkillController", "Unit:UnitEnemyDeathController", "Unit:UnitEnemyBossController",
+            "Unit:UnitAIController", "Unit:UnitAnimationController", "Unit:UnitAttackController", "Unit:UnitInputController", "Unit:UnitFXController", "Unit:ActorColorController", "Unit:EntityPassiveEffectController", "Unit:Rigidbody", ":UnitEnemyContainer" } },
+        { "Models_Characters/C?????/C?????", new[] { ":EntityModelInfos", ":SpineFollowBoneManager", ":ModelAttackData", ":PropsAttacher", "Skeleton:SkeletonRenderer", "Combo:ComboData", "SkillFX:SkillFXData" } },
+        { "Battle/Attack", new[] { ":ProjectileAttack" } },
+        { "Battle/Projectile", new[] { ":Projectile", ":AttackContact_Damage" } },
+        { "Battle/PreSkillFX", new[] { ":ParticleSystem", ":ParticleAutoDisable" } },
+        { "Battle/DamageText", new[] { ":BattleTextUIDamageController", ":TweenAlpha" } },
+        { "Battle/BonusText", new[] { ":BattleFormationBonusController", ":TweenAlpha" } },
+        { "Battle/SkillCutIn", new[] { ":SkillCutInController" } },
+        { "Battle/UnitUI", new[] { ":UnitUIController" } },
+        { "Battle/FormationButton", new[] { ":FormationButtonController" } },
+    };
+
+    static readonly Dictionary<string, Action<GameObject>> PrefabContent = new Dictionary<string, Action<GameObject>>
+    {
+        // J24 the model's bones, its three-step combo and skill FX; the attack shoots a homing projectile that deals the attacker's damage
+        { "Models_Characters/C?????/C?????", model =>
+            {
+                var infos = model.GetComponent<EntityModelInfos>();
+                infos.ShadowBone = "root";
+                infos.AttackTargetBone = infos.AttackOriginBone = "body_01";
+                model.GetComponentInChildren<ComboData>(true).ComboAttacks.AddRange(Enumerable.Repeat(Resources.Load<AAttack>("Battle/Attack"), 3));
+                model.GetComponentInChildren<SkillFXData>(true).PreSkillFX = Resources.Load<ParticleSystem>("Battle/PreSkillFX");
+            } },
+        { "Battle/PlayerUnit", unit => unit.SetLayerRecursively(Constants.Layer_PlayerUnit) },
+        { "Battle/EnemyUnit", unit => unit.SetLayerRecursively(Constants.Layer_EnemyUnit) },
+        { "Battle/Attack", attack => { var a = attack.GetComponent<ProjectileAttack>(); a.EstimatedAttackRange = 20f; a.ProjectilePrefab = Resources.Load<AProjectile>("Battle/Projectile"); } },
+        { "Battle/Projectile", projectile => projectile.GetComponent<Projectile>().Speed = 20f },
+        { "Battle/SkillCutIn", cutIn => cutIn.GetComponent<SkillCutInController>().Animator.updateMode = AnimatorUpdateMode.UnscaledTime },
+        { "Battle/DamageText", FadingText }, { "Battle/BonusText", FadingText },
     };
 
     /// <summary>Points the game at its server and registers the scene table.</summary>
@@ -95,6 +157,8 @@ public static class GameHost
                 .Where(e => e.Value != null).ToArray());
         var debugMenu = Resources.Load<GameObject>("Base/DebugMenuPrefab");
         foreach (var type in DebugMenuPrefab) debugMenu.AddComponent(type);
+        foreach (var prefab in Prefabs)
+            Resources.RegisterPrefab(prefab.Key, prefab.Value.Select(part => new KeyValuePair<string, Type>(part.Split(':')[0], FindType(part.Split(':')[1]))).ToArray(), PrefabContent.ContainsKey(prefab.Key) ? PrefabContent[prefab.Key] : null);
         SceneManager.sceneLoaded -= FillLists;
         SceneManager.sceneLoaded += FillLists;
         FillPrefabs();
@@ -116,6 +180,7 @@ public static class GameHost
         // J9: the menu transitions' curve (prefab AnimationCurveContainer) goes straight from 0 to 1
         var curves = Resources.Load<GameObject>("AnimationCurveContainer").GetComponent<AnimationCurveContainer>();
         if (curves.DefaultCurve.length == 0) curves.DefaultCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        FillBattle();
         var portal = UnityEngine.Object.FindObjectOfType<PortalController>();
         if (portal == null) return;
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
@@ -176,6 +241,42 @@ public static class GameHost
         for (int i = 1; i <= 5; i++) Child<RawImage>(adventure.transform, "Pos" + i).gameObject.SetActive(false);
     }
 
+    /// <summary>J24: the prefabs the battle's objects hold; the player's group moving as one, the enemy's ahead of it.</summary>
+    static void FillBattle()
+    {
+        var player = UnityEngine.Object.FindObjectOfType<MasterPlayerController>();
+        var enemy = UnityEngine.Object.FindObjectOfType<MasterEnemyWaveController>();
+        if (player == null || enemy == null) return;
+        player.UnitContainerPrefab = Prefab(player.UnitContainerPrefab, "Battle/PlayerUnit");
+        enemy.ActorContainerPrefab = Prefab(enemy.ActorContainerPrefab, "Battle/EnemyUnit");
+        var cutIns = UnityEngine.Object.FindObjectOfType<CutInManager>();
+        cutIns.SkillCutInPrefab = Prefab(cutIns.SkillCutInPrefab, "Battle/SkillCutIn");
+        var unitUI = UnityEngine.Object.FindObjectOfType<UnitUIManager>();
+        unitUI.UnitUIPrefab = Prefab(unitUI.UnitUIPrefab, "Battle/UnitUI");
+        var formationUI = UnityEngine.Object.FindObjectOfType<FormationUIController>();
+        formationUI.FormationButtonPrefab = Prefab(formationUI.FormationButtonPrefab, "Battle/FormationButton");
+        var texts = UnityEngine.Object.FindObjectOfType<BattleTextUIController>();
+        texts.EnemyDamageTextPrefab = texts.EnemyDamageEffectiveTextPrefab = texts.EnemyDamageNonEffectiveTextPrefab = texts.PlayerDamageTextPrefab
+            = texts.PlayerDamageEffectiveTextPrefab = texts.PlayerDamageNonEffectiveTextPrefab = texts.PlayerHealTextPrefab = Prefab(texts.PlayerHealTextPrefab.transform, "Battle/DamageText").gameObject;
+        texts.FormationBonusPrefab = Prefab(texts.FormationBonusPrefab.transform, "Battle/BonusText").gameObject;
+        player.GetComponent<MasterHPGaugeController>().MasterHPGauge = GameObject.Find("PlayerHPGauge").GetComponent<HPGauge>();
+        enemy.GetComponent<MasterHPGaugeController>().MasterHPGauge = GameObject.Find("EnemyHPGauge").GetComponent<HPGauge>();
+        player.GetComponent<MasterPlayerMoveController>().MoveTarget = player.transform;
+        var camera = UnityEngine.Object.FindObjectOfType<CameraController>();
+        camera.Target = player.transform;
+        camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(-1f, 2f, -12f);
+        enemy.transform.SetParent(player.transform, false);
+        enemy.transform.localPosition = new Vector3(6f, 0f, 0f);
+    }
+
+    /// <summary>The registered prefab in place of the placeholder that stood in for it in the scene.</summary>
+    static T Prefab<T>(T placeholder, string path) where T : Component
+    {
+        if (placeholder != null) UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
+        return Resources.Load<T>(path);
+    }
+
     static T Child<T>(Component owner, string name) where T : Component
     {
         var go = new GameObject(name);
@@ -229,7 +330,7 @@ public static class GameHost
         return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
     }
 
-    /// <summary>One typed line: "tap C.M", "click Name", "show [Name]", "type C.F text", "frames N", "gui Text", "hold X Y N" or "key K", "touch".</summary>
+    /// <summary>One typed line: "tap C.M", "click Name", "show [Name]", "type C.F text", "frames N", "gui Text", "hold X Y N" or "key K", "touch [Name]".</summary>
     public static void Execute(string line)
     {
         line = line.Trim();
@@ -275,11 +376,19 @@ public static class GameHost
                 }
                 break;
             }
-            case "touch": // J9: a touch anywhere on the screen, for one frame (what Input.GetMouseButtonDown(0) sees)
+            case "touch": // a touch on the screen for one frame (what Input.GetMouseButtonDown(0) sees), or where an object is shown (a tap there)
+            {
+                var at = parts.Length > 1 ? Camera.main.WorldToScreenPoint(Nth(parts[1], (g, k) => g.name == k || g.GetComponents<Component>().Any(c => c.GetType().Name == k) ? g : null).transform.position) : Input.mousePosition;
+                Input.mousePosition = at;
                 Input.SetMouseButton(0, true);
+                Input.SetTouches(new Touch { fingerId = 1, position = at, phase = TouchPhase.Began });
                 RunFrames(1);
                 Input.SetMouseButton(0, false);
+                Input.SetTouches(new Touch { fingerId = 1, position = at, phase = TouchPhase.Ended });
+                RunFrames(1);
+                Input.SetTouches();
                 break;
+            }
             case "type":
             {
                 var target = Split(parts[1]);

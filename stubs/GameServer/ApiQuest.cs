@@ -216,8 +216,8 @@ namespace GameServer
                 waves.Add(new JsonObject
                 {
                     ["boss_flg"] = I(w, "boss_flg"),
-                    ["min_fmt_switch_time"] = I(w, "min_fmt_switch_time", 10),
-                    ["max_fmt_switch_time"] = I(w, "max_fmt_switch_time", 20),
+                    ["min_fmt_switch_time"] = I(w, "min_fmt_switch_time", 10) * 100, // the seed in seconds, the game reads hundredths
+                    ["max_fmt_switch_time"] = I(w, "max_fmt_switch_time", 20) * 100,
                     ["enemy"] = enemies,
                     ["drop_item"] = wd,
                 });
@@ -241,8 +241,8 @@ namespace GameServer
                     ["name"] = S(s.Stage, "name", ""),
                     ["action_cost"] = cost,
                     ["background_id"] = S(s.Stage, "background_id", S(s.Area, "bg_id", "B0001")),
-                    ["bgm_id"] = S(s.Stage, "bgm_id", "101"),
-                    ["bgm_boss_id"] = S(s.Stage, "bgm_boss_id", "102"),
+                    ["bgm_id"] = S(s.Stage, "bgm_id", "31"), // the game's battle BGMs are 30-39
+                    ["bgm_boss_id"] = S(s.Stage, "bgm_boss_id", "32"),
                     ["continue_cnt"] = I(s.Stage, "continue_cnt", 3),
                     ["adv_id"] = I(s.Stage, "adv_id"),
                 },
