@@ -38,13 +38,18 @@ public static class GameHost
             // J9: the gacha machine plays over the gacha menu, before its result menu opens
             "Canvas/GachaAnimController:GachaAnimationController",
             // J10-J13 characters: the sale list, the sort menu the character lists open
-            "Canvas/CharacterSellMenu", "Canvas/SortMenu" },
+            "Canvas/CharacterSellMenu", "Canvas/SortMenu",
+            // J23 the tutorial: its UI, the portal's sub-tutorials (each named for the manager's field), the shared character entries
+            "TutorialUIController", "PortalTutorialManager/CombineSubTutorial:SubTutorialController_Combine", "PortalTutorialManager/BattleSelectTutorial:SubTutorialController_BattleSelect",
+            "PortalTutorialManager/GachaTutorial:SubTutorialController_Gacha", "PortalTutorialManager/ConclusionTutorial:SubTutorialController_Conclusion", "PortalTutorialManager", "CharacterEntryContainer" },
         new[] { "BattleScene", "BattleSceneController",
             // J24 the battle: its managers, the two masters (one object each, their modules together) and the battle UI
             "Main Camera:Camera", "Main Camera:CameraController", "MasterManager", "MapManager", "TimeManager", "PauseManager", "InputManager", "DamageManager", "DropManager", "EndGameWatcher", "CutInManager", "BattleResourceHolder", "BattleBGMController", "BattleTextUIController", "UnitUIManager",
             "MasterPlayer:MasterPlayerController", "MasterPlayer:MasterPlayerFormationController", "MasterPlayer:MasterPlayerMoveController", "MasterPlayer:MasterPlayerTargetController", "MasterPlayer:MasterPlayerDeathController", "MasterPlayer:MasterPlayerHPGaugeController", "MasterPlayer:MasterPassiveEffectWatcher",
             "MasterEnemy:MasterEnemyController", "MasterEnemy:MasterEnemyWaveController", "MasterEnemy:MasterCharacteristicsController", "MasterEnemy:MasterDeathController", "MasterEnemy:MasterEnemyHPGaugeController", "MasterEnemy:MasterEnemyDropController", "MasterEnemy:MasterPassiveEffectWatcher", "BattlePhaseManager",
-            "Canvas", "Canvas/WaveCountController", "Canvas/PlayerHPGauge:HPGauge", "Canvas/EnemyHPGauge:HPGauge", "Canvas/SkillAnimationController", "Canvas/FormationUIController", "Canvas/PauseUIController", "Canvas/DropUIController", "Canvas/ExDialogController" },
+            "Canvas", "Canvas/WaveCountController", "Canvas/PlayerHPGauge:HPGauge", "Canvas/EnemyHPGauge:HPGauge", "Canvas/SkillAnimationController", "Canvas/FormationUIController", "Canvas/PauseUIController", "Canvas/DropUIController", "Canvas/ExDialogController",
+            // J23 the first battle's tutorial and its UI
+            "BattleTutorialManager", "TutorialUIController" },
         new[] { "AdvScene", "AdvSceneController", "Canvas" },
         new[] { "LoadingScene", "LoadingSceneController" },
         new[] { "ResetScene", "ResetSceneController" },
