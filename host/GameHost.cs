@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -189,6 +191,7 @@ public static class GameHost
         if (curves.DefaultCurve.length == 0) curves.DefaultCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
         FillBattle();
         FillBattleResult();
+        FillTutorialUI();
         var portal = UnityEngine.Object.FindObjectOfType<PortalController>();
         if (portal == null) return;
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
@@ -232,6 +235,80 @@ public static class GameHost
         // J14: the team menu's formation, a 3x3 grid of slots (formation indexes 1-9)
         var formation = ((QuestStageMenu)portal.QuestStageMenu).TeamEditMenu.FormationController;
         formation.FormationSlots = Enumerable.Range(1, 9).Select(i => Child<Transform>(formation, "Slot" + i)).ToArray();
+        FillTutorial(portal);
+    }
+
+    /// <summary>J23: the tutorial dialog's title, picture and text sit in the dialog its tweener shows and hides.</summary>
+    static void FillTutorialUI()
+    {
+        var ui = UnityEngine.Object.FindObjectOfType<TutorialUIController>();
+        if (ui == null) return;
+        foreach (var part in new Component[] { ui.DialogTitleText, ui.DialogImage, ui.DialogText }) part.transform.SetParent(ui.DialogTextTweener.transform, false);
+    }
+
+    static DialogManager wiredDialogs;
+
+    /// <summary>J23: the buttons the portal's sub-tutorials point at, wired as the scene wires them (a `click` presses one: its onClick, then the
+    /// click handler the tutorial adds to it), the sub-tutorials' targets and menus; the entries' buttons as their prefabs wire them (copies keep it).</summary>
+    static void FillTutorial(PortalController portal)
+    {
+        var manager = UnityEngine.Object.FindObjectOfType<PortalTutorialManager>();
+        var combine = (SubTutorialController_Combine)manager.CombineSubTutorial;
+        var select = (SubTutorialController_BattleSelect)manager.BattleSelectTutorial;
+        var gacha = (SubTutorialController_Gacha)manager.GachaTutorial;
+        var characterMenu = (CharacterMenu)portal.CharacterList;
+        var strengthen = characterMenu.CharacterStrengthen;
+        var gachaMenu = (GachaMenu)portal.GachaMenu;
+        combine.PortalButton = gacha.PortalButton = Wire(portal.OpenMenuButton, portal.OnTap_SwitchVisible);
+        combine.GoToPortalButton = gacha.GoToPortalButton = Wire(portal.Portal.gameObject.AddComponent<Button>(), portal.OnTap_Portal);
+        combine.GoToMenuButton = Wire(portal.Character.gameObject.AddComponent<Button>(), portal.OnTap_CharacterList);
+        gacha.GoToMenuButton = Wire(portal.Gacha.gameObject.AddComponent<Button>(), portal.OnTap_Gacha);
+        combine.CombineButton = Wire(Child<Button>(characterMenu, "StrengthenButton"), characterMenu.OnTap_Strengthening);
+        combine.MaterialSelectionButton = Wire(strengthen.MaterialButton, strengthen.OnTap_Materials);
+        combine.ValidateMaterialButton = Wire(strengthen.MaterialListMenu.ValidateButton, strengthen.MaterialListMenu.OnTap_Validate);
+        combine.ValidateCombinationButton = Wire(strengthen.Validate, strengthen.OnTap_Validate);
+        combine.BackToMenuFromBaseSelectButton = select.CharacterListBackButton = Wire(Child<Button>(strengthen.CharacterListMenu, "BackButton"), strengthen.CharacterListMenu.OnTap_Exit);
+        combine.GetAnimController = strengthen.CharaGetAnimController;
+        combine.MaterialListMenu = strengthen.MaterialListMenu;
+        select.SoloButton = Wire(Child<Button>(select.GuestMenu, "SoloButton"), select.GuestMenu.OnTap_Solo);
+        select.BattleStartButton = Wire(Child<Button>(select.TeamEditMenu, "ConfirmButton"), select.TeamEditMenu.OnTap_Confirm);
+        gacha.ValidateGachaResult = Wire(Child<Button>(gachaMenu.GachaResultMenu, "ExitButton"), gachaMenu.GachaResultMenu.OnTap_Exit);
+        gacha.GachaResultMenu = gachaMenu.GachaResultMenu;
+        var dialogs = DialogManager.GetInstance;
+        if (wiredDialogs != dialogs)
+        {
+            wiredDialogs = dialogs;
+            Wire(dialogs.YESNOController.YESButton, dialogs.YESNOController.OnTap_YES);
+            Wire(dialogs.RareCautionController.YESButton, dialogs.RareCautionController.OnTap_YES);
+            Wire(dialogs.CharacterDetailsController.CloseButton, dialogs.CharacterDetailsController.OnTap_Close);
+        }
+        var characters = CharacterEntryContainer.GetInstance;
+        foreach (var entry in characters.CharacterEntries.Cast<CharacterEntry>().Concat(new[] { characters.CharacterEntryPrefab })) Entry(entry.Button, entry.OnTap);
+        var category = select.QuestCategoryController.QuestCategoryPrefab;
+        Entry(category.gameObject.AddComponent<Button>(), category.OnTap);
+        var area = ((QuestAreaMenu)portal.ChapterMenu).EntryPrefab;
+        Entry(area.Button, area.OnTap);
+        var stage = select.StageMenu.StageEntryPrefab;
+        Entry(stage.Button, stage.OnTap);
+        var guest = select.GuestMenu.GuestEntryPrefab;
+        Entry(guest.gameObject.AddComponent<Button>(), guest.OnTap);
+        var member = select.TeamEditMenu.MemberEntryPrefab;
+        Entry(member.gameObject.AddComponent<Button>(), member.OnTap_Member);
+        var gachaEntry = gachaMenu.GachaEntryPrefab;
+        Wire(gachaEntry.PriceEntryElements[0].PriceEntryButton, gachaEntry.OnTap_PriceEntry_0);
+        Wire(gachaEntry.PriceEntryElements[1].PriceEntryButton, gachaEntry.OnTap_PriceEntry_1);
+    }
+
+    static Transform Wire(Button button, UnityAction action)
+    {
+        button.onClick.AddListener(action);
+        return button.transform;
+    }
+
+    /// <summary>An entry's button (on the entry, or its first child, before the buttons inside it) calls its handler.</summary>
+    static void Entry(Button button, UnityAction action)
+    {
+        Wire(button, action).SetAsFirstSibling();
     }
 
     static CharacterEntry MaterialSlot(Component owner, int index)
@@ -346,6 +423,14 @@ public static class GameHost
         return group != null && group.alpha <= 0f || t.parent != null && Hidden(t.parent);
     }
 
+    /// <summary>J23: how `click` names an object: its game component's kind and place ("CharacterEntry#9"), else its name.</summary>
+    static string ClickName(GameObject g)
+    {
+        var kind = g.GetComponents<MonoBehaviour>().Select(c => c.GetType()).FirstOrDefault(t => t.Assembly == Game && t != typeof(ButtonPortalTutorialController));
+        if (kind == null) return g.name;
+        return kind.Name + "#" + (Hierarchy().Where(x => x.GetComponents<Component>().Any(c => c.GetType() == kind)).ToList().IndexOf(g) + 1);
+    }
+
     static string PathOf(Transform t)
     {
         return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
@@ -371,10 +456,12 @@ public static class GameHost
                 method.Invoke(component, null);
                 break;
             }
-            case "click":
+            case "click": // the button of that object (or of that component's object: an entry's), pressed: its onClick, then its other click handlers (J23: the tutorial's)
             {
-                var button = Nth(parts[1], (g, k) => g.name == k ? g.GetComponent<Button>() : null);
+                var button = Nth(parts[1], (g, k) => g.name == k ? g.GetComponent<Button>() : g.GetComponents<Component>().Any(c => c.GetType().Name == k) ? g.GetComponentInChildren<Button>() : null);
                 button.onClick.Invoke();
+                foreach (var handler in button.GetComponents<Component>().OfType<IPointerClickHandler>().Where(h => !(h is Selectable)).ToList())
+                    handler.OnPointerClick(new PointerEventData(EventSystem.current));
                 break;
             }
             case "show":
@@ -387,6 +474,11 @@ public static class GameHost
                 foreach (var g in under == null ? Hierarchy() : new[] { under }.Concat(Hierarchy(under.transform)))
                     foreach (var text in g.GetComponents<GUIText>().Where(x => x.enabled && !string.IsNullOrEmpty(x.text)))
                         Console.WriteLine("[show] " + PathOf(g.transform) + ": " + text.text);
+                // J23: what the tutorial asks to tap (its target, brought before the input cache) while it waits for the tap
+                var tutorial = UnityEngine.Object.FindObjectOfType<TutorialUIController>();
+                if (tutorial != null && tutorial.TapIcon.gameObject.activeSelf && (under == null || under == tutorial.gameObject))
+                    foreach (var canvas in UnityEngine.Object.FindObjectsOfType<Canvas>().Where(c => c.overrideSorting && c.sortingOrder == tutorial.TutorialCanvas.sortingOrder + TutorialUIController.TargetSortingOrderOffset && c.GetComponentsInChildren<Button>().Any()))
+                        Console.WriteLine("[tutorial] tap: " + PathOf(canvas.transform) + " (click " + ClickName(canvas.gameObject) + ")");
                 var counts = new Dictionary<string, int>();
                 foreach (var control in GUIScreen.Drawn)
                 {

@@ -26,7 +26,7 @@ namespace GameServer
             apis["master/store"] = r => Arr(State, "store").DeepClone();
             apis["mission/get"] = r => ToArray(Arr(State, "missions").Select(m => (JsonNode)MissionJson(m)));
             apis["shop/get"] = r => Arr(State, "shops").DeepClone();
-            apis["gacha/get"] = r => ToArray(Arr(State, "gachas").Select(g => (JsonNode)GachaJson(g)));
+            apis["gacha/get"] = r => ToArray(Arr(State, "gachas").Where(IsOffered).Select(g => (JsonNode)GachaJson(g)));
             apis["character/get"] = r => ToArray(Characters.Select(c => (JsonNode)CharJson((JsonObject)c)));
             apis["deck/get"] = r => Arr(State, "decks").DeepClone();
             apis["master/version"] = r => ToArray(Obj(State, "master_versions").Select(kv => (JsonNode)new JsonObject { ["table_name"] = kv.Key, ["version"] = ToLong(kv.Value) }));

@@ -38,12 +38,18 @@ namespace GameServer
             return o;
         }
 
-        /// <summary>Draws draw_count characters from the gacha's pool (weighted). 109001 unknown gacha, 109002 draw count not offered, 104001 short of its item, 109003 box full.</summary>
+        /// <summary>A tutorial gacha (the tutorial's first draw) is offered only until the tutorial is finished (999).</summary>
+        private bool IsOffered(JsonNode g)
+        {
+            return !B(g, "tutorial_only") || I(User, "tutorial") != 999;
+        }
+
+        /// <summary>Draws draw_count characters from the gacha's pool (weighted). 109001 unknown gacha (or no longer offered), 109002 draw count not offered, 104001 short of its item, 109003 box full.</summary>
         private JsonNode GachaPlay(JsonObject r)
         {
             long gachaId = I(r, "gacha_id"), count = I(r, "draw_count");
             var g = Arr(State, "gachas").OfType<JsonObject>().FirstOrDefault(x => I(x, "gacha_id") == gachaId);
-            if (g == null) throw new ApiError(109001);
+            if (g == null || !IsOffered(g)) throw new ApiError(109001);
             var prices = Arr(g, "price_list");
             var price = prices.FirstOrDefault(p => I(p, "draw_count") == count);
             long cost;

@@ -159,7 +159,16 @@ namespace UnityEngine
             if (d != null && d.Target is Object && map.ContainsKey((Object)d.Target) && d.GetInvocationList().Length == 1)
                 return Delegate.CreateDelegate(d.GetType(), map[(Object)d.Target], d.Method);
             if (v is Delegate || level > 7) return NotCopied;
-            if (IsUnityEvent(t)) return NotCopied; // runtime listeners are not copied; the copy keeps its own event
+            if (IsUnityEvent(t))
+            {
+                // listeners wired to the copied tree's own objects stand for the prefab's persistent calls: the copy calls its own;
+                // others (runtime listeners) are not copied, as in Unity
+                var calls = ((Events.UnityEventBase)v).m_Calls.Select(c => CopyValue(c, map, level + 1)).OfType<Delegate>().ToList();
+                if (calls.Count == 0) return NotCopied;
+                var copy = (Events.UnityEventBase)Activator.CreateInstance(t, true);
+                copy.m_Calls.AddRange(calls);
+                return copy;
+            }
             var arr = v as Array;
             if (arr != null)
             {
