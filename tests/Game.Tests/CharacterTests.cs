@@ -8,16 +8,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>J10-J13 characters: list, sort and details, strengthen, evolve, sell.</summary>
-public class CharacterTests : GameTest, IDisposable
+public class CharacterTests : GameTest
 {
     CharacterMenu menu;
-
-    /// <summary>Lets the last menu transition end: the game's transitions are static and would wait on a tween of a destroyed world.</summary>
-    void IDisposable.Dispose()
-    {
-        EngineLoop.RunUntil(() => !MenuManager.HasInstance() || !MenuManager.GetInstance.IsInTransition, 60);
-        Dispose();
-    }
 
     CharacterMenu OpenCharacterTab()
     {

@@ -53,6 +53,8 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
+        // the last menu transition ends first: the game's transitions are static and would wait on a tween of a destroyed world
+        EngineLoop.RunUntil(() => !MenuManager.HasInstance() || !MenuManager.GetInstance.IsInTransition, 60);
         EngineLoop.Reset();
         Server.Stop();
         try { Directory.Delete(dataPath, true); } catch (IOException) { }

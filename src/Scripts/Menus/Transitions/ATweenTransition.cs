@@ -1,18 +1,15 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public abstract class ATweenTransition : ATransition
 {
 	public float Duration = 0.2f;
 	public AnimationCurve Curve;
 
-	// the tweens still running; a tween gone with its menu's scene no longer holds the transition
-	private List<UITweener> tweenLock = new List<UITweener>();
+	private int tweenLock;
 
 	protected virtual void StartTween( UITweener tweener )
 	{
-		tweenLock.RemoveAll( x => x == null );
-		tweenLock.Add( tweener );
+		tweenLock++;
 		tweener.SetOnFinished( OnTweenOver );
 		tweener.duration = Duration;
 		tweener.style = UITweener.Style.Once;
@@ -29,8 +26,8 @@ public abstract class ATweenTransition : ATransition
 	
 	protected virtual void OnTweenOver()
 	{
-		tweenLock.RemoveAll( x => x == null || !x.enabled );
-		if ( tweenLock.Count == 0 )
+		tweenLock--;
+		if ( tweenLock <= 0 )
 			IsAnimationOver = true;
 	}
 }
