@@ -49,7 +49,9 @@ public static class GameHost
         new[] { "LoadingScene", "LoadingSceneController" },
         new[] { "ResetScene", "ResetSceneController" },
         new[] { "MaintenanceScene", "MaintenanceSceneController" },
-        new[] { "CharacterMotionTestScene", "CharacterMotionTestSceneController" },
+        new[] { "CharacterMotionTestScene", "CharacterMotionTestSceneController",
+            // J26 the motion test: the spawn points of a team of four and of the enemies facing it
+            "PlayerSpawnPoint1:Transform", "PlayerSpawnPoint2:Transform", "PlayerSpawnPoint3:Transform", "PlayerSpawnPoint4:Transform", "EnemySpawnPoint1:Transform", "EnemySpawnPoint2:Transform", "EnemySpawnPoint3:Transform", "EnemySpawnPoint4:Transform" },
     };
 
     // What the game's base container prefab (Base/BaseContainer) holds beside the scene and no code creates.
@@ -181,6 +183,7 @@ public static class GameHost
         var curves = Resources.Load<GameObject>("AnimationCurveContainer").GetComponent<AnimationCurveContainer>();
         if (curves.DefaultCurve.length == 0) curves.DefaultCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
         FillBattle();
+        FillMotionTest();
         var portal = UnityEngine.Object.FindObjectOfType<PortalController>();
         if (portal == null) return;
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
@@ -268,6 +271,20 @@ public static class GameHost
         camera.transform.position = new Vector3(-1f, 2f, -12f);
         enemy.transform.SetParent(player.transform, false);
         enemy.transform.localPosition = new Vector3(6f, 0f, 0f);
+    }
+
+    /// <summary>J26: the motion test's spawn points in its lists, the team on the left, the enemies on the right.</summary>
+    static void FillMotionTest()
+    {
+        var motionTest = UnityEngine.Object.FindObjectOfType<CharacterMotionTestSceneController>();
+        if (motionTest == null) return;
+        for (int i = 1; i <= 4; i++)
+        {
+            motionTest.PlayerSpawnPoints.Add(GameObject.Find("PlayerSpawnPoint" + i).transform);
+            motionTest.EnemySpawnPoints.Add(GameObject.Find("EnemySpawnPoint" + i).transform);
+            motionTest.PlayerSpawnPoints[i - 1].position = new Vector3(-1.5f * i, 0f, 0f);
+            motionTest.EnemySpawnPoints[i - 1].position = new Vector3(1.5f * i, 0f, 0f);
+        }
     }
 
     /// <summary>The registered prefab in place of the placeholder that stood in for it in the scene.</summary>
@@ -366,6 +383,11 @@ public static class GameHost
                 foreach (var g in under == null ? Hierarchy() : new[] { under }.Concat(Hierarchy(under.transform)))
                     foreach (var text in g.GetComponents<GUIText>().Where(x => x.enabled && !string.IsNullOrEmpty(x.text)))
                         Console.WriteLine("[show] " + PathOf(g.transform) + ": " + text.text);
+                // J26: the state each animator plays (by the host's state names)
+                var states = StateEntries.Values.Concat(StateExits.Keys).Concat(AnimationEvents.Keys).Distinct().ToList();
+                foreach (var g in under == null ? Hierarchy() : new[] { under }.Concat(Hierarchy(under.transform)))
+                    foreach (var state in g.GetComponents<Animator>().Select(a => states.FirstOrDefault(n => a.enabled && a.GetCurrentAnimatorStateInfo(0).IsName(n))).Where(n => n != null))
+                        Console.WriteLine("[animator] " + PathOf(g.transform) + ": " + state);
                 var counts = new Dictionary<string, int>();
                 foreach (var control in GUIScreen.Drawn)
                 {
@@ -389,6 +411,10 @@ public static class GameHost
                 Input.SetTouches();
                 break;
             }
+            case "load": // J26: loads that scene as Unity plays a scene opened in its editor (nothing in the game loads CharacterMotionTestScene)
+                SceneManager.LoadScene(parts[1]);
+                RunFrames(1);
+                break;
             case "type":
             {
                 var target = Split(parts[1]);

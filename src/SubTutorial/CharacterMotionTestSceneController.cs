@@ -154,7 +154,7 @@ public class CharacterMotionTestSceneController : ASceneController
             mObj.ModelInfos = charObj.GetComponent<EntityModelInfos>();
             mObj.ModelObj = charObj;
 
-            PlayerObjs.Add(mObj);
+            (EnemySpawnPoints.Contains(holder) ? EnemyObjs : PlayerObjs).Add(mObj);
 
             charObj.transform.parent = holder;
             charObj.transform.localPosition = Vector3.zero;
