@@ -189,11 +189,6 @@ public static class GameHost
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
         ((PresentPageController)portal.PresentMenu).NumberBubbleController = Child<NumberBubbleController>(portal, "PresentNumber");
         ((AchievementMenuController)portal.MissionMenu).NumberBubbleController = Child<NumberBubbleController>(portal, "MissionNumber");
-        // J15: the friend menus hold their own parameter entries (not the character evolution's of that name)
-        var friendMenu = (FriendMenu)portal.FriendMenu;
-        friendMenu.BaseParamEntry = Child<EvolParameterEntry>(friendMenu, "BaseParamEntry");
-        var friendDetailMenu = ((FriendListMenu)portal.FriendListMenu).FriendDetailMenu;
-        friendDetailMenu.BaseParamEntry = Child<EvolParameterEntry>(friendDetailMenu, "BaseParamEntry");
         // J15: the search menu's ID field, which hands the typed ID on when the editing ends
         var friendSearchMenu = (FriendSearchMenu)portal.FriendSearchMenu;
         friendSearchMenu.InputField = new List<InputField> { Child<InputField>(friendSearchMenu, "InputField") };
