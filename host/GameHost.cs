@@ -44,7 +44,9 @@ public static class GameHost
             "Main Camera:Camera", "Main Camera:CameraController", "MasterManager", "MapManager", "TimeManager", "PauseManager", "InputManager", "DamageManager", "DropManager", "EndGameWatcher", "CutInManager", "BattleResourceHolder", "BattleBGMController", "BattleTextUIController", "UnitUIManager",
             "MasterPlayer:MasterPlayerController", "MasterPlayer:MasterPlayerFormationController", "MasterPlayer:MasterPlayerMoveController", "MasterPlayer:MasterPlayerTargetController", "MasterPlayer:MasterPlayerDeathController", "MasterPlayer:MasterPlayerHPGaugeController", "MasterPlayer:MasterPassiveEffectWatcher",
             "MasterEnemy:MasterEnemyController", "MasterEnemy:MasterEnemyWaveController", "MasterEnemy:MasterCharacteristicsController", "MasterEnemy:MasterDeathController", "MasterEnemy:MasterEnemyHPGaugeController", "MasterEnemy:MasterEnemyDropController", "MasterEnemy:MasterPassiveEffectWatcher", "BattlePhaseManager",
-            "Canvas", "Canvas/WaveCountController", "Canvas/PlayerHPGauge:HPGauge", "Canvas/EnemyHPGauge:HPGauge", "Canvas/SkillAnimationController", "Canvas/FormationUIController", "Canvas/PauseUIController", "Canvas/DropUIController", "Canvas/ExDialogController" },
+            "Canvas", "Canvas/WaveCountController", "Canvas/PlayerHPGauge:HPGauge", "Canvas/EnemyHPGauge:HPGauge", "Canvas/SkillAnimationController", "Canvas/FormationUIController", "Canvas/PauseUIController", "Canvas/DropUIController", "Canvas/ExDialogController",
+            // J25 the battle result: its controller, its screen with the status bar it counts up in
+            "Canvas/BattleResultController", "Canvas/BattleResultController/BattleResultUIController", "Canvas/BattleResultController/BattleResultUIController/UserInfosUIController" },
         new[] { "AdvScene", "AdvSceneController", "Canvas" },
         new[] { "LoadingScene", "LoadingSceneController" },
         new[] { "ResetScene", "ResetSceneController" },
@@ -184,6 +186,7 @@ public static class GameHost
         if (curves.DefaultCurve.length == 0) curves.DefaultCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
         FillBattle();
         FillMotionTest();
+        FillBattleResult();
         var portal = UnityEngine.Object.FindObjectOfType<PortalController>();
         if (portal == null) return;
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
@@ -280,6 +283,19 @@ public static class GameHost
             motionTest.PlayerSpawnPoints[i - 1].position = new Vector3(-1.5f * i, 0f, 0f);
             motionTest.EnemySpawnPoints[i - 1].position = new Vector3(1.5f * i, 0f, 0f);
         }
+    }
+
+    /// <summary>J25: the result's team entries (four members), its three team reward slots; its pop-ups saved closed.</summary>
+    static void FillBattleResult()
+    {
+        var controller = UnityEngine.Object.FindObjectOfType<BattleResultController>();
+        if (controller == null) return;
+        var result = controller.resultController;
+        var team = result.TeamResultController;
+        team.CharacterEntries.AddRange(Enumerable.Range(1, 4).Select(i => Child<CharacterEntry>(team, "CharacterEntry" + i)));
+        team.TeamRewardEntries.AddRange(Enumerable.Range(1, 3).Select(i => Child<TeamRewardEntry>(team, "TeamRewardEntry" + i)));
+        foreach (var popUp in new Component[] { result.LevelUpController, result.StageRewardController, result.AreaRewardController, team, team.TeamRewardPopUp, team.FriendRequestedContainer.transform })
+            popUp.gameObject.SetActive(false);
     }
 
     /// <summary>The registered prefab in place of the placeholder that stood in for it in the scene.</summary>

@@ -293,7 +293,10 @@ namespace GameServer
                 if (helper != null)
                 {
                     luck += I(helper["character"], "luck", 1);
-                    answer["helper_reward"] = ConfigInt("quest_helper_reward_point", 10) + (I(helper, "status") == 1 ? ConfigInt("quest_friend_reward_point", 20) : 0);
+                    // the helper's points (a friend's are quest_friend_reward_point in all, as the guest list tells), credited as friend gacha points
+                    long points = I(helper, "status") == 1 ? ConfigInt("quest_friend_reward_point", 20) : ConfigInt("quest_helper_reward_point", 10);
+                    answer["helper_reward"] = points;
+                    AddItem("I9000004", points);
                 }
                 foreach (var t in Arr(def, "team_reward"))
                 {
