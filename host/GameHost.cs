@@ -58,7 +58,9 @@ public static class GameHost
         new[] { "LoadingScene", "LoadingSceneController" },
         new[] { "ResetScene", "ResetSceneController" },
         new[] { "MaintenanceScene", "MaintenanceSceneController" },
-        new[] { "CharacterMotionTestScene", "CharacterMotionTestSceneController" },
+        new[] { "CharacterMotionTestScene", "CharacterMotionTestSceneController",
+            // J26 the motion test: the spawn points of a team of four and of the enemies facing it
+            "PlayerSpawnPoint1:Transform", "PlayerSpawnPoint2:Transform", "PlayerSpawnPoint3:Transform", "PlayerSpawnPoint4:Transform", "EnemySpawnPoint1:Transform", "EnemySpawnPoint2:Transform", "EnemySpawnPoint3:Transform", "EnemySpawnPoint4:Transform" },
     };
 
     // What the game's base container prefab (Base/BaseContainer) holds beside the scene and no code creates.
@@ -190,6 +192,7 @@ public static class GameHost
         var curves = Resources.Load<GameObject>("AnimationCurveContainer").GetComponent<AnimationCurveContainer>();
         if (curves.DefaultCurve.length == 0) curves.DefaultCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
         FillBattle();
+        FillMotionTest();
         FillBattleResult();
         FillTutorialUI();
         var portal = UnityEngine.Object.FindObjectOfType<PortalController>();
@@ -197,11 +200,6 @@ public static class GameHost
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
         ((PresentPageController)portal.PresentMenu).NumberBubbleController = Child<NumberBubbleController>(portal, "PresentNumber");
         ((AchievementMenuController)portal.MissionMenu).NumberBubbleController = Child<NumberBubbleController>(portal, "MissionNumber");
-        // J15: the friend menus hold their own parameter entries (not the character evolution's of that name)
-        var friendMenu = (FriendMenu)portal.FriendMenu;
-        friendMenu.BaseParamEntry = Child<EvolParameterEntry>(friendMenu, "BaseParamEntry");
-        var friendDetailMenu = ((FriendListMenu)portal.FriendListMenu).FriendDetailMenu;
-        friendDetailMenu.BaseParamEntry = Child<EvolParameterEntry>(friendDetailMenu, "BaseParamEntry");
         // J15: the search menu's ID field, which hands the typed ID on when the editing ends
         var friendSearchMenu = (FriendSearchMenu)portal.FriendSearchMenu;
         friendSearchMenu.InputField = new List<InputField> { Child<InputField>(friendSearchMenu, "InputField") };
@@ -355,6 +353,20 @@ public static class GameHost
         enemy.transform.localPosition = new Vector3(6f, 0f, 0f);
     }
 
+    /// <summary>J26: the motion test's spawn points in its lists, the team on the left, the enemies on the right.</summary>
+    static void FillMotionTest()
+    {
+        var motionTest = UnityEngine.Object.FindObjectOfType<CharacterMotionTestSceneController>();
+        if (motionTest == null) return;
+        for (int i = 1; i <= 4; i++)
+        {
+            motionTest.PlayerSpawnPoints.Add(GameObject.Find("PlayerSpawnPoint" + i).transform);
+            motionTest.EnemySpawnPoints.Add(GameObject.Find("EnemySpawnPoint" + i).transform);
+            motionTest.PlayerSpawnPoints[i - 1].position = new Vector3(-1.5f * i, 0f, 0f);
+            motionTest.EnemySpawnPoints[i - 1].position = new Vector3(1.5f * i, 0f, 0f);
+        }
+    }
+
     /// <summary>J25: the result's team entries (four members), its three team reward slots; its pop-ups saved closed.</summary>
     static void FillBattleResult()
     {
@@ -474,6 +486,11 @@ public static class GameHost
                 foreach (var g in under == null ? Hierarchy() : new[] { under }.Concat(Hierarchy(under.transform)))
                     foreach (var text in g.GetComponents<GUIText>().Where(x => x.enabled && !string.IsNullOrEmpty(x.text)))
                         Console.WriteLine("[show] " + PathOf(g.transform) + ": " + text.text);
+                // J26: the state each animator plays (by the host's state names)
+                var states = StateEntries.Values.Concat(StateExits.Keys).Concat(AnimationEvents.Keys).Distinct().ToList();
+                foreach (var g in under == null ? Hierarchy() : new[] { under }.Concat(Hierarchy(under.transform)))
+                    foreach (var state in g.GetComponents<Animator>().Select(a => states.FirstOrDefault(n => a.enabled && a.GetCurrentAnimatorStateInfo(0).IsName(n))).Where(n => n != null))
+                        Console.WriteLine("[animator] " + PathOf(g.transform) + ": " + state);
                 // J23: what the tutorial asks to tap (its target, brought before the input cache) while it waits for the tap
                 var tutorial = UnityEngine.Object.FindObjectOfType<TutorialUIController>();
                 if (tutorial != null && tutorial.TapIcon.gameObject.activeSelf && (under == null || under == tutorial.gameObject))
@@ -502,6 +519,10 @@ public static class GameHost
                 Input.SetTouches();
                 break;
             }
+            case "load": // J26: loads that scene as Unity plays a scene opened in its editor (nothing in the game loads CharacterMotionTestScene)
+                SceneManager.LoadScene(parts[1]);
+                RunFrames(1);
+                break;
             case "type":
             {
                 var target = Split(parts[1]);
