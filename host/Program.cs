@@ -1,5 +1,5 @@
 // The start: starts the server stand-in (unless GAME_SERVER_URL is set), loads scene 0 and runs frames,
-// with the taps typed on standard input between frames. Usage: host [frames to run at the end, default 300]
+// with the taps typed on standard input between frames. Usage: host [frames to run at the end, default 300] | host serve [port]
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -8,6 +8,14 @@ public static class Program
 {
     public static int Main(string[] args)
     {
+        if (args.Length > 0 && args[0] == "serve")
+        {
+            // the server stand-in alone (until stopped), for hosts started with GAME_SERVER_URL set to it: one account across starts
+            var alone = new GameServer.GameServer(null, args.Length > 1 ? int.Parse(args[1]) : 0);
+            alone.Start();
+            Console.WriteLine("[host] server " + alone.Url);
+            System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+        }
         int endFrames = args.Length > 0 ? int.Parse(args[0]) : 300;
         GameServer.GameServer server = null;
         string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
