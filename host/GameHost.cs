@@ -152,6 +152,9 @@ public static class GameHost
         { "Battle/Projectile", projectile => projectile.GetComponent<Projectile>().Speed = 20f },
         { "Battle/SkillCutIn", cutIn => cutIn.GetComponent<SkillCutInController>().Animator.updateMode = AnimatorUpdateMode.UnscaledTime },
         { "Battle/DamageText", FadingText }, { "Battle/BonusText", FadingText },
+        // J23 a unit's skill button and a formation button, wired as their prefabs wire them (the battle's tutorial points at them)
+        { "Battle/UnitUI", unitUI => { var ui = unitUI.GetComponent<UnitUIController>(); ui.Button.onClick.AddListener(ui.OnTap_Button); } },
+        { "Battle/FormationButton", button => { var b = button.GetComponent<FormationButtonController>(); b.MainButton.onClick.AddListener(b.OnTap_Button); } },
     };
 
     /// <summary>Points the game at its server and registers the scene table.</summary>
