@@ -41,9 +41,9 @@ public static class GameHost
             "Canvas/GachaAnimController:GachaAnimationController",
             // J10-J13 characters: the sale list, the sort menu the character lists open
             "Canvas/CharacterSellMenu", "Canvas/SortMenu",
-            // J23 the tutorial: its UI, the portal's sub-tutorials (each named for the manager's field), the shared character entries
+            // J23 the tutorial: its UI, the portal's sub-tutorials (each named for the manager's field)
             "TutorialUIController", "PortalTutorialManager/CombineSubTutorial:SubTutorialController_Combine", "PortalTutorialManager/BattleSelectTutorial:SubTutorialController_BattleSelect",
-            "PortalTutorialManager/GachaTutorial:SubTutorialController_Gacha", "PortalTutorialManager/ConclusionTutorial:SubTutorialController_Conclusion", "PortalTutorialManager", "CharacterEntryContainer" },
+            "PortalTutorialManager/GachaTutorial:SubTutorialController_Gacha", "PortalTutorialManager/ConclusionTutorial:SubTutorialController_Conclusion", "PortalTutorialManager" },
         new[] { "BattleScene", "BattleSceneController",
             // J24 the battle: its managers, the two masters (one object each, their modules together) and the battle UI
             "Main Camera:Camera", "Main Camera:CameraController", "MasterManager", "MapManager", "TimeManager", "PauseManager", "InputManager", "DamageManager", "DropManager", "EndGameWatcher", "CutInManager", "BattleResourceHolder", "BattleBGMController", "BattleTextUIController", "UnitUIManager",
