@@ -51,7 +51,7 @@ namespace UnityEngine
             return condition();
         }
 
-        /// <summary>For tests: destroys every object (DontDestroyOnLoad ones too), clears coroutines, invokes, pending loads, time and the quit flag.
+        /// <summary>For tests: destroys every object (DontDestroyOnLoad ones too), clears coroutines, invokes, pending loads, time, the random seed and the quit flag.
         /// Kept: scene registrations, Animator.AnimationEvents, the data path.</summary>
         public static void Reset()
         {
@@ -60,6 +60,7 @@ namespace UnityEngine
             Resources.ResetState();
             Application.Reset();
             Time.Reset();
+            Random.InitState(0);
             fixedAccumulator = 0f;
         }
     }

@@ -1,11 +1,11 @@
-// Stand-in for Unity's UnityEngine.Random: seeded pseudo-random numbers with Unity's Range semantics.
+// Stand-in for Unity's UnityEngine.Random: seeded pseudo-random numbers with Unity's Range semantics (seed 0 at the start, so runs repeat).
 using System;
 
 namespace UnityEngine
 {
     public sealed class Random
     {
-        private static System.Random s_Rng = new System.Random();
+        private static System.Random s_Rng = new System.Random(0);
         private static int s_Seed;
 
         public static int seed
