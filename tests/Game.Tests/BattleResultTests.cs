@@ -8,18 +8,6 @@ using States = BattlePhaseManager.States;
 /// <summary>J25 the battle result: quest/end, the result screen and its pop-ups, the friend request, Next back through the boot.</summary>
 public class BattleResultTests : GameTest
 {
-    static T Current<T>() where T : AMenu
-    {
-        RunUntil(() => MenuManager.GetInstance.CurrentMenu is T && !MenuManager.GetInstance.IsInTransition);
-        return (T)MenuManager.GetInstance.CurrentMenu;
-    }
-
-    static void Tap<T>(ADataMenu<T> menu, Func<T, bool> which) where T : class
-    {
-        RunUntil(() => menu.Entries.Any(e => e.gameObject.activeSelf && e.EntryData != null && which(e.EntryData)));
-        menu.Entries.First(e => e.gameObject.activeSelf && e.EntryData != null && which(e.EntryData)).OnTap();
-    }
-
     /// <summary>From the portal (Training Grounds) or its stage menu, where a battle's end comes back to: the stage → the guest (null: solo)
     /// → confirm and Yes, then the battle until it reaches that state.</summary>
     static void Battle(string stage, string guest, States end, bool fromPortal = true)

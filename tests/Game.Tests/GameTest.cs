@@ -39,6 +39,20 @@ public abstract class GameTest : IDisposable
         EngineLoop.Run(5);
     }
 
+    /// <summary>The menu of that type once it is open and its transition over.</summary>
+    protected static T Current<T>() where T : AMenu
+    {
+        RunUntil(() => MenuManager.GetInstance.CurrentMenu is T && !MenuManager.GetInstance.IsInTransition);
+        return (T)MenuManager.GetInstance.CurrentMenu;
+    }
+
+    /// <summary>Taps the menu's first shown entry whose data matches, once there is one.</summary>
+    protected static void Tap<T>(ADataMenu<T> menu, Func<T, bool> which) where T : class
+    {
+        RunUntil(() => menu.Entries.Any(e => e.gameObject.activeSelf && e.EntryData != null && which(e.EntryData)));
+        menu.Entries.First(e => e.gameObject.activeSelf && e.EntryData != null && which(e.EntryData)).OnTap();
+    }
+
     /// <summary>A returning player (the seed account, tutorial done) boots into MainScene.</summary>
     protected static PortalController ReachPortal()
     {

@@ -7,18 +7,6 @@ using Xunit;
 /// <summary>J14 team edit, J16 quests up to the battle.</summary>
 public class QuestTests : GameTest
 {
-    static T Current<T>() where T : AMenu
-    {
-        RunUntil(() => MenuManager.GetInstance.CurrentMenu is T && !MenuManager.GetInstance.IsInTransition);
-        return (T)MenuManager.GetInstance.CurrentMenu;
-    }
-
-    static void Tap<T>(ADataMenu<T> menu, Func<T, bool> which) where T : class
-    {
-        RunUntil(() => menu.Entries.Any(e => e.gameObject.activeSelf && e.EntryData != null && which(e.EntryData)));
-        menu.Entries.First(e => e.gameObject.activeSelf && e.EntryData != null && which(e.EntryData)).OnTap();
-    }
-
     static QuestCategoryEntry Category(string area)
     {
         var categories = Find<QuestCategoryController>();
