@@ -115,8 +115,11 @@ namespace UnityEngine.SceneManagement
             try
             {
                 var roots = scenes[index].roots;
+                var seen = new HashSet<string>();
                 foreach (var root in roots)
                 {
+                    // a path named again is the same object: its first mention brings all its components
+                    if (!seen.Add(root.Key)) continue;
                     var path = root.Key.Split('/');
                     Transform parent = null;
                     for (int i = 0; i < path.Length - 1; i++)
@@ -125,11 +128,8 @@ namespace UnityEngine.SceneManagement
                         if (p == null) { p = new GameObject(path[i]) { isPlaceholder = true }.transform; p.SetParent(parent, false); }
                         parent = p;
                     }
-                    // a path named before is the same object: it holds this component too
-                    var go = (parent == null ? World.Roots().FirstOrDefault(t => t.name == path[path.Length - 1]) : parent.FindDirect(path[path.Length - 1]))?.gameObject;
-                    if (go == null || !created.Any(c => c.gameObject == go)) go = new GameObject(path[path.Length - 1]) { isPlaceholder = true };
-                    if (parent != null && go.transform.parent != parent) go.transform.SetParent(parent, false);
-                    if (created.Any(c => c.gameObject == go)) continue;
+                    var go = new GameObject(path[path.Length - 1]) { isPlaceholder = true };
+                    if (parent != null) go.transform.SetParent(parent, false);
                     // the object's components, given together
                     created.AddRange(World.AddComponents(go, roots.Where(r => r.Key == root.Key).Select(r => r.Value).Where(t => t != null).ToList()));
                 }
