@@ -133,6 +133,8 @@ public static class GameHost
         { "Battle/SkillCutIn", new[] { ":SkillCutInController" } },
         { "Battle/UnitUI", new[] { ":UnitUIController" } },
         { "Battle/FormationButton", new[] { ":FormationButtonController" } },
+        // J17 the Adventure prefab's five character slots
+        { "Adventure/Adventure", new[] { "Pos1:RawImage", "Pos2:RawImage", "Pos3:RawImage", "Pos4:RawImage", "Pos5:RawImage" } },
     };
 
     static readonly Dictionary<string, Action<GameObject>> PrefabContent = new Dictionary<string, Action<GameObject>>
@@ -152,6 +154,8 @@ public static class GameHost
         { "Battle/Projectile", projectile => projectile.GetComponent<Projectile>().Speed = 20f },
         { "Battle/SkillCutIn", cutIn => cutIn.GetComponent<SkillCutInController>().Animator.updateMode = AnimatorUpdateMode.UnscaledTime },
         { "Battle/DamageText", FadingText }, { "Battle/BonusText", FadingText },
+        // J17 the character slots start empty
+        { "Adventure/Adventure", adventure => { for (int i = 1; i <= 5; i++) adventure.transform.Find("Pos" + i).gameObject.SetActive(false); } },
         // J23 a unit's skill button and a formation button, wired as their prefabs wire them (the battle's tutorial points at them)
         { "Battle/UnitUI", unitUI => { var ui = unitUI.GetComponent<UnitUIController>(); ui.Button.onClick.AddListener(ui.OnTap_Button); } },
         { "Battle/FormationButton", button => { var b = button.GetComponent<FormationButtonController>(); b.MainButton.onClick.AddListener(b.OnTap_Button); } },
@@ -175,7 +179,6 @@ public static class GameHost
             Resources.RegisterPrefab(prefab.Key, prefab.Value.Select(part => new KeyValuePair<string, Type>(part.Split(':')[0], FindType(part.Split(':')[1]))).ToArray(), PrefabContent.ContainsKey(prefab.Key) ? PrefabContent[prefab.Key] : null);
         SceneManager.sceneLoaded -= FillLists;
         SceneManager.sceneLoaded += FillLists;
-        FillPrefabs();
         Animator.AnimationEvents.Clear();
         foreach (var e in AnimationEvents) Animator.AnimationEvents[e.Key] = e.Value;
         Animator.StateEntries.Clear();
@@ -317,14 +320,6 @@ public static class GameHost
         var entry = Child<CharacterEntry>(owner, "MaterialEntry" + index);
         entry.gameObject.AddComponent<Image>();
         return entry;
-    }
-
-    /// <summary>What the missing prefabs hold that the code reads as already set.</summary>
-    static void FillPrefabs()
-    {
-        // J17: the Adventure prefab's five character slots start empty
-        var adventure = Resources.Load<GameObject>("Adventure/Adventure");
-        for (int i = 1; i <= 5; i++) Child<RawImage>(adventure.transform, "Pos" + i).gameObject.SetActive(false);
     }
 
     /// <summary>J24: the prefabs the battle's objects hold; the player's group moving as one, the enemy's ahead of it.</summary>
