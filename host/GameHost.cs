@@ -13,6 +13,9 @@ public static class GameHost
 {
     static readonly Assembly Game = typeof(OpeningSceneController).Assembly;
 
+    /// <summary>The server stand-in the host started (null with GAME_SERVER_URL set): `maintenance on|off` is its operator's switch (J4).</summary>
+    public static GameServer.GameServer Server;
+
     // What each scene holds: its controller and the objects the code finds in it, each by its path in the scene
     // ("Canvas/PortalController"; "Name:Type" where the object's name is not its type's).
     public static readonly string[][] Scenes =
@@ -201,6 +204,7 @@ public static class GameHost
         FillMotionTest();
         FillBattleResult();
         FillTutorialUI();
+        if (DialogManager.HasInstance()) WireDialogs(DialogManager.GetInstance);
         var portal = UnityEngine.Object.FindObjectOfType<PortalController>();
         if (portal == null) return;
         portal.MenusToPreLoad.AddRange(new[] { portal.GachaMenu, portal.PresentMenu, portal.MissionMenu, (portal.CharacterList as CharacterMenu)?.CharacterList }.OfType<MenuEntry>());
@@ -278,14 +282,7 @@ public static class GameHost
         select.BattleStartButton = Wire(Child<Button>(select.TeamEditMenu, "ConfirmButton"), select.TeamEditMenu.OnTap_Confirm);
         gacha.ValidateGachaResult = Wire(Child<Button>(gachaMenu.GachaResultMenu, "ExitButton"), gachaMenu.GachaResultMenu.OnTap_Exit);
         gacha.GachaResultMenu = gachaMenu.GachaResultMenu;
-        var dialogs = DialogManager.GetInstance;
-        if (wiredDialogs != dialogs)
-        {
-            wiredDialogs = dialogs;
-            Wire(dialogs.YESNOController.YESButton, dialogs.YESNOController.OnTap_YES);
-            Wire(dialogs.RareCautionController.YESButton, dialogs.RareCautionController.OnTap_YES);
-            Wire(dialogs.CharacterDetailsController.CloseButton, dialogs.CharacterDetailsController.OnTap_Close);
-        }
+        WireDialogs(DialogManager.GetInstance);
         var characters = CharacterEntryContainer.GetInstance;
         foreach (var entry in characters.CharacterEntries.Cast<CharacterEntry>().Concat(new[] { characters.CharacterEntryPrefab })) Entry(entry.Button, entry.OnTap);
         var category = select.QuestCategoryController.QuestCategoryPrefab;
@@ -301,6 +298,27 @@ public static class GameHost
         var gachaEntry = gachaMenu.GachaEntryPrefab;
         Wire(gachaEntry.PriceEntryElements[0].PriceEntryButton, gachaEntry.OnTap_PriceEntry_0);
         Wire(gachaEntry.PriceEntryElements[1].PriceEntryButton, gachaEntry.OnTap_PriceEntry_1);
+    }
+
+    /// <summary>The dialogs' buttons and sliders, wired once as their prefabs wire them: J23 the YES and close buttons the tutorial points at,
+    /// J6 the settings dialog's volume sliders and mute buttons.</summary>
+    static void WireDialogs(DialogManager dialogs)
+    {
+        if (wiredDialogs == dialogs) return;
+        wiredDialogs = dialogs;
+        Wire(dialogs.YESNOController.YESButton, dialogs.YESNOController.OnTap_YES);
+        Wire(dialogs.RareCautionController.YESButton, dialogs.RareCautionController.OnTap_YES);
+        Wire(dialogs.CharacterDetailsController.CloseButton, dialogs.CharacterDetailsController.OnTap_Close);
+        var settings = dialogs.SettingController;
+        settings.BGMSlider.onValueChanged.AddListener(value => settings.OnSlider_BGM());
+        settings.SESlider.onValueChanged.AddListener(value => settings.OnSlider_SE());
+        settings.VoiceSlider.onValueChanged.AddListener(value => settings.OnSlider_Voice());
+        Wire(settings.BGMOn, settings.OnTap_BGMOn);
+        Wire(settings.BGMOff, settings.OnTap_BGMOff);
+        Wire(settings.SEOn, settings.OnTap_SEOn);
+        Wire(settings.SEOff, settings.OnTap_SEOff);
+        Wire(settings.VoiceOn, settings.OnTap_VoiceOn);
+        Wire(settings.VoiceOff, settings.OnTap_VoiceOff);
     }
 
     static Transform Wire(Button button, UnityAction action)
@@ -441,12 +459,27 @@ public static class GameHost
         return kind.Name + "#" + (Hierarchy().Where(x => x.GetComponents<Component>().Any(c => c.GetType() == kind)).ToList().IndexOf(g) + 1);
     }
 
+    /// <summary>The control (a Button, a Slider) of the object of that name, or the one inside the object of that component (an entry's).</summary>
+    static T Control<T>(string name) where T : Component
+    {
+        return Nth(name, (g, k) => g.name == k ? g.GetComponent<T>() : g.GetComponents<Component>().Any(c => c.GetType().Name == k) ? g.GetComponentInChildren<T>() : null);
+    }
+
+    /// <summary>Whether a finger can work that control: Unity's event system ignores one that isn't interactable (CanvasGroups included).</summary>
+    static bool Pressable(Selectable control, string name)
+    {
+        if (control.IsInteractable()) return true;
+        Console.WriteLine("[host] " + name + " is not interactable");
+        return false;
+    }
+
     static string PathOf(Transform t)
     {
         return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
     }
 
-    /// <summary>One typed line: "tap C.M", "click Name", "show [Name]", "type C.F text", "frames N", "gui Text", "hold X Y N" or "key K", "touch [Name]".</summary>
+    /// <summary>One typed line: "tap C.M", "click Name", "show [Name]", "type C.F text", "frames N", "gui Text", "hold X Y N" or "key K", "touch [Name]",
+    /// "slide Name value", "maintenance on|off".</summary>
     public static void Execute(string line)
     {
         line = line.Trim();
@@ -468,25 +501,42 @@ public static class GameHost
             }
             case "click": // the button of that object (or of that component's object: an entry's), pressed: its onClick, then its other click handlers (J23: the tutorial's)
             {
-                var button = Nth(parts[1], (g, k) => g.name == k ? g.GetComponent<Button>() : g.GetComponents<Component>().Any(c => c.GetType().Name == k) ? g.GetComponentInChildren<Button>() : null);
+                var button = Control<Button>(parts[1]);
+                if (!Pressable(button, parts[1])) break;
                 button.onClick.Invoke();
                 foreach (var handler in button.GetComponents<Component>().OfType<IPointerClickHandler>().Where(h => !(h is Selectable)).ToList())
                     handler.OnPointerClick(new PointerEventData(EventSystem.current));
                 break;
             }
+            case "slide": // J6: "slide X 0.3": that slider set as a drag sets it (its onValueChanged fires)
+            {
+                var slider = Control<Slider>(parts[1]);
+                if (Pressable(slider, parts[1])) slider.value = float.Parse(parts[2]);
+                break;
+            }
             case "show":
             {
                 var under = parts.Length > 1 ? Nth(parts[1], (g, k) => g.name == k || g.GetComponents<Component>().Any(c => c.GetType().Name == k) ? g : null) : null;
-                foreach (var g in under == null ? Hierarchy() : new[] { under }.Concat(Hierarchy(under.transform)))
-                    foreach (var text in g.GetComponents<Text>().Where(x => x.enabled && !string.IsNullOrEmpty(x.text) && !Hidden(g.transform)))
+                var objects = (under == null ? Hierarchy() : new[] { under }.Concat(Hierarchy(under.transform))).ToList();
+                foreach (var g in objects.Where(x => !Hidden(x.transform)))
+                {
+                    foreach (var text in g.GetComponents<Text>().Where(x => x.enabled && !string.IsNullOrEmpty(x.text)))
                         Console.WriteLine("[show] " + PathOf(g.transform) + ": " + text.text.Replace("\n", "\\n"));
+                    // J6: each slider's value, each button a finger can't press; then each sound playing
+                    foreach (var slider in g.GetComponents<Slider>().Where(x => x.enabled))
+                        Console.WriteLine("[slider] " + PathOf(g.transform) + ": " + slider.value);
+                    if (g.GetComponents<Button>().Any(x => x.enabled && !x.IsInteractable())) Console.WriteLine("[disabled] " + PathOf(g.transform));
+                }
+                foreach (var g in objects)
+                    foreach (var source in g.GetComponents<AudioSource>().Where(x => x.enabled && x.isPlaying))
+                        Console.WriteLine("[audio] " + PathOf(g.transform) + ": " + (source.clip == null ? "" : source.clip.name) + " " + source.volume + (source.mute ? " muted" : ""));
                 // J27: the on-screen GUIText and what the last OnGUI pass drew (buttons by the name `gui` takes)
-                foreach (var g in under == null ? Hierarchy() : new[] { under }.Concat(Hierarchy(under.transform)))
+                foreach (var g in objects)
                     foreach (var text in g.GetComponents<GUIText>().Where(x => x.enabled && !string.IsNullOrEmpty(x.text)))
                         Console.WriteLine("[show] " + PathOf(g.transform) + ": " + text.text);
                 // J26: the state each animator plays (by the host's state names)
                 var states = StateEntries.Values.Concat(StateExits.Keys).Concat(AnimationEvents.Keys).Distinct().ToList();
-                foreach (var g in under == null ? Hierarchy() : new[] { under }.Concat(Hierarchy(under.transform)))
+                foreach (var g in objects)
                     foreach (var state in g.GetComponents<Animator>().Select(a => states.FirstOrDefault(n => a.enabled && a.GetCurrentAnimatorStateInfo(0).IsName(n))).Where(n => n != null))
                         Console.WriteLine("[animator] " + PathOf(g.transform) + ": " + state);
                 // J23: what the tutorial asks to tap (its target, brought before the input cache) while it waits for the tap
@@ -517,6 +567,10 @@ public static class GameHost
                 Input.SetTouches();
                 break;
             }
+            case "maintenance": // J4: "maintenance on|off", the operator's switch on the host's own server (the seed's period and message)
+                if (Server == null) throw new ArgumentException("maintenance: the host runs no server of its own (GAME_SERVER_URL is set)");
+                Server.Maintenance = parts[1] == "on";
+                break;
             case "load": // J26: loads that scene as Unity plays a scene opened in its editor (nothing in the game loads CharacterMotionTestScene)
                 SceneManager.LoadScene(parts[1]);
                 RunFrames(1);

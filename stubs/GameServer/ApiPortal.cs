@@ -354,12 +354,13 @@ namespace GameServer
             return o;
         }
 
+        /// <summary>Grants a cleared mission's reward. 111004 unknown mission, 111005 not cleared yet, 111006 reward already received.</summary>
         private JsonNode MissionGain(JsonObject r)
         {
             long id = I(r, "mission_id");
             var m = Arr(State, "missions").OfType<JsonObject>().FirstOrDefault(x => I(x, "id") == id);
-            if (m == null) throw new ApiError(110001);
-            if (I(m, "status") != 1) throw new ApiError(110002);
+            if (m == null) throw new ApiError(111004);
+            if (I(m, "status") != 1) throw new ApiError(I(m, "status") == 0 ? 111005 : 111006);
             m["status"] = 2;
             return new JsonObject { ["mission_id"] = id, ["status"] = 2, ["reward"] = Grant(m["reward"]) };
         }

@@ -230,6 +230,8 @@ public class CharacterTests : GameTest
         OpenCharacterTab().OnTap_CharacterSale();
         var sell = (CharacterSellMenu)menu.CharacterSell;
         RunUntil(() => MenuManager.GetInstance.CurrentMenu == sell);
+        GameHost.Execute("click CharacterEntry#7");   // a deck member, greyed: the host's click presses only what a finger can
+        Assert.Equal("0", sell.SelectedCardCountText.text);
         Tap(111, 105);
         Assert.Equal("510", sell.SellValueText.text);   // 400 + 10 a level above 1, 80 + 20
 

@@ -110,6 +110,16 @@ public class PresentMissionTests : GameTest
         Assert.Equal(characters + 1, User.userCharacters.Characters.Count);
         RunUntil(() => shown().Length == 0);
 
+        // a second claim is refused with the mission's own code (its OK restarts the game: the dialog is closed instead)
+        rookie.OnTap_Descr();
+        menu.DescrController.OnTap_GetReward();
+        var refused = DialogManager.GetInstance.OKController;
+        RunUntil(() => refused.IsOpen && !refused.IsClosing);
+        Assert.Equal("The reward was already received.", refused.Content.text);
+        DialogManager.CloseDialog_OK();
+        menu.DescrController.OnTap_Close();
+        RunUntil(() => !menu.DescrController.IsOpen);
+
         menu.OnTap_SwitchDisplay();
         RunUntil(() => shown().Length == 2);
         Assert.Equal(new[] { "Rookie", "Collector" }, shown());
