@@ -42,6 +42,7 @@ public class EntityPassiveEffectController : MonoBehaviour {
 			APassiveEffect passiveEffect = PassiveEffects.Find( x => x.EffectType == effectType );
 			if ( passiveEffect != null ) {
 				stopEffect( passiveEffect );
+				PassiveEffects.Remove( passiveEffect );
 			}
 
 			Type typeToCreate = GetEffectTypeForId[effectType];
