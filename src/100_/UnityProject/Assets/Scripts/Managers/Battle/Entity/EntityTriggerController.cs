@@ -58,9 +58,9 @@ public class EntityTriggerController : MonoBehaviour {
 			if ( target == null ) {
 				return;
 			}
-			List<EntityController> collection =  target.LocalTransform.position.x > entityController.LocalTransform.position.x ? _rightObstacles : _leftObstacles;
-			if ( target != null && collection.Contains( target ) ) {
-                collection.Remove( target );
+			if ( target != null ) {
+                _rightObstacles.Remove( target );
+                _leftObstacles.Remove( target );
 			}			
 		}
 	}
