@@ -269,6 +269,7 @@ public class FriendRequestListMenu : ASortableDataMenu<Models.FriendModel>
             {
                 IsWaitingForAPI = false;
                 StartCoroutine(SendToAPI_IE());
+                return;
             }
         }
         else if(url == API_FRIEND_REJECT || url == API_FRIEND_REJECT_ALL)
@@ -281,6 +282,7 @@ public class FriendRequestListMenu : ASortableDataMenu<Models.FriendModel>
             {
                 IsWaitingForAPI = false;
                 StartCoroutine(SendToAPI_IE());
+                return;
             }
         }
         else if (url == API_FRIEND_GET)
