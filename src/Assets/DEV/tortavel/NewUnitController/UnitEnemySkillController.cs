@@ -65,7 +65,7 @@ public class UnitEnemySkillController : UnitSkillController
 		SkillGaugeContainer.SetActive(hasSkill);
 		this.enabled = hasSkill;
 
-		this.setGaugeRatio(this.Skill.ChargeTimeRatio);
+		this.updateDisplay();
 
 	}
 
