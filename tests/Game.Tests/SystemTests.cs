@@ -210,7 +210,7 @@ public class SystemTests : GameTest
     }
 
     [Fact]
-    public void J6_DisabledButtonMakesNoSound_BgmFadesOut()
+    public void J6_DisabledButtonMakesNoSound_BgmFadesOut_NewTrackOutlivesTheFade_MuteHoldsInCrossFade()
     {
         Load("TopScene");
         var button = new GameObject("button");
@@ -220,5 +220,20 @@ public class SystemTests : GameTest
 
         SoundManager.FadeOutBGM(1f);
         RunUntil(() => !SoundManager.GetInstance.GetComponent<AudioSource>().isPlaying, 60);
+
+        // a track started while a fade runs keeps playing at its volume; a cross-fade while the BGM is muted stays silent
+        var bgm = SoundManager.GetInstance.GetComponent<AudioSource>();
+        SoundManager.PlayBGM("1");
+        SoundManager.FadeOutBGM(1f);
+        EngineLoop.Run(5);
+        SoundManager.PlayBGM("2");
+        EngineLoop.Run(60);
+        Assert.True(bgm.isPlaying);
+        Assert.Equal(0.4f, bgm.volume);
+        SoundManager.GetInstance.BGMMute = true;
+        SoundManager.FadeOutFadeInBGM("1", true, 0.3f);
+        EngineLoop.Run(60);
+        Assert.True(bgm.isPlaying);
+        Assert.Equal(0f, bgm.volume);
     }
 }

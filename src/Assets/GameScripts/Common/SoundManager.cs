@@ -10,6 +10,7 @@ public class SoundManager : MonoSingleton<SoundManager>
     private AudioClip CurrentBGM;
     private AudioSource BGMAudioSource;
     private List<AudioSource> LoopingSEList = new List<AudioSource>();
+    private Coroutine BGMFadeCoroutine;
 
     #region "Volume Things"
 
@@ -141,6 +142,13 @@ public class SoundManager : MonoSingleton<SoundManager>
     }
     private void playBGM(AudioClip audio, bool isLoop)
     {
+        if (BGMFadeCoroutine != null)
+        {
+            StopCoroutine(BGMFadeCoroutine);
+            BGMFadeCoroutine = null;
+            BGMAudioSource.volume = VolumeBGM;
+        }
+
         if (BGMAudioSource.isPlaying && CurrentBGM == audio)
             return;
 
@@ -257,7 +265,9 @@ public class SoundManager : MonoSingleton<SoundManager>
 
     private void fadeOutBGM(float fadeDuration)
     {
-        StartCoroutine(SoundFadeOut(fadeDuration));
+        if (BGMFadeCoroutine != null)
+            StopCoroutine(BGMFadeCoroutine);
+        BGMFadeCoroutine = StartCoroutine(SoundFadeOut(fadeDuration));
     }
 
     private void fadeOutFadeInBGM(AudioClip bgm, bool isLoop = true, float fadeTime = DefaultFadeDuration)
@@ -267,7 +277,9 @@ public class SoundManager : MonoSingleton<SoundManager>
             return;
         }
 
-        StartCoroutine(SoundFadeOutFadeIn(bgm, isLoop, fadeTime));
+        if (BGMFadeCoroutine != null)
+            StopCoroutine(BGMFadeCoroutine);
+        BGMFadeCoroutine = StartCoroutine(SoundFadeOutFadeIn(bgm, isLoop, fadeTime));
     }
 
     #endregion
@@ -399,7 +411,7 @@ public class SoundManager : MonoSingleton<SoundManager>
         BGMAudioSource.Play();
 
         currentTime = Time.realtimeSinceStartup;
-        baseVolume = BGMVolume;
+        baseVolume = VolumeBGM;
 
         while (Time.realtimeSinceStartup - currentTime < fadeTime)
         {
