@@ -19,7 +19,10 @@ public class UnscaledTimeParticle : MonoBehaviour
         float missing = Time.unscaledDeltaTime - Time.deltaTime;
         if (missing > 0f)
         {
+            bool wasPlaying = particle.isPlaying;
             particle.Simulate(missing, true, false);
+            if (wasPlaying)
+                particle.Play(true);
         }
     }
 }
