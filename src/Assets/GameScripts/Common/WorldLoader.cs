@@ -65,6 +65,8 @@ public class WorldLoader : MonoSingleton<WorldLoader>
     {
         while (LoadingLockCount > 0)
         {
+            LockOwners.RemoveAll(x => x == null);
+
             yield return 0;
         }
 
