@@ -215,7 +215,6 @@ yield return 0;
 
 	private static void doResultParsing_Continue(Hashtable data)
 	{
-		UserDataModel.GetInstance.userItems.SetMaxCharacterCount(0);
 	}
 	/// <summary>
 	/// アイテムの効果記録する
