@@ -32,7 +32,7 @@ public class SpineFollowBoneManager : MonoBehaviour {
 
             boneFollower = bf.transform;
             followerObject.transform.position = this.BoneInitPos;
-            this.BoneFollowerForBones.Add( boneName, boneFollower );
+            this.BoneFollowerForBones[boneName] = boneFollower;
         }
         return boneFollower;
     }
