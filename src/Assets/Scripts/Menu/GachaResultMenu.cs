@@ -185,6 +185,10 @@ public class GachaResultMenu : MenuEntry
 	private IEnumerator DoResultProcess_IE(List<PlayerCharacterModel> characterItems)
 	{
 		this.IsProcessing = true;
+		for (int i = 0; i < this.CharacterEntries.Count; i++)
+		{
+			GameObject.Destroy(this.CharacterEntries[i].gameObject);
+		}
 		this.CharacterEntries.Clear();
 		this.FGCollider.gameObject.SetActive(true);
 
