@@ -17,7 +17,7 @@ public class IsInAttackRange : ACustomRainAction
 
     public static bool IsColliderInRange(Transform entityTransform, Collider colliderB, Transform targetTransform)
     {
-        bool isInRange = colliderB.bounds.Contains(targetTransform.position-entityTransform.position);
+        bool isInRange = colliderB.bounds.Contains(targetTransform.position);
         return isInRange;
     }
 
@@ -39,8 +39,9 @@ public class IsInAttackRange : ACustomRainAction
             throw new Exception("TargetTransformVariable is not a valid variable.");
         }
 
-        targetTransform = ai.WorkingMemory.GetItem<GameObject>(TargetTransformVariable.VariableName).transform;
-        targetCapsuleCollider = targetTransform.GetComponent<CapsuleCollider>();
+        GameObject targetObject = ai.WorkingMemory.GetItem<GameObject>(TargetTransformVariable.VariableName);
+        targetTransform = targetObject != null ? targetObject.transform : null;
+        targetCapsuleCollider = targetTransform != null ? targetTransform.GetComponent<CapsuleCollider>() : null;
 
         attackIndex = 0;
         if(AttackIndexVariable.IsValid)
