@@ -42,6 +42,8 @@ public class IsInRange : ACustomRainAction
 
     public override void OnStartAction(AI ai)
     {
+        targetTransform = ai.WorkingMemory.GetItem<Transform>(TargetTransformVariable.VariableName);
+
         if(RangeVariable.IsValid)
         {
             MaxRange = RangeVariable.Evaluate<float>(ai.DeltaTime, ai.WorkingMemory);
