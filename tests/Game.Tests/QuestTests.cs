@@ -114,7 +114,7 @@ public class QuestTests : GameTest
 
     /// <summary>A campaign shows and lowers the stamina cost until its end (server time); the unfinished battle reopens its stage.</summary>
     [Fact]
-    public void J16_CampaignsEndAtTheirTime_UnfinishedBattleReopensTheStage()
+    public void J16_CampaignsEndAtTheirTime_UnfinishedBattleReopensTheStageInItsMenu()
     {
         Server.State["quest"]["normal"]["area"][1]["campaign"] = new JsonObject { ["conf_type"] = 1, ["value"] = 50, ["end_at"] = GameServer.GameServer.Fmt(Server.Now.AddMinutes(-1)) };
         ReachPortal();
@@ -131,6 +131,7 @@ public class QuestTests : GameTest
         Yes();
         Current<QuestGuestMenu>().OnTap_Exit();
         Assert.Equal(100, Current<QuestStageMenu>().FromId);
+        Assert.Same(Find<PortalController>().SpecialStageMenu, Current<QuestStageMenu>());   // a custom area's stage reopens in the special stage menu
 
         Find<PortalController>().OnTap_Portal();
         Current<PortalMenu>();

@@ -88,7 +88,7 @@ public class UnfinishedBattleCheckController : MonoBehaviour
 
 	private bool OpenStage(QuestContainer.QuestTypes questType, QuestAreaModel chapter, int stageID, bool replaceMenu = true)
 	{
-		QuestStageMenu questStageMenu = questType == QuestContainer.QuestTypes.Normal ? StoryStageMenu : StoryStageMenu;
+		QuestStageMenu questStageMenu = questType == QuestContainer.QuestTypes.Normal ? StoryStageMenu : SpecialStageMenu;
 		questStageMenu.SetCurrentData(questType, chapter);
 		QuestStageDifficultyModel questStageDifficultyModel = chapter.stage.Find((QuestStageDifficultyModel x) => x.ContainsStageID(stageID));
 		if (questStageDifficultyModel != null)
