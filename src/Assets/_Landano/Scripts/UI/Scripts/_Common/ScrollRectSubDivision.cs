@@ -198,7 +198,7 @@ public class ScrollRectSubDivision : MonoBehaviour, IEndDragHandler
     private void adjustTargetPosition(int targetSubDivision)
     {
         // For each subdivision, we need to adjust horizontal position tot he left so that padding left of the grid layout does not impact the ratio computation
-        var deltaX = (ViewGrid.padding.left * targetSubDivision) / SubDivisions;
+        var deltaX = SubDivisions > 0 ? (ViewGrid.padding.left * targetSubDivision) / SubDivisions : 0;
         ViewGrid.transform.localPosition += new Vector3(deltaX, 0, 0);
     }
 }
