@@ -16,7 +16,7 @@ public class Projectile : AProjectile {
             LocalTransform.forward = forward;
         }
         LocalTransform.position += forward * Speed * GetDeltaTime();
-        Vector3 relativePos = CurrentTarget.LocalTransform.position - LocalTransform.position;
+        Vector3 relativePos = CurrentTarget != null ? CurrentTarget.LocalTransform.position - LocalTransform.position : Vector3.zero;
         if (Vector3.Dot(forward, relativePos) < 0) {
             TouchedEntities.Add(CurrentTarget);
             SoftDeactivate();
