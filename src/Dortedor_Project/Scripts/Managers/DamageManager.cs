@@ -107,7 +107,10 @@ public class DamageManager : SimpleSingleton<DamageManager> {
 
 			to.CharacteristicsController.SubHP (damage, origin);
 		}
-		to.FXController.LaunchDamageFX (origin,from);
+		if (to == null)
+			return;
+		if (to.FXController != null)
+			to.FXController.LaunchDamageFX (origin,from);
 		PlayAttackSE (origin,from, to, damage);
 	}
 
