@@ -147,7 +147,7 @@ public class Skill_Generic : ASkill
 
                 if (MasterPlayerTargetController.IsEntityValidTarget(unitTarget))
                 {
-                    if (this.Owner.AttackController.SpecialAttacks.Count > 0)
+                    if ((isBuff ? this.Owner.AttackController.SpecialBuffAttacks.Count : this.Owner.AttackController.SpecialAttacks.Count) > 0)
                     {
                         this.LaunchAttack(unitTarget, isBuff);
 
