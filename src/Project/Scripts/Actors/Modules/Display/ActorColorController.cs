@@ -108,7 +108,7 @@ public class ActorColorController : MonoBehaviour
         }
         else
         {
-            ColorList.Add(newProcess);
+            ColorList.Insert(0, newProcess);
         }
 
         RefreshColor();
