@@ -58,7 +58,7 @@ public class CharacterTests : GameTest
     static int Coins { get { return UserDataModel.GetInstance.userItems.GetCoins(); } }
 
     [Fact]
-    public void J10_List_SortByLevelAndInvert_DetailsShowStatsAndSkill_Favourite()
+    public void J10_List_SortByLevelAndInvert_InvertKeptForAnotherStyle_DetailsShowStatsAndSkill_Favourite()
     {
         OpenCharacterTab().OnTap_CharacterList();
         var list = (CharacterListMenu)menu.CharacterList;
@@ -74,6 +74,9 @@ public class CharacterTests : GameTest
         list.OnTap_InvertSort();
         Assert.Equal(Shown(list).Select(c => c.level).OrderBy(x => x), Shown(list).Select(c => c.level));
         Assert.True(PlayerPrefsHelper.GetSortOrder(PlayerPrefsHelper.SortTypes.Characters));
+        // another style keeps the inverted order
+        SortBy(list, SortComparer.SortStyles.HP);
+        Assert.Equal(Shown(list).Select(c => c.hp).OrderBy(x => x), Shown(list).Select(c => c.hp));
 
         Tap(101);
         var details = DialogManager.GetInstance.CharacterDetailsController;

@@ -121,7 +121,7 @@ public abstract class ASortableDataMenu<T> : ADataMenu<T>, ISortableDataMenu whe
 			PlayerPrefsHelper.SetSortType(this.SortType, this.CurrentSortStyle);
 			this.refreshSortText();
 			this.DoSortList(this.Entries, sortStyle);
-			this.ArrangeList(false);
+			this.ArrangeList(this.UseInvertSort);
 		}
 	}
 
