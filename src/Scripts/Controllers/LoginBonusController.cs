@@ -88,16 +88,16 @@ public class LoginBonusController : MonoBehaviour
 	{
 		yield return StartCoroutine( DoAPIRequest_IE("item/get") );
 
-		while(!requestSuccess)
+		if(!requestSuccess)
 		{
-			yield return 0;
+			yield break;
 		}
 
 		yield return StartCoroutine( DoAPIRequest_IE("present/get") );
 
-		while(!requestSuccess)
+		if(!requestSuccess)
 		{
-			yield return 0;
+			yield break;
 		}
 	}
 
@@ -105,6 +105,7 @@ public class LoginBonusController : MonoBehaviour
 	{
 		DialogManager.OpenDialog_Loading();
 		IsWaitingForAPI = true;
+		requestSuccess = false;
 		NetApiManager.GetInstance.StartApi(url, null, false);
 		while(IsWaitingForAPI)
 		{
