@@ -48,6 +48,7 @@ public class MigrationCodeMenu : MenuEntry
 			if(result != 0)
 			{
 				DialogManager.OpenDialog_OK(Localization.Get("UserAccount_MigrationCode_Reset_Error"),DialogManager.CloseDialog_OK);
+				ApiDone();
 				return;
 			}
 			// MigrationCode取得
@@ -59,14 +60,15 @@ public class MigrationCodeMenu : MenuEntry
 			if(result != 0)
 			{
 				DialogManager.OpenDialog_OK(Localization.Get("UserAccount_MigrationCode_Get_Error"), DialogManager.CloseDialog_OK);
+				ApiDone();
 				return;
 			}
 			Hashtable apiData = (Hashtable)data;
 			if(apiData.ContainsKey("code"))
 			{
 				MigrationCode.text = apiData["code"].ToString();
-				ApiDone();
 			}
+			ApiDone();
 		}
 	}
 
