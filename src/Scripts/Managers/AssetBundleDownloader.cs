@@ -90,7 +90,7 @@ public class AssetBundleDownloader : MonoBehaviour
         foreach (object name in names)
         {
             string bundleName = name as string;
-            if (string.IsNullOrEmpty(bundleName) || bundleName.Contains(".."))
+            if (string.IsNullOrEmpty(bundleName) || bundleName.Contains("..") || Path.IsPathRooted(bundleName))
             {
                 Fail(OnParseError, "bad asset bundle name in list: " + name);
                 yield break;
