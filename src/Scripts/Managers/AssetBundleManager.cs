@@ -69,6 +69,13 @@ public static class AssetBundleManager
 
     public static void UnloadAllAssetBundles()
     {
+        foreach (AssetBundleContainer container in LoadedBundles.Values)
+        {
+            if (container.Bundle != null)
+            {
+                container.Bundle.Unload(false);
+            }
+        }
         LoadedBundles.Clear();
     }
 }
