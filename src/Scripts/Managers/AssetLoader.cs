@@ -85,7 +85,7 @@ public static class AssetLoader {
 		}
 
 		// try loading from asset bundles
-		if (AssetBundleSettings.LoadFromAssetBundles) {
+		if ((loadedAssets == null || loadedAssets.Length == 0) && AssetBundleSettings.LoadFromAssetBundles) {
 			loadedAssets = TryLoadAllFromAssetBundle<T>(assetBundle);
 		}
 
