@@ -65,7 +65,7 @@ public class EvolParameterEntry : BaseMemberEntry
 
             ExpGauge.value = expValue;
         }
-        else
+        else if (characterModel == null)
         {
             Clear();
         }
