@@ -119,7 +119,7 @@ public class CsvReader : IDisposable
                             continue;
                         }
                     }
-                    else if (i + 1 >= buffer.Length)
+                    if (i + 1 >= buffer.Length)
                     {
                         isQuotedField = false;
                         continue;
@@ -153,6 +153,10 @@ public class CsvReader : IDisposable
             else if (comment)
             {
                 comment = false;
+                if (record.Count > 0)
+                {
+                    return record;
+                }
             }
             else
             {
