@@ -118,5 +118,9 @@ public class StaminaUIController : MonoBehaviour
                 SyncStamina();
             }
         }
+        else
+        {
+            localLastRevoveryStamp = -1;
+        }
     }
 }
