@@ -122,7 +122,7 @@ public class ActorAttackController : MonoBehaviour
 	public bool IsInRange(int attackIndex, Vector3 position)
 	{
 		bool result = false;
-		if (Attacks.Count > attackIndex)
+		if (Attacks.Count > attackIndex && Attacks[attackIndex] != null)
 		{
 			result = Attacks[attackIndex].IsInRange(position);
 		}
@@ -132,7 +132,7 @@ public class ActorAttackController : MonoBehaviour
 	public bool IsInRange(int attackIndex, CapsuleCollider capsule)
 	{
 		bool result = false;
-		if ((Attacks.Count > attackIndex) && (Attacks[attackIndex].IsInRange(capsule)))
+		if ((Attacks.Count > attackIndex) && Attacks[attackIndex] != null && (Attacks[attackIndex].IsInRange(capsule)))
 		{
 			result = true;
 		}
