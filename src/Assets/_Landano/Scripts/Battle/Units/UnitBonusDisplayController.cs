@@ -30,8 +30,8 @@ public class UnitBonusDisplayController : MonoBehaviour
 	/// </summary>
 	void Awake ()
 	{
-		unitController = GetComponent<UnitController>() as UnitController;
-		characteristicsController = GetComponent<UnitCharacteristicsController>() as UnitCharacteristicsController;
+		unitController = GetComponent<UnitController>();
+		characteristicsController = GetComponent<UnitCharacteristicsController>();
 		unitController.OnPlacementSwitch += DisplayBonus;
 	}
 	

@@ -17,7 +17,7 @@ public abstract class UnitCharacteristicsController : ActorCharacteristicsContro
 	{
 		base.Awake ();
 		
-		unitController = GetComponent<UnitController>() as UnitController;
+		unitController = GetComponent<UnitController>();
 	}
 	
 	/// <summary>

@@ -24,7 +24,7 @@ public class UnitEnemyDeathController : UnitDeathController
 	{
 		base.Awake ();
 		
-		unitController = GetComponent<UnitController>() as UnitController;
+		unitController = GetComponent<UnitController>();
 	}
 	
 	protected override void Start ()

@@ -14,7 +14,7 @@ public class UnitModelLoader : ActorModelLoader
 	{
 		base.Awake ();
 		
-		unitController = GetComponent<UnitController>() as UnitController;
+		unitController = GetComponent<UnitController>();
 	}
 
 	protected override void PostLoad ()

@@ -16,7 +16,7 @@ public class UnitMoveController : EntityMoveController
 		
 		DefaultForward = Vector3.right;
 		
-		unitController = GetComponent<UnitController>() as UnitController;
+		unitController = GetComponent<UnitController>();
 	}
 
 	/// <summary>

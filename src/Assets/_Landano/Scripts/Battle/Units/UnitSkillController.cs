@@ -14,7 +14,7 @@ public class UnitSkillController : MonoBehaviour
 	
 	protected virtual void Awake ()
 	{
-		unitController = GetComponent<UnitController>() as UnitController;
+		unitController = GetComponent<UnitController>();
 	}
 	
 	// Use this for initialization
@@ -38,12 +38,12 @@ public class UnitSkillController : MonoBehaviour
 			Skill = new Skill_Generic();
 			Skill.InitSkill (unitController, unitController.UnitData);
 			
-			ModelAttackData modelAttackData = modelInfos.GetComponent<ModelAttackData>() as ModelAttackData;
+			ModelAttackData modelAttackData = modelInfos.GetComponent<ModelAttackData>();
 			if(modelAttackData != null && modelAttackData.SkillFXData != null && modelAttackData.SkillFXData.PreSkillFX != null )
 			{
 				GameObject go = GameObject.Instantiate(modelAttackData.SkillFXData.PreSkillFX.gameObject  ) as GameObject;
 				go.transform.SetParent(SkillHolder,false);
-				PreSkillFX = go.GetComponent<ParticleSystem>() as ParticleSystem;
+				PreSkillFX = go.GetComponent<ParticleSystem>();
 				PreSkillFX.gameObject.SetActive( true );
 			}
 			OnSetSkill( Skill );
