@@ -94,11 +94,6 @@ public class LoginBonusController : MonoBehaviour
 		}
 
 		yield return StartCoroutine( DoAPIRequest_IE("present/get") );
-
-		if(!requestSuccess)
-		{
-			yield break;
-		}
 	}
 
 	IEnumerator DoAPIRequest_IE(string url)
