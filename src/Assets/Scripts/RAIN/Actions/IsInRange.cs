@@ -32,12 +32,6 @@ public class IsInRange : ACustomRainAction
         {
             throw new Exception("TargetTransformVariable is not a valid variable.");
         }
-
-        targetTransform = ai.WorkingMemory.GetItem<Transform>(TargetTransformVariable.VariableName);
-
-        if(targetTransform==null)
-        {
-        }
     }
 
     public override void OnStartAction(AI ai)
