@@ -233,7 +233,7 @@ public class MenuManager : SimpleSingleton< MenuManager >
 
 	public void ReplaceMenu( AMenu newMenu, ITransition transition )
 	{
-		ReplaceMenu( newMenu, CurrentDepth, transition );
+		ReplaceMenu( newMenu, Mathf.Max( CurrentDepth, 0 ), transition );
 	}
 
 	public void ReplaceMenu( AMenu newMenu, int depth, ITransition transition )
@@ -333,7 +333,7 @@ public class MenuManager : SimpleSingleton< MenuManager >
 
 	public void CloseCurrentMenu( ITransition transition )
 	{
-		CloseMenusFromDepth( CurrentDepth, transition );
+		CloseMenusFromDepth( Mathf.Max( CurrentDepth, 0 ), transition );
 	}
 
 	public void CloseMenusFromDepth( int depth, ITransition transition )
