@@ -106,10 +106,12 @@ public class BattleTests : GameTest
         Assert.Equal(Models.CurrentBattleResult.BattleResultTypes.Cancel, UserDataModel.GetInstance.CurrentBattleResult.Result);
     }
 
-    /// <summary>Damage by element less defence (at least 1), heals, a passive effect watched by its master, the formation leader's bonus.</summary>
+    /// <summary>Damage by element less defence (at least 1), heals, a passive effect watched by its master, the formation leader's bonus;
+    /// a leader with fewer than four placements leads no formation.</summary>
     [Fact]
     public void J24_Rules_ElementDefenceHealPassiveFormation()
     {
+        Server.State["character_defs"]["C00300"]["formation_data"] = 12;
         StartBattle(3001);
         RunUntilPhase(States.Battle);
         var damage = DamageManager.GetInstance;
@@ -145,6 +147,7 @@ public class BattleTests : GameTest
         // the formation leader's attack bonus (110%), handed on with the formation on a tap of another leader's button
         var aldo = Unit(Player, "C00100");
         var dain = Unit(Player, "C00400");
+        Assert.DoesNotContain(Find<FormationUIController>().FormationButtons, b => b.FormationData.FormationLeader == Unit(Player, "C00300"));
         Assert.Same(aldo, Player.FormationController.CurrentFormation.FormationLeader);
         Assert.Equal(Mathf.RoundToInt(aldo.CharacteristicsController.natural_ATK * 1.1f), aldo.CharacteristicsController.ATK);
         Assert.Equal(dain.CharacteristicsController.natural_ATK, dain.CharacteristicsController.ATK);

@@ -15,6 +15,7 @@ namespace Assets._Landano.Scripts.Data.UserData
 
             if (formationData.IsValid())
             {
+                formationData.CompleteFormation();
                 FormationDatas.Add(formationData);
             }
         }

@@ -153,8 +153,6 @@ namespace Assets._Landano.Scripts.Data.Structure
                 data.FormationPlacements.Add(__data); // index = index - 1
             }
 
-            data.CompleteFormation();
-
             return data;
         }
     }
