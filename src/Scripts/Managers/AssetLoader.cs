@@ -204,7 +204,7 @@ public static class AssetLoader {
 		}
 		
 		// try loading from asset bundles
-		if (asyncOp == null && AssetBundleSettings.LoadFromAssetBundles) {
+		if ((asyncOp == null || GetAssetFromAsyncOp<T>(asyncOp) == null) && AssetBundleSettings.LoadFromAssetBundles) {
 			asyncOp = TryLoadFromAssetBundleAsync<T>(assetPath);
 		}
 		
