@@ -26,7 +26,7 @@ public class PassiveEffectUIEntryController : MonoBehaviour
 			Icon.sprite = isBonus ? spriteGroup.FormationBonus_Up : spriteGroup.FormationBonus_Down;
 		}
 
-		passiveEffects.Add(passiveEffect);
+		AddPassiveEffect(passiveEffect);
 	}
 
 	public void AddPassiveEffect(APassiveEffect passiveEffect)
